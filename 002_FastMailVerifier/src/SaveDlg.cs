@@ -1,0 +1,12 @@
+namespace FastMailVerifier
+{
+	/// <summary>
+	/// Holds no state. Its only member is an empty constructor.
+	/// </summary>
+	public class SaveDlg
+	{
+		public SaveDlg()
+		{
+		}
+	}
+}
