@@ -1,4 +1,5 @@
 using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
 using System.Security;
 
 /// <summary>
@@ -11,7 +12,7 @@ internal static class Module
 	/// PreserveSig keeps the raw native return value; no HRESULT is turned into an exception, so
 	/// callers must test the result themselves.
 	/// </summary>
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[DllImport("wininet.dll")]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe static extern int InternetGetConnectedState(uint* p0, uint p1);
 

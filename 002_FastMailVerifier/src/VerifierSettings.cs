@@ -74,8 +74,7 @@ namespace FastMailVerifier
 		{
             int maxOperationalThreadNumber = 0;
 
-			Microsoft.Win32.RegistryKey _RegKey = Microsoft.Win32.RegistryKey.OpenRemoteBaseKey(
-				Microsoft.Win32.RegistryHive.LocalMachine, "");
+			Microsoft.Win32.RegistryKey _RegKey = Microsoft.Win32.Registry.LocalMachine;
 
 			Microsoft.Win32.RegistryKey _SubKey = _RegKey.OpenSubKey(
 				@"Hardware\Description\System\CentralProcessor\0");
@@ -140,7 +139,7 @@ namespace FastMailVerifier
 			LNXMLHelper.LNXMLHelper xml = new LNXMLHelper.LNXMLHelper();
 			xml.PutKey("MailVerifier/Settings", null, this);
 			System.Diagnostics.Process proc = System.Diagnostics.Process.GetCurrentProcess();
-			string path = proc.MainModule.FileName;
+			string path = System.Windows.Forms.Application.ExecutablePath;
 			string pt = GetPath(path);
 			//Директория                              файл
 			path =  pt+ "\\settings.ini";
@@ -155,7 +154,7 @@ namespace FastMailVerifier
 		{
 			LNXMLHelper.LNXMLHelper xml = new LNXMLHelper.LNXMLHelper();
 			System.Diagnostics.Process proc = System.Diagnostics.Process.GetCurrentProcess();
-			string path = proc.MainModule.FileName;
+			string path = System.Windows.Forms.Application.ExecutablePath;
 			string pt = GetPath(path);
 			//Директория                              файл
 			path =  pt + "\\settings.ini";

@@ -14,18 +14,33 @@ namespace DNSHelper5
 			public string Server;
 		}
 
-		public string get_DefaultDns()
+		public string DefaultDns
 		{
 			// Reading or writing the server clears the last error, so an earlier failure text is
 			// lost after either access.
-			this.lastError = null;
-			return this.ipAddrStr;
+			get
+			{
+				this.lastError = null;
+				return this.ipAddrStr;
+			}
+			set
+			{
+				this.lastError = null;
+				this.ipAddrStr = value;
+			}
 		}
 
-		public void set_DefaultDns(string dnsServerAddr)
+		/// <summary>
+		/// The DNS servers of the machine's network interfaces, as strings.
+		/// </summary>
+		public System.Collections.ArrayList GetDnsServers()
 		{
-			this.lastError = null;
-			this.ipAddrStr = dnsServerAddr;
+			System.Collections.ArrayList servers = new System.Collections.ArrayList();
+			foreach (System.Net.NetworkInformation.NetworkInterface ni in System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces())
+				foreach (System.Net.IPAddress addr in ni.GetIPProperties().DnsAddresses)
+					if (addr.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork && !servers.Contains(addr.ToString()))
+						servers.Add(addr.ToString());
+			return servers;
 		}
 
 		public virtual void __dtor()

@@ -1,0 +1,259 @@
+using System;
+using System.Drawing;
+using System.Collections;
+using System.ComponentModel;
+using System.Windows.Forms;
+
+namespace FastMailVerifier
+{
+	/// <summary>
+	/// Main window of the verifier: the address list, the status bar and the menu.
+	/// </summary>
+	public class MainForm : System.Windows.Forms.Form
+	{
+		private System.ComponentModel.Container components = null;
+
+		public System.Windows.Forms.ListView MainList;
+		public System.Windows.Forms.ColumnHeader EmailHeader;
+		public System.Windows.Forms.ColumnHeader SMTPHeader;
+		public System.Windows.Forms.ColumnHeader ResultsHeader;
+		public System.Windows.Forms.ColumnHeader CommentsHeader;
+		public System.Windows.Forms.ColumnHeader LogHeader;
+		public System.Windows.Forms.StatusBar statusBar;
+		public System.Windows.Forms.StatusBarPanel stBarCountPanel;
+		public System.Windows.Forms.StatusBarPanel stCorrBarPanel;
+		public System.Windows.Forms.MainMenu mainMenu;
+		public System.Windows.Forms.MenuItem FileMenu;
+		public System.Windows.Forms.MenuItem DeleteMenu;
+		public System.Windows.Forms.MenuItem ExitMenu;
+		public System.Windows.Forms.MenuItem VerifyMenu;
+		public System.Windows.Forms.MenuItem ToolsMenu;
+		public System.Windows.Forms.MenuItem OptionsMenu;
+
+		public VerifierSettings settings;
+		private SortEnumCrt sortCrt = SortEnumCrt.dom;
+		private bool sortAscending = false;
+
+		public MainForm()
+		{
+			//
+			// Required for Windows Form Designer support
+			//
+			InitializeComponent();
+			settings = new VerifierSettings();
+			settings.Load();
+			// ItemData reads the colours and finds its subitems through these headers.
+			ItemData.settings = settings;
+			ItemData.SMTPHeader = SMTPHeader;
+			ItemData.ResultsHeader = ResultsHeader;
+			ItemData.CommentsHeader = CommentsHeader;
+		}
+
+		/// <summary>
+		/// Clean up any resources being used.
+		/// </summary>
+		protected override void Dispose( bool disposing )
+		{
+			if( disposing )
+			{
+				if (components != null) 
+				{
+					components.Dispose();
+				}
+			}
+			base.Dispose( disposing );
+		}
+
+		#region Windows Form Designer generated code
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{
+			this.MainList = new System.Windows.Forms.ListView();
+			this.EmailHeader = new System.Windows.Forms.ColumnHeader();
+			this.SMTPHeader = new System.Windows.Forms.ColumnHeader();
+			this.ResultsHeader = new System.Windows.Forms.ColumnHeader();
+			this.CommentsHeader = new System.Windows.Forms.ColumnHeader();
+			this.LogHeader = new System.Windows.Forms.ColumnHeader();
+			this.statusBar = new System.Windows.Forms.StatusBar();
+			this.stBarCountPanel = new System.Windows.Forms.StatusBarPanel();
+			this.stCorrBarPanel = new System.Windows.Forms.StatusBarPanel();
+			this.mainMenu = new System.Windows.Forms.MainMenu();
+			this.FileMenu = new System.Windows.Forms.MenuItem();
+			this.DeleteMenu = new System.Windows.Forms.MenuItem();
+			this.ExitMenu = new System.Windows.Forms.MenuItem();
+			this.VerifyMenu = new System.Windows.Forms.MenuItem();
+			this.ToolsMenu = new System.Windows.Forms.MenuItem();
+			this.OptionsMenu = new System.Windows.Forms.MenuItem();
+			((System.ComponentModel.ISupportInitialize)(this.stBarCountPanel)).BeginInit();
+			((System.ComponentModel.ISupportInitialize)(this.stCorrBarPanel)).BeginInit();
+			this.SuspendLayout();
+			// 
+			// MainList
+			// 
+			this.MainList.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
+																					   this.EmailHeader,
+																					   this.SMTPHeader,
+																					   this.ResultsHeader,
+																					   this.CommentsHeader,
+																					   this.LogHeader});
+			this.MainList.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.MainList.FullRowSelect = true;
+			this.MainList.HideSelection = false;
+			this.MainList.Name = "MainList";
+			this.MainList.TabIndex = 0;
+			this.MainList.View = System.Windows.Forms.View.Details;
+			this.MainList.ColumnClick += new System.Windows.Forms.ColumnClickEventHandler(this.MainList_ColumnClick);
+			this.MainList.KeyDown += new System.Windows.Forms.KeyEventHandler(this.MainList_KeyDown);
+			// 
+			// Headers
+			// 
+			this.EmailHeader.Text = "Email";
+			this.EmailHeader.Width = 200;
+			this.SMTPHeader.Text = "SMTP";
+			this.SMTPHeader.Width = 150;
+			this.ResultsHeader.Text = "Result";
+			this.ResultsHeader.Width = 150;
+			this.CommentsHeader.Text = "Comments";
+			this.CommentsHeader.Width = 200;
+			this.LogHeader.Text = "Log";
+			this.LogHeader.Width = 200;
+			// 
+			// statusBar
+			// 
+			this.statusBar.Name = "statusBar";
+			this.statusBar.Panels.AddRange(new System.Windows.Forms.StatusBarPanel[] {
+																						 this.stBarCountPanel,
+																						 this.stCorrBarPanel});
+			this.statusBar.ShowPanels = true;
+			this.statusBar.TabIndex = 1;
+			this.stBarCountPanel.Text = "Total:0";
+			this.stBarCountPanel.Width = 120;
+			this.stCorrBarPanel.Text = "Corrected:0";
+			this.stCorrBarPanel.Width = 120;
+			// 
+			// mainMenu
+			// 
+			this.mainMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																					 this.FileMenu,
+																					 this.VerifyMenu,
+																					 this.ToolsMenu});
+			this.FileMenu.Index = 0;
+			this.FileMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																					 this.DeleteMenu,
+																					 this.ExitMenu});
+			this.FileMenu.Text = "&File";
+			this.DeleteMenu.Index = 0;
+			this.DeleteMenu.Text = "&Delete selected";
+			this.DeleteMenu.Click += new System.EventHandler(this.DeleteMenu_Click);
+			this.ExitMenu.Index = 1;
+			this.ExitMenu.Text = "E&xit";
+			this.ExitMenu.Click += new System.EventHandler(this.ExitMenu_Click);
+			this.VerifyMenu.Index = 1;
+			this.VerifyMenu.Text = "&Verify";
+			this.ToolsMenu.Index = 2;
+			this.ToolsMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																					  this.OptionsMenu});
+			this.ToolsMenu.Text = "&Tools";
+			this.OptionsMenu.Index = 0;
+			this.OptionsMenu.Text = "&Options...";
+			this.OptionsMenu.Click += new System.EventHandler(this.OptionsMenu_Click);
+			// 
+			// MainForm
+			// 
+			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
+			this.ClientSize = new System.Drawing.Size(792, 473);
+			this.Controls.Add(this.MainList);
+			this.Controls.Add(this.statusBar);
+			this.Menu = this.mainMenu;
+			this.Name = "MainForm";
+			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+			this.Text = "Fast Mail Verifier";
+			((System.ComponentModel.ISupportInitialize)(this.stBarCountPanel)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this.stCorrBarPanel)).EndInit();
+			this.ResumeLayout(false);
+
+		}
+		#endregion
+
+		/// <summary>
+		/// The main entry point for the application.
+		/// </summary>
+		[STAThread]
+		static void Main() 
+		{
+			Application.Run(new MainForm());
+		}
+
+		/// <summary>
+		/// Email sorts by domain, SMTP, Result and Comments by their text; the Log column does not
+		/// sort. A second click on the same column reverses the order.
+		/// </summary>
+		private void MainList_ColumnClick(object sender, System.Windows.Forms.ColumnClickEventArgs e)
+		{
+			SortEnumCrt crt;
+			if(e.Column == EmailHeader.Index) crt = SortEnumCrt.dom;
+			else if(e.Column == SMTPHeader.Index) crt = SortEnumCrt.smtp;
+			else if(e.Column == ResultsHeader.Index) crt = SortEnumCrt.res;
+			else if(e.Column == CommentsHeader.Index) crt = SortEnumCrt.com;
+			else return;
+			sortAscending = crt == sortCrt ? !sortAscending : true;
+			sortCrt = crt;
+			MainList.ListViewItemSorter = new ListViewComparer(sortCrt, sortAscending);
+			MainList.Sort();
+		}
+
+		private void MainList_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
+		{
+			if(e.KeyCode == Keys.Delete) DeleteSelected();
+		}
+
+		private void DeleteMenu_Click(object sender, System.EventArgs e)
+		{
+			DeleteSelected();
+		}
+
+		/// <summary>
+		/// Removes the selected addresses, asking first when AskDeleteConfirmation is set.
+		/// </summary>
+		public void DeleteSelected()
+		{
+			if(MainList.SelectedItems.Count == 0) return;
+			if(settings.AskDeleteConfirmation && 
+				MessageBox.Show(this, "Delete " + MainList.SelectedItems.Count.ToString() + " selected address(es)?", "Delete", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+				return;
+			MainList.BeginUpdate();
+			foreach(ListViewItem item in MainList.SelectedItems)
+				MainList.Items.Remove(item);
+			MainList.EndUpdate();
+			stBarCountPanel.Text = "Total:" + MainList.Items.Count.ToString();
+		}
+
+		private void OptionsMenu_Click(object sender, System.EventArgs e)
+		{
+			Options opt = new Options();
+			opt.settings = settings;
+			opt.ApplyClick += new Options.ApplyHandler(OnApply);
+			opt.ShowDialog(this);
+		}
+
+		/// <summary>
+		/// Saves the applied settings and repaints the list with their colours.
+		/// </summary>
+		public void OnApply(object sender, ApplyArgs args)
+		{
+			settings = args.settings;
+			ItemData.settings = settings;
+			settings.Save();
+			foreach(ListViewItem item in MainList.Items)
+				((ItemData)item.Tag).Result = ((ItemData)item.Tag).Result;
+		}
+
+		private void ExitMenu_Click(object sender, System.EventArgs e)
+		{
+			Close();
+		}
+	}
+}
