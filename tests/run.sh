@@ -19,11 +19,12 @@ fi
 postconf -e "inet_interfaces = loopback-only" "inet_protocols = ipv4" "mydestination = good.test, localhost" 2>/dev/null
 postfix status >/dev/null 2>&1 || { postfix start >/dev/null 2>&1; stop_postfix=1; }
 sleep 1
+log=$(mktemp)
 MONO_IOMAP=all xvfb-run -a mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe \
-	tests/bin/Debug/net48/Tests.dll -noshadow -parallel none "$@" 2>&1 | tee /tmp/fmv-tests.log
+	tests/bin/Debug/net48/Tests.dll -noshadow -parallel none "$@" 2>&1 | tee "$log"
 [ -n "${stop_postfix:-}" ] && postfix stop >/dev/null 2>&1
 [ ${#pids[@]} -gt 0 ] && kill "${pids[@]}" 2>/dev/null
-line=$(grep -E "Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+" /tmp/fmv-tests.log | tail -1)
+line=$(grep -E "Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+" "$log" | tail -1)
 total=$(echo "$line" | sed -E 's/.*Total: ([0-9]+).*/\1/'); errors=$(echo "$line" | sed -E 's/.*Errors: ([0-9]+).*/\1/')
 failed=$(echo "$line" | sed -E 's/.*Failed: ([0-9]+).*/\1/'); skipped=$(echo "$line" | sed -E 's/.*Skipped: ([0-9]+).*/\1/')
 [ -z "$line" ] && { echo "0 passed, 1 failed"; exit 1; }

@@ -22,12 +22,46 @@ namespace FastMailVerifier
 		public System.Windows.Forms.StatusBar statusBar;
 		public System.Windows.Forms.StatusBarPanel stBarCountPanel;
 		public System.Windows.Forms.StatusBarPanel stCorrBarPanel;
+		public System.Windows.Forms.StatusBarPanel stGoodBarPanel;
+		public System.Windows.Forms.StatusBarPanel stBadBarPanel;
+		public System.Windows.Forms.StatusBarPanel stUnknownBarPanel;
+		public System.Windows.Forms.StatusBarPanel stBrokenBarPanel;
 		public System.Windows.Forms.MainMenu mainMenu;
 		public System.Windows.Forms.MenuItem FileMenu;
 		public System.Windows.Forms.MenuItem DeleteMenu;
 		public System.Windows.Forms.MenuItem ExitMenu;
 		public System.Windows.Forms.MenuItem VerifyMenu;
 		public System.Windows.Forms.MenuItem ToolsMenu;
+		public System.Windows.Forms.MenuItem OpenMenu;
+		public System.Windows.Forms.MenuItem SaveMenu;
+		public System.Windows.Forms.MenuItem ImportMenu;
+		public System.Windows.Forms.MenuItem ExportMenu;
+		public System.Windows.Forms.MenuItem sepFile1;
+		public System.Windows.Forms.MenuItem sepFile2;
+		public System.Windows.Forms.MenuItem SaveAllMenu;
+		public System.Windows.Forms.MenuItem SaveGoodMenu;
+		public System.Windows.Forms.MenuItem SaveBadMenu;
+		public System.Windows.Forms.MenuItem SaveUnknownMenu;
+		public System.Windows.Forms.MenuItem SaveUnverifiedMenu;
+		public System.Windows.Forms.MenuItem SaveBrokenMenu;
+		public System.Windows.Forms.MenuItem ImportDbMenu;
+		public System.Windows.Forms.MenuItem ImportWABMenu;
+		public System.Windows.Forms.MenuItem ImportEudMenu;
+		public System.Windows.Forms.MenuItem ExportDbMenu;
+		public System.Windows.Forms.MenuItem ExportExcelMenu;
+		public System.Windows.Forms.MenuItem ExportUpdMenu;
+		public System.Windows.Forms.MenuItem ExportWABMenu;
+		public System.Windows.Forms.MenuItem ExportEudMenu;
+		public System.Windows.Forms.MenuItem VerifyAllMenu;
+		public System.Windows.Forms.MenuItem VerifySelectedMenu;
+		public System.Windows.Forms.MenuItem VerifyBadMenu;
+		public System.Windows.Forms.MenuItem VerifyGoodMenu;
+		public System.Windows.Forms.MenuItem VerifyUnverifiedMenu;
+		public System.Windows.Forms.MenuItem VerifyUnknownMenu;
+		public System.Windows.Forms.MenuItem VerifyBrokenMenu;
+		public System.Windows.Forms.MenuItem sepVerify;
+		public System.Windows.Forms.MenuItem StopMenu;
+		public System.Windows.Forms.MenuItem SearchMenu;
 		public System.Windows.Forms.MenuItem OptionsMenu;
 
 		public VerifierSettings settings;
@@ -80,6 +114,10 @@ namespace FastMailVerifier
 			this.statusBar = new System.Windows.Forms.StatusBar();
 			this.stBarCountPanel = new System.Windows.Forms.StatusBarPanel();
 			this.stCorrBarPanel = new System.Windows.Forms.StatusBarPanel();
+			this.stGoodBarPanel = new System.Windows.Forms.StatusBarPanel();
+			this.stBadBarPanel = new System.Windows.Forms.StatusBarPanel();
+			this.stUnknownBarPanel = new System.Windows.Forms.StatusBarPanel();
+			this.stBrokenBarPanel = new System.Windows.Forms.StatusBarPanel();
 			this.mainMenu = new System.Windows.Forms.MainMenu();
 			this.FileMenu = new System.Windows.Forms.MenuItem();
 			this.DeleteMenu = new System.Windows.Forms.MenuItem();
@@ -87,6 +125,36 @@ namespace FastMailVerifier
 			this.VerifyMenu = new System.Windows.Forms.MenuItem();
 			this.ToolsMenu = new System.Windows.Forms.MenuItem();
 			this.OptionsMenu = new System.Windows.Forms.MenuItem();
+			this.OpenMenu = new System.Windows.Forms.MenuItem();
+			this.SaveMenu = new System.Windows.Forms.MenuItem();
+			this.ImportMenu = new System.Windows.Forms.MenuItem();
+			this.ExportMenu = new System.Windows.Forms.MenuItem();
+			this.sepFile1 = new System.Windows.Forms.MenuItem();
+			this.sepFile2 = new System.Windows.Forms.MenuItem();
+			this.SaveAllMenu = new System.Windows.Forms.MenuItem();
+			this.SaveGoodMenu = new System.Windows.Forms.MenuItem();
+			this.SaveBadMenu = new System.Windows.Forms.MenuItem();
+			this.SaveUnknownMenu = new System.Windows.Forms.MenuItem();
+			this.SaveUnverifiedMenu = new System.Windows.Forms.MenuItem();
+			this.SaveBrokenMenu = new System.Windows.Forms.MenuItem();
+			this.ImportDbMenu = new System.Windows.Forms.MenuItem();
+			this.ImportWABMenu = new System.Windows.Forms.MenuItem();
+			this.ImportEudMenu = new System.Windows.Forms.MenuItem();
+			this.ExportDbMenu = new System.Windows.Forms.MenuItem();
+			this.ExportExcelMenu = new System.Windows.Forms.MenuItem();
+			this.ExportUpdMenu = new System.Windows.Forms.MenuItem();
+			this.ExportWABMenu = new System.Windows.Forms.MenuItem();
+			this.ExportEudMenu = new System.Windows.Forms.MenuItem();
+			this.VerifyAllMenu = new System.Windows.Forms.MenuItem();
+			this.VerifySelectedMenu = new System.Windows.Forms.MenuItem();
+			this.VerifyBadMenu = new System.Windows.Forms.MenuItem();
+			this.VerifyGoodMenu = new System.Windows.Forms.MenuItem();
+			this.VerifyUnverifiedMenu = new System.Windows.Forms.MenuItem();
+			this.VerifyUnknownMenu = new System.Windows.Forms.MenuItem();
+			this.VerifyBrokenMenu = new System.Windows.Forms.MenuItem();
+			this.sepVerify = new System.Windows.Forms.MenuItem();
+			this.StopMenu = new System.Windows.Forms.MenuItem();
+			this.SearchMenu = new System.Windows.Forms.MenuItem();
 			((System.ComponentModel.ISupportInitialize)(this.stBarCountPanel)).BeginInit();
 			((System.ComponentModel.ISupportInitialize)(this.stCorrBarPanel)).BeginInit();
 			this.SuspendLayout();
@@ -126,13 +194,21 @@ namespace FastMailVerifier
 			this.statusBar.Name = "statusBar";
 			this.statusBar.Panels.AddRange(new System.Windows.Forms.StatusBarPanel[] {
 																						 this.stBarCountPanel,
-																						 this.stCorrBarPanel});
+																						 this.stCorrBarPanel,
+																						 this.stGoodBarPanel,
+																						 this.stBadBarPanel,
+																						 this.stUnknownBarPanel,
+																						 this.stBrokenBarPanel});
 			this.statusBar.ShowPanels = true;
 			this.statusBar.TabIndex = 1;
 			this.stBarCountPanel.Text = "Total:0";
 			this.stBarCountPanel.Width = 120;
 			this.stCorrBarPanel.Text = "Corrected:0";
 			this.stCorrBarPanel.Width = 120;
+			this.stGoodBarPanel.Text = "Good:0";
+			this.stBadBarPanel.Text = "Bad:0";
+			this.stUnknownBarPanel.Text = "Unknown:0";
+			this.stBrokenBarPanel.Text = "Broken:0";
 			// 
 			// mainMenu
 			// 
@@ -142,22 +218,116 @@ namespace FastMailVerifier
 																					 this.ToolsMenu});
 			this.FileMenu.Index = 0;
 			this.FileMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-																					 this.DeleteMenu,
-																					 this.ExitMenu});
+																				 this.OpenMenu,
+																				 this.SaveMenu,
+																				 this.ImportMenu,
+																				 this.ExportMenu,
+																				 this.sepFile1,
+																				 this.DeleteMenu,
+																				 this.sepFile2,
+																				 this.ExitMenu});
 			this.FileMenu.Text = "&File";
-			this.DeleteMenu.Index = 0;
+			this.OpenMenu.Index = 0;
+			this.OpenMenu.Text = "&Open...";
+			this.SaveMenu.Index = 1;
+			this.SaveMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																				 this.SaveAllMenu,
+																				 this.SaveGoodMenu,
+																				 this.SaveBadMenu,
+																				 this.SaveUnknownMenu,
+																				 this.SaveUnverifiedMenu,
+																				 this.SaveBrokenMenu});
+			this.SaveMenu.Text = "&Save";
+			this.SaveAllMenu.Index = 0;
+			this.SaveAllMenu.Text = "&All...";
+			this.SaveGoodMenu.Index = 1;
+			this.SaveGoodMenu.Text = "&Good...";
+			this.SaveBadMenu.Index = 2;
+			this.SaveBadMenu.Text = "&Bad...";
+			this.SaveUnknownMenu.Index = 3;
+			this.SaveUnknownMenu.Text = "Un&known...";
+			this.SaveUnverifiedMenu.Index = 4;
+			this.SaveUnverifiedMenu.Text = "&Unverified...";
+			this.SaveBrokenMenu.Index = 5;
+			this.SaveBrokenMenu.Text = "B&roken...";
+			this.ImportMenu.Index = 2;
+			this.ImportMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																				 this.ImportDbMenu,
+																				 this.ImportWABMenu,
+																				 this.ImportEudMenu});
+			this.ImportMenu.Text = "&Import";
+			this.ImportDbMenu.Index = 0;
+			this.ImportDbMenu.Text = "&Database...";
+			this.ImportWABMenu.Index = 1;
+			this.ImportWABMenu.Text = "&Address book...";
+			this.ImportEudMenu.Index = 2;
+			this.ImportEudMenu.Text = "&Eudora...";
+			this.ExportMenu.Index = 3;
+			this.ExportMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																				 this.ExportDbMenu,
+																				 this.ExportExcelMenu,
+																				 this.ExportUpdMenu,
+																				 this.ExportWABMenu,
+																				 this.ExportEudMenu});
+			this.ExportMenu.Text = "&Export";
+			this.ExportDbMenu.Index = 0;
+			this.ExportDbMenu.Text = "&Database or text file...";
+			this.ExportExcelMenu.Index = 1;
+			this.ExportExcelMenu.Text = "E&xcel...";
+			this.ExportUpdMenu.Index = 2;
+			this.ExportUpdMenu.Text = "&Update database...";
+			this.ExportWABMenu.Index = 3;
+			this.ExportWABMenu.Text = "&Address book...";
+			this.ExportEudMenu.Index = 4;
+			this.ExportEudMenu.Text = "&Eudora...";
+			this.sepFile1.Index = 4;
+			this.sepFile1.Text = "-";
+			this.DeleteMenu.Index = 5;
 			this.DeleteMenu.Text = "&Delete selected";
 			this.DeleteMenu.Click += new System.EventHandler(this.DeleteMenu_Click);
-			this.ExitMenu.Index = 1;
+			this.sepFile2.Index = 6;
+			this.sepFile2.Text = "-";
+			this.ExitMenu.Index = 7;
 			this.ExitMenu.Text = "E&xit";
 			this.ExitMenu.Click += new System.EventHandler(this.ExitMenu_Click);
 			this.VerifyMenu.Index = 1;
+			this.VerifyMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																				 this.VerifyAllMenu,
+																				 this.VerifySelectedMenu,
+																				 this.VerifyBadMenu,
+																				 this.VerifyGoodMenu,
+																				 this.VerifyUnverifiedMenu,
+																				 this.VerifyUnknownMenu,
+																				 this.VerifyBrokenMenu,
+																				 this.sepVerify,
+																				 this.StopMenu});
 			this.VerifyMenu.Text = "&Verify";
+			this.VerifyAllMenu.Index = 0;
+			this.VerifyAllMenu.Text = "&All";
+			this.VerifySelectedMenu.Index = 1;
+			this.VerifySelectedMenu.Text = "&Selected";
+			this.VerifyBadMenu.Index = 2;
+			this.VerifyBadMenu.Text = "&Bad";
+			this.VerifyGoodMenu.Index = 3;
+			this.VerifyGoodMenu.Text = "&Good";
+			this.VerifyUnverifiedMenu.Index = 4;
+			this.VerifyUnverifiedMenu.Text = "&Unverified";
+			this.VerifyUnknownMenu.Index = 5;
+			this.VerifyUnknownMenu.Text = "Un&known";
+			this.VerifyBrokenMenu.Index = 6;
+			this.VerifyBrokenMenu.Text = "B&roken";
+			this.sepVerify.Index = 7;
+			this.sepVerify.Text = "-";
+			this.StopMenu.Index = 8;
+			this.StopMenu.Text = "S&top";
 			this.ToolsMenu.Index = 2;
 			this.ToolsMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-																					  this.OptionsMenu});
+																				 this.SearchMenu,
+																				 this.OptionsMenu});
 			this.ToolsMenu.Text = "&Tools";
-			this.OptionsMenu.Index = 0;
+			this.SearchMenu.Index = 0;
+			this.SearchMenu.Text = "&Search files...";
+			this.OptionsMenu.Index = 1;
 			this.OptionsMenu.Text = "&Options...";
 			this.OptionsMenu.Click += new System.EventHandler(this.OptionsMenu_Click);
 			// 
