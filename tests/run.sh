@@ -7,9 +7,9 @@ dotnet build FastMailVerifier.slnx -nologo -v q -clp:ErrorsOnly || exit 1
 for d in 002_FastMailVerifier tests; do gcc -shared -fPIC -o $d/bin/Debug/net48/libwininet.so stubs/wininet.c || exit 1; done
 pids=()
 if ! pgrep -x dnsmasq >/dev/null; then
-	dnsmasq --no-daemon --conf-file=/dev/null --no-resolv --no-hosts --listen-address=127.0.0.1 --bind-interfaces --port=53 \
+	dnsmasq --no-daemon --conf-file=/dev/null --no-resolv --no-hosts --listen-address=127.0.0.1 --bind-interfaces --port=53 --local=/test/ \
 		--mx-host=good.test,localhost,10 --mx-host=pref.test,mx2.pref.test,20 --mx-host=pref.test,mx1.pref.test,10 \
-		--address=/nomx.test/127.0.0.1 2>/dev/null &
+		--host-record=nomx.test,127.0.0.1 2>/dev/null &
 	pids+=($!)
 fi
 if ! pgrep -x microsocks >/dev/null; then

@@ -1,0 +1,78 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using FastMailVerifier;
+using Xunit;
+
+namespace Tests
+{
+	public class OptionsTests
+	{
+		private static string[] ResolvConfServers()
+		{
+			return File.ReadAllLines("/etc/resolv.conf").Where(l => l.StartsWith("nameserver") && l.Contains("."))
+				.Select(l => l.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries)[1]).ToArray();
+		}
+
+		[Fact]
+		public void AppliedOptionsAreSavedAndReadBack()
+		{
+			string ini = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "settings.ini");
+			File.Delete(ini);
+			using (MainForm main = new MainForm())
+			{
+				Options opt = new Options();
+				opt.settings = main.settings;
+				opt.ApplyClick += new Options.ApplyHandler(main.OnApply);
+				opt.Show();
+				// "DNS from TCP/IP" is on by default: the boxes hold the machine's resolvers.
+				Assert.Equal(ResolvConfServers()[0], ((TextBox)MainFormTests.Field(opt, "PrDNS")).Text);
+				((CheckBox)MainFormTests.Field(opt, "DNSTCPIPCheck")).Checked = false;
+				((TextBox)MainFormTests.Field(opt, "PrDNS")).Text = "127.0.0.1";
+				((TextBox)MainFormTests.Field(opt, "DomainForHelo")).Text = "helo.test";
+				((CheckBox)MainFormTests.Field(opt, "AskDeleteCheck")).Checked = false;
+				((Button)MainFormTests.Field(opt, "OkBtn")).PerformClick();
+			}
+			try
+			{
+				VerifierSettings read = new VerifierSettings();
+				read.Load();
+				Assert.Equal("helo.test", read.DomainForHELO);
+				Assert.Equal("127.0.0.1", read.PrimaryDNS);
+				Assert.False(read.DNSfromTCPIP);
+				Assert.False(read.AskDeleteConfirmation);
+			}
+			finally
+			{
+				File.Delete(ini);
+			}
+		}
+
+		[Fact]
+		public void DnsServersAreTheMachines()
+		{
+			Assert.Equal(ResolvConfServers(), new DNSHelper5.Dns().GetDnsServers().Cast<string>().ToArray());
+			Assert.Equal(ResolvConfServers(), new SMTPHelper.Dns().GetDnsServers().Cast<string>().ToArray());
+		}
+
+		[Fact]
+		public void MxQueryGivesHostsByPreferenceOrAnError()
+		{
+			SMTPHelper.Dns dns = new SMTPHelper.Dns();
+			dns.DefaultDns = "127.0.0.1";
+			string error = null;
+			bool stop = false;
+			ArrayList hosts = dns.GetMXRecord("pref.test", ref error, 3000, ref stop);
+			Assert.Equal(new[] { "mx1.pref.test", "mx2.pref.test" }, hosts.Cast<string>().ToArray());
+			Assert.Null(error);
+			Assert.Empty(dns.GetMXRecord("nomx.test", ref error, 3000, ref stop));
+			Assert.Contains("nomx.test", error);
+			error = null;
+			Assert.Empty(dns.GetMXRecord("unknown.test", ref error, 3000, ref stop));
+			Assert.Contains("does not exist", error);
+		}
+	}
+}
