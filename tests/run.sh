@@ -17,7 +17,7 @@ if ! pgrep -x microsocks >/dev/null; then
 	pids+=($!)
 fi
 postconf -e "inet_interfaces = loopback-only" "inet_protocols = ipv4" "mydestination = good.test, localhost" 2>/dev/null
-postfix status >/dev/null 2>&1 || { postfix start >/dev/null 2>&1; stop_postfix=1; }
+if postfix status >/dev/null 2>&1; then postfix reload >/dev/null 2>&1; else postfix start >/dev/null 2>&1; stop_postfix=1; fi
 sleep 1
 log=$(mktemp)
 MONO_IOMAP=all xvfb-run -a mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe \
