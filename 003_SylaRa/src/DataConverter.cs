@@ -152,6 +152,14 @@ namespace SylaRa
 			}
 			return count;
 		}
+		/// <summary>
+		/// Releases a COM wrapper; anything else (a managed object) has nothing to release.
+		/// </summary>
+		private static void ReleaseComObject(object o)
+		{
+			if(o != null && System.Runtime.InteropServices.Marshal.IsComObject(o))
+				System.Runtime.InteropServices.Marshal.ReleaseComObject(o);
+		}
 		#endregion //SUPPLUS FUNCTIONS
 		#region EXPORT TO TEXT FILE
 		/// <summary>
@@ -799,7 +807,7 @@ namespace SylaRa
 				Connection cnn;
 				// This connection is used only by the database-to-text branch, and it is closed at
 				// the end if still open.
-				Type adConnectionType = Type.GetTypeFromProgID("ADODB.Connection");
+				Type adConnectionType = typeof(ConnectionClass);
 				cnn = (Connection)Activator.CreateInstance(adConnectionType);
 
 				if(Cancel)
@@ -1307,14 +1315,14 @@ namespace SylaRa
 				oDoc.Close(false,path,System.Reflection.Missing.Value);
 				oXL.Quit();
 				//cleaning
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(oSheet);
+				ReleaseComObject(oSheet);
 				// Wrappers are released child first and the application last. GC.Collect then
 				// finalizes wrappers not released by name, such as those from the sheet
 				// enumeration.
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(oSheets);
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(oDoc);
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(oWorkbooks);
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(oXL);
+				ReleaseComObject(oSheets);
+				ReleaseComObject(oDoc);
+				ReleaseComObject(oWorkbooks);
+				ReleaseComObject(oXL);
 				oSheet=null;
 				oSheets=null;
 				oDoc=null;
@@ -1362,11 +1370,11 @@ namespace SylaRa
 				oDoc.Close(false,path,System.Reflection.Missing.Value);
 				oXL.Quit();
 				//cleaning
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(oSheet);
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(oSheets);
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(oDoc);
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(oWorkbooks);
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(oXL);
+				ReleaseComObject(oSheet);
+				ReleaseComObject(oSheets);
+				ReleaseComObject(oDoc);
+				ReleaseComObject(oWorkbooks);
+				ReleaseComObject(oXL);
 				oSheet=null;
 				oSheets=null;
 				oDoc=null;
@@ -1382,7 +1390,7 @@ namespace SylaRa
 				Range line = (Range)oSheet.Cells[row,i+1];
 				line.Value2=Results.Fields[i].Name;
 				// Each Range is released at once, so no COM reference per cell builds up.
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(line);
+				ReleaseComObject(line);
 				line=null;
 			}
 			row ++;
@@ -1396,7 +1404,7 @@ namespace SylaRa
                     // Every value is written as its en-US ToString text, and DBNull gives an empty
                     // cell.
                     line.Value2=Results.Fields[i].Value.ToString();
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(line);
+                    ReleaseComObject(line);
                     line=null;
                 }
                 ProgressEvent(this,new ProgressEventArgs(1));
@@ -1413,11 +1421,11 @@ namespace SylaRa
 
                     oXL.Quit();
                     //cleaning
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(oSheet);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(oSheets);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(oDoc);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(oWorkbooks);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(oXL);
+                    ReleaseComObject(oSheet);
+                    ReleaseComObject(oSheets);
+                    ReleaseComObject(oDoc);
+                    ReleaseComObject(oWorkbooks);
+                    ReleaseComObject(oXL);
                     oSheet=null;
                     oSheets=null;
                     oDoc=null;
@@ -1439,11 +1447,11 @@ namespace SylaRa
             //clean-up
             oDoc.Close(false,path,System.Reflection.Missing.Value);
             oXL.Quit();
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(oSheet);
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(oSheets);
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(oDoc);
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(oWorkbooks);
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(oXL);
+            ReleaseComObject(oSheet);
+            ReleaseComObject(oSheets);
+            ReleaseComObject(oDoc);
+            ReleaseComObject(oWorkbooks);
+            ReleaseComObject(oXL);
             oSheet=null;
             oSheets=null;
             oDoc=null;
@@ -1526,11 +1534,11 @@ namespace SylaRa
 				oDoc.Close(false,path,System.Reflection.Missing.Value);
 				oXL.Quit();
 				//cleaning
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(oSheet);
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(oSheets);
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(oDoc);
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(oWorkbooks);
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(oXL);
+				ReleaseComObject(oSheet);
+				ReleaseComObject(oSheets);
+				ReleaseComObject(oDoc);
+				ReleaseComObject(oWorkbooks);
+				ReleaseComObject(oXL);
 				oSheet=null;
 				oSheets=null;
 				oDoc=null;
@@ -1566,11 +1574,11 @@ namespace SylaRa
 				oDoc.Close(false,path,System.Reflection.Missing.Value);
 				oXL.Quit();
 				//cleaning
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(oSheet);
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(oSheets);
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(oDoc);
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(oWorkbooks);
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(oXL);
+				ReleaseComObject(oSheet);
+				ReleaseComObject(oSheets);
+				ReleaseComObject(oDoc);
+				ReleaseComObject(oWorkbooks);
+				ReleaseComObject(oXL);
 				oSheet=null;
 				oSheets=null;
 				oDoc=null;
@@ -1584,7 +1592,7 @@ namespace SylaRa
 
 				Range line = (Range)oSheet.Cells[row,i+1];
 				line.Value2=Table.Columns[i].ColumnName;
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(line);
+				ReleaseComObject(line);
 				line=null;
 			}
 			row ++;
@@ -1594,7 +1602,7 @@ namespace SylaRa
 				{
 					Range line = (Range)oSheet.Cells[row,j+1];
 					line.Value2=Table.Rows[i][j].ToString();
-					System.Runtime.InteropServices.Marshal.ReleaseComObject(line);
+					ReleaseComObject(line);
 					line=null;
 				}
 				ProgressEvent(this,new ProgressEventArgs(1));
@@ -1608,11 +1616,11 @@ namespace SylaRa
 
 					oXL.Quit();
 					//cleaning
-					System.Runtime.InteropServices.Marshal.ReleaseComObject(oSheet);
-					System.Runtime.InteropServices.Marshal.ReleaseComObject(oSheets);
-					System.Runtime.InteropServices.Marshal.ReleaseComObject(oDoc);
-					System.Runtime.InteropServices.Marshal.ReleaseComObject(oWorkbooks);
-					System.Runtime.InteropServices.Marshal.ReleaseComObject(oXL);
+					ReleaseComObject(oSheet);
+					ReleaseComObject(oSheets);
+					ReleaseComObject(oDoc);
+					ReleaseComObject(oWorkbooks);
+					ReleaseComObject(oXL);
 					oSheet=null;
 					oSheets=null;
 					oDoc=null;
@@ -1630,11 +1638,11 @@ namespace SylaRa
 			//clean-up
 			oDoc.Close(false,path,System.Reflection.Missing.Value);
 			oXL.Quit();
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(oSheet);
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(oSheets);
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(oDoc);
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(oWorkbooks);
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(oXL);
+			ReleaseComObject(oSheet);
+			ReleaseComObject(oSheets);
+			ReleaseComObject(oDoc);
+			ReleaseComObject(oWorkbooks);
+			ReleaseComObject(oXL);
 			oSheet=null;
 			oSheets=null;
 			oDoc=null;
@@ -1711,11 +1719,11 @@ namespace SylaRa
 				oDoc.Close(false,path,System.Reflection.Missing.Value);
 				oXL.Quit();
 				//cleaning
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(oSheet);
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(oSheets);
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(oDoc);
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(oWorkbooks);
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(oXL);
+				ReleaseComObject(oSheet);
+				ReleaseComObject(oSheets);
+				ReleaseComObject(oDoc);
+				ReleaseComObject(oWorkbooks);
+				ReleaseComObject(oXL);
 				oSheet=null;
 				oSheets=null;
 				oDoc=null;
@@ -1750,11 +1758,11 @@ namespace SylaRa
 				oDoc.Close(false,path,System.Reflection.Missing.Value);
 				oXL.Quit();
 				//cleaning
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(oSheet);
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(oSheets);
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(oDoc);
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(oWorkbooks);
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(oXL);
+				ReleaseComObject(oSheet);
+				ReleaseComObject(oSheets);
+				ReleaseComObject(oDoc);
+				ReleaseComObject(oWorkbooks);
+				ReleaseComObject(oXL);
 				oSheet=null;
 				oSheets=null;
 				oDoc=null;
@@ -1768,7 +1776,7 @@ namespace SylaRa
 
 				Range line = (Range)oSheet.Cells[row,i+1];
 				line.Value2=ColumnNames[i];
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(line);
+				ReleaseComObject(line);
 				line=null;
 			}
 			row ++;
@@ -1780,7 +1788,7 @@ namespace SylaRa
 					// Columns are read by name in ColumnNames order, so the sheet follows that
 					// order.
 					line.Value2=RowArray[i][ColumnNames[j]].ToString();
-					System.Runtime.InteropServices.Marshal.ReleaseComObject(line);
+					ReleaseComObject(line);
 					line=null;
 				}
 				ProgressEvent(this,new ProgressEventArgs(1));
@@ -1794,11 +1802,11 @@ namespace SylaRa
 
 					oXL.Quit();
 					//cleaning
-					System.Runtime.InteropServices.Marshal.ReleaseComObject(oSheet);
-					System.Runtime.InteropServices.Marshal.ReleaseComObject(oSheets);
-					System.Runtime.InteropServices.Marshal.ReleaseComObject(oDoc);
-					System.Runtime.InteropServices.Marshal.ReleaseComObject(oWorkbooks);
-					System.Runtime.InteropServices.Marshal.ReleaseComObject(oXL);
+					ReleaseComObject(oSheet);
+					ReleaseComObject(oSheets);
+					ReleaseComObject(oDoc);
+					ReleaseComObject(oWorkbooks);
+					ReleaseComObject(oXL);
 					oSheet=null;
 					oSheets=null;
 					oDoc=null;
@@ -1816,11 +1824,11 @@ namespace SylaRa
 			//clean-up
 			oDoc.Close(false,path,System.Reflection.Missing.Value);
 			oXL.Quit();
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(oSheet);
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(oSheets);
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(oDoc);
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(oWorkbooks);
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(oXL);
+			ReleaseComObject(oSheet);
+			ReleaseComObject(oSheets);
+			ReleaseComObject(oDoc);
+			ReleaseComObject(oWorkbooks);
+			ReleaseComObject(oXL);
 			oSheet=null;
 			oSheets=null;
 			oDoc=null;
@@ -1838,8 +1846,8 @@ namespace SylaRa
 			Recordset rec						= Results;
 			// Copies Results into the destination table row by row through a connection of its
 			// own.
-			Connection cnn						= (Connection)Activator.CreateInstance(Type.GetTypeFromProgID("ADODB.Connection"));
-			Recordset destRec					= (Recordset)Activator.CreateInstance(Type.GetTypeFromProgID("ADODB.Recordset"));
+			Connection cnn						= (Connection)Activator.CreateInstance(typeof(ConnectionClass));
+			Recordset destRec					= (Recordset)Activator.CreateInstance(typeof(RecordsetClass));
 			// opening the connection to destination connection
 			try
 			{
@@ -1996,8 +2004,8 @@ namespace SylaRa
 		private void _ExportTable()
 		{
 			// converting between databases
-			Connection cnn						= (Connection)Activator.CreateInstance(Type.GetTypeFromProgID("ADODB.Connection"));
-			Recordset destRec					= (Recordset)Activator.CreateInstance(Type.GetTypeFromProgID("ADODB.Recordset"));
+			Connection cnn						= (Connection)Activator.CreateInstance(typeof(ConnectionClass));
+			Recordset destRec					= (Recordset)Activator.CreateInstance(typeof(RecordsetClass));
 			// opening the connection to destination connection
 			try
 			{
@@ -2126,8 +2134,8 @@ namespace SylaRa
 		private void _ExportRowArray()
 		{
 			// converting between databases
-			Connection cnn						= (Connection)Activator.CreateInstance(Type.GetTypeFromProgID("ADODB.Connection"));
-			Recordset destRec					= (Recordset)Activator.CreateInstance(Type.GetTypeFromProgID("ADODB.Recordset"));
+			Connection cnn						= (Connection)Activator.CreateInstance(typeof(ConnectionClass));
+			Recordset destRec					= (Recordset)Activator.CreateInstance(typeof(RecordsetClass));
 			// opening the connection to destination connection
 			try
 			{
@@ -2244,7 +2252,7 @@ namespace SylaRa
 			Cancel = false;
 			if(source == null)
 				source = _Source;
-			Connection cnn						= (Connection)Activator.CreateInstance(Type.GetTypeFromProgID("ADODB.Connection"));
+			Connection cnn						= (Connection)Activator.CreateInstance(typeof(ConnectionClass));
 			if(source != null)
 			{
 				try
@@ -2479,7 +2487,7 @@ namespace SylaRa
 				Connection cnn;
 				try
 				{
-					cnn						= (Connection)Activator.CreateInstance(Type.GetTypeFromProgID("ADODB.Connection"));
+					cnn						= (Connection)Activator.CreateInstance(typeof(ConnectionClass));
 				}
 				catch(Exception)
 				{
@@ -2498,7 +2506,7 @@ namespace SylaRa
 					Recordset TmpRecordSet; 
 					try
 					{
-						TmpRecordSet		= (Recordset)Activator.CreateInstance(Type.GetTypeFromProgID("ADODB.Recordset"));
+						TmpRecordSet		= (Recordset)Activator.CreateInstance(typeof(RecordsetClass));
 					}
 					catch(Exception)
 					{

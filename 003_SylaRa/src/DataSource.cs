@@ -24,29 +24,13 @@ namespace SylaRa
 		}
 	}
 
-	public enum FormatType
-	{
-		Access		= 0,
-		dBaseIII	= 1,
-		dBaseIV		= 2,
-		dBaseV		= 3,
-		Excel3		= 4,
-		Text		= 5,
-		DataLink	= 6,
-		Excel4		= 7,
-		Excel5		= 8,
-		Excel97		= 9,
-		Excel2000	= 10
-	}
-
 	/// <summary>
 	/// Summary description for DataSource.
 	/// </summary>
 	public class DataSource
 	{
 		/// <summary>
-		/// Display names and file-dialog filters; the order here does not follow FormatType, since
-		/// Data Link sits at index 5 while FormatType.Text is 5.
+		/// Display names and file-dialog filters, in FormatType order.
 		/// </summary>
 		public static readonly SourceType[] TypeStrings = {
 			new SourceType("Access(*.mdb)", "Access(*.mdb)|*.mdb"),

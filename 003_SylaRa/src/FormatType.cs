@@ -48,6 +48,11 @@ namespace SylaRa
 		/// <summary>
 		/// Microsoft Excel 2000/XP+ Worksheet Format
 		/// </summary>
-		Excel2000
+		Excel2000,
+		// Names the wizards use for the rows of DataSource.TypeStrings they stand for.
+		Excel = Excel3,
+		MSSQl = DataLink,
+		OutlookContacts = DataLink,
+		MNA = Text
 	}
 }
