@@ -137,20 +137,28 @@ namespace ADODB
 			return e;
 		}
 
-		/// <summary>The SQLite connection holding a table: the one file, or the table's own file in a folder.</summary>
+		/// <summary>The SQLite connection holding a table: the one file, or the table's own file in a
+		/// folder; for SQL on a folder (table ""), one with every table's file attached.</summary>
 		internal SqliteConnection Db(string table)
 		{
 			if (dataSource == null)
 				throw new InvalidOperationException("The connection is closed.");
-			string file = folder ? Path.Combine(dataSource, table + ".dbf") : dataSource;
+			string file = !folder ? dataSource : table != "" ? Path.Combine(dataSource, table + ".dbf") : ":memory:";
 			SqliteConnection con;
 			if (!open.TryGetValue(file, out con))
 			{
-				if (folder && !File.Exists(file))
+				if (folder && table != "" && !File.Exists(file))
 					throw Fail(new FileNotFoundException("Could not find file '" + file + "'."));
 				con = new SqliteConnection("Data Source=" + file);
 				con.Open();
 				open[file] = con;
+				if (folder && table == "")
+					foreach (string f in Directory.GetFiles(dataSource, "*.dbf"))
+						using (SqliteCommand cmd = new SqliteCommand("ATTACH DATABASE @f AS " + Quote(Path.GetFileNameWithoutExtension(f)), con))
+						{
+							cmd.Parameters.AddWithValue("@f", f);
+							cmd.ExecuteNonQuery();
+						}
 			}
 			return con;
 		}
