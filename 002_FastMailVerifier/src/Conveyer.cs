@@ -269,7 +269,9 @@ namespace FastMailVerifier
 						prgs.CancelBtn.Visible = false;
 						prgs.Text = "Stoping verification";
 						prgs.TopMost = true;
-						prgs.Show();
+						// Stop also runs on the Running thread at the end of a run: the form is shown on
+						// the window's thread, whose message loop serves it until it is closed.
+						((Control)hWnd).Invoke(new MethodInvoker(prgs.Show));
 					}
 				}
 			}
@@ -315,6 +317,7 @@ namespace FastMailVerifier
 			{
 				for (int j=0; j<OutputList.SelectedItems.Count; j++)
 				{
+					cursor = j;
 					if (settings.PauseOnDisconnet)
 					{
 						if (!InetAvailable() && status != ConvStatus.Stoped)
@@ -375,9 +378,9 @@ namespace FastMailVerifier
 						newTask.Password = settings.ProxyPassword;
 					}
 
-					((ItemData)OutputList.SelectedItems[j].Tag).TaskIndex=mailer.AddMailingTask(newTask);
 					lock(taskList.SyncRoot)
 					{
+						((ItemData)OutputList.SelectedItems[j].Tag).TaskIndex=mailer.AddMailingTask(newTask);
 						taskList.Add(OutputList.SelectedItems[j].Tag);
 					}
 					
@@ -395,6 +398,7 @@ namespace FastMailVerifier
 			{
 				for (int j=0; j<OutputList.Items.Count; j++)
 				{
+					cursor = j;
 					if (settings.PauseOnDisconnet)
 					{
 						if (!this.InetAvailable() && this.status != ConvStatus.Stoped)
@@ -468,10 +472,9 @@ namespace FastMailVerifier
 							newTask.Password = settings.ProxyPassword;
 						}
 
-						((ItemData)OutputList.Items[j].Tag).TaskIndex=mailer.AddMailingTask(newTask);
-						
 						lock(taskList.SyncRoot)
 						{
+							((ItemData)OutputList.Items[j].Tag).TaskIndex=mailer.AddMailingTask(newTask);
 							taskList.Add(OutputList.Items[j].Tag);
 						}
 						// Blocks further queueing until the mailer's total drops below the thread
@@ -584,9 +587,9 @@ namespace FastMailVerifier
         /// <param name="_mesInfo">Result information</param>
 		public void	OnMessageSended(object source, LNetwork.SMTP.SMTPMessageInfo _mesInfo)
 		{
-			// Starts from the first queued entry and takes the one whose TaskIndex equals the
-			// reported task id; the handlers below act on whichever entry this leaves.
-			object sendedItem = taskList[0];
+			// Takes the queued entry whose TaskIndex equals the reported task id; a task this run did
+			// not queue (or that a stop dropped) is not reported.
+			object sendedItem = null;
 			lock(taskList.SyncRoot)
 			{
 				foreach (object itm in taskList)
@@ -598,6 +601,8 @@ namespace FastMailVerifier
 					}
 				}
 			}
+			if (sendedItem == null)
+				return;
 			{
 				if (_mesInfo.Succeed)
 				{
@@ -713,7 +718,7 @@ namespace FastMailVerifier
         /// <param name="conInfo">Addition info</param>
 		public void OnConnected(object source, LNetwork.SMTP.ConnectedToSmtpEventArg conInfo)
 		{
-			object sendedItem = taskList[0];
+			object sendedItem = null;
 			lock(taskList.SyncRoot)
 			{
 				foreach (object itm in taskList)
@@ -725,6 +730,8 @@ namespace FastMailVerifier
 					}
 				}
 			}
+			if (sendedItem == null)
+				return;
 			{
 				if (!settings.CommentOff)
 					((ItemData)sendedItem).Comment = conInfo.Description;
@@ -754,7 +761,7 @@ namespace FastMailVerifier
         /// <param name="mxInfo">Addition info</param>
 		public void OnMxGetted(object source, LNetwork.SMTP.MxGettedEventArg mxInfo)
 		{
-			object sendedItem = taskList[0];
+			object sendedItem = null;
 			lock(taskList.SyncRoot)
 			{
 				foreach (object itm in taskList)
@@ -766,6 +773,8 @@ namespace FastMailVerifier
 					}
 				}
 			}
+			if (sendedItem == null)
+				return;
 
 			if (!settings.LogOff)
 			{

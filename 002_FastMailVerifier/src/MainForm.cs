@@ -304,22 +304,30 @@ namespace FastMailVerifier
 			this.VerifyMenu.Text = "&Verify";
 			this.VerifyAllMenu.Index = 0;
 			this.VerifyAllMenu.Text = "&All";
+			this.VerifyAllMenu.Click += new System.EventHandler(this.VerifyAllMenu_Click);
 			this.VerifySelectedMenu.Index = 1;
 			this.VerifySelectedMenu.Text = "&Selected";
+			this.VerifySelectedMenu.Click += new System.EventHandler(this.VerifySelectedMenu_Click);
 			this.VerifyBadMenu.Index = 2;
 			this.VerifyBadMenu.Text = "&Bad";
+			this.VerifyBadMenu.Click += new System.EventHandler(this.VerifyBadMenu_Click);
 			this.VerifyGoodMenu.Index = 3;
 			this.VerifyGoodMenu.Text = "&Good";
+			this.VerifyGoodMenu.Click += new System.EventHandler(this.VerifyGoodMenu_Click);
 			this.VerifyUnverifiedMenu.Index = 4;
 			this.VerifyUnverifiedMenu.Text = "&Unverified";
+			this.VerifyUnverifiedMenu.Click += new System.EventHandler(this.VerifyUnverifiedMenu_Click);
 			this.VerifyUnknownMenu.Index = 5;
 			this.VerifyUnknownMenu.Text = "Un&known";
+			this.VerifyUnknownMenu.Click += new System.EventHandler(this.VerifyUnknownMenu_Click);
 			this.VerifyBrokenMenu.Index = 6;
 			this.VerifyBrokenMenu.Text = "B&roken";
+			this.VerifyBrokenMenu.Click += new System.EventHandler(this.VerifyBrokenMenu_Click);
 			this.sepVerify.Index = 7;
 			this.sepVerify.Text = "-";
 			this.StopMenu.Index = 8;
 			this.StopMenu.Text = "S&top";
+			this.StopMenu.Click += new System.EventHandler(this.StopMenu_Click);
 			this.ToolsMenu.Index = 2;
 			this.ToolsMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																				 this.SearchMenu,
@@ -424,6 +432,90 @@ namespace FastMailVerifier
 		private void ExitMenu_Click(object sender, System.EventArgs e)
 		{
 			Close();
+		}
+
+		private Conveyer conveyer;
+
+		private void VerifyAllMenu_Click(object sender, System.EventArgs e) { Verify(ItemTypeEnum.All); }
+		private void VerifySelectedMenu_Click(object sender, System.EventArgs e) { Verify(ItemTypeEnum.Selected); }
+		private void VerifyBadMenu_Click(object sender, System.EventArgs e) { Verify(ItemTypeEnum.Bad); }
+		private void VerifyGoodMenu_Click(object sender, System.EventArgs e) { Verify(ItemTypeEnum.Good); }
+		private void VerifyUnverifiedMenu_Click(object sender, System.EventArgs e) { Verify(ItemTypeEnum.Unverified); }
+		private void VerifyUnknownMenu_Click(object sender, System.EventArgs e) { Verify(ItemTypeEnum.Unknown); }
+		private void VerifyBrokenMenu_Click(object sender, System.EventArgs e) { Verify(ItemTypeEnum.Broken); }
+
+		private void StopMenu_Click(object sender, System.EventArgs e)
+		{
+			if(conveyer != null) conveyer.Stop();
+		}
+
+		/// <summary>
+		/// Verifies the items of one group with the current settings. One Conveyer serves the window,
+		/// so its Good, Bad, Unknown and Broken counts follow the items from run to run.
+		/// </summary>
+		public void Verify(ItemTypeEnum type)
+		{
+			if(conveyer == null)
+			{
+				conveyer = new Conveyer(settings);
+				conveyer.Handled += new OnHandledHandler(OnHandled);
+				conveyer.SmtpEvent += new Conveyer.SmtpEventHandler(ShowCounts);
+				conveyer.StopEvent += new Conveyer.StopHandler(OnStop);
+			}
+			else if(conveyer.Status != ConvStatus.Stoped) return;
+			conveyer.settings = settings;
+			conveyer.OutputList = MainList;
+			conveyer.hWnd = this;
+			conveyer.ItemType = type;
+			EnableVerify(false);
+			conveyer.Start();
+		}
+
+		private void EnableVerify(bool enable)
+		{
+			foreach(MenuItem item in VerifyMenu.MenuItems)
+				item.Enabled = enable;
+			StopMenu.Enabled = !enable;
+		}
+
+		/// <summary>
+		/// Conveyer raises its events on its own and the mailer's threads: the window changes on its own.
+		/// </summary>
+		private void OnUIThread(MethodInvoker method)
+		{
+			if(IsDisposed) return;
+			if(InvokeRequired) Invoke(method);
+			else method();
+		}
+
+		/// <summary>
+		/// Keeps the item being checked in view unless "Disable processing visibility" is set.
+		/// </summary>
+		private void OnHandled(object sender, OnHandledArgs args)
+		{
+			if(settings.DisableVisibility) return;
+			OnUIThread(delegate
+			{
+				if(conveyer.ItemType == ItemTypeEnum.Selected) MainList.SelectedItems[conveyer.Cursor].EnsureVisible();
+				else MainList.Items[conveyer.Cursor].EnsureVisible();
+			});
+		}
+
+		private void ShowCounts()
+		{
+			OnUIThread(delegate
+			{
+				stGoodBarPanel.Text = "Good:" + conveyer.Good.ToString();
+				stBadBarPanel.Text = "Bad:" + conveyer.Bad.ToString();
+				stUnknownBarPanel.Text = "Unknown:" + conveyer.Unknown.ToString();
+				stBrokenBarPanel.Text = "Broken:" + conveyer.Broken.ToString();
+			});
+		}
+
+		private void OnStop()
+		{
+			ShowCounts();
+			OnUIThread(delegate { EnableVerify(true); });
 		}
 	}
 }
