@@ -40,7 +40,6 @@ namespace Tests
 				Application.DoEvents();
 				Thread.Sleep(10);
 			}
-			if (!done()) foreach (Form f in Application.OpenForms) if (f is MainForm) Console.WriteLine("STATE " + State((MainForm)f));
 			Assert.True(done());
 		}
 
@@ -51,7 +50,6 @@ namespace Tests
 			Assert.False(form.VerifyAllMenu.Enabled);
 			PumpUntil(() => form.VerifyAllMenu.Enabled && Application.OpenForms["OpenPrgs"] == null);
 		}
-		static string State(MainForm form) { string s = form.VerifyAllMenu.Enabled + " forms:"; foreach (Form f in Application.OpenForms) s += f.Name + "/" + f.Visible + ";"; return s + " " + Counts(form); }
 
 		static ItemData Data(MainForm form, int i)
 		{
