@@ -172,7 +172,7 @@ namespace CaldaVio
 		private void buttonOrder_Click(object sender, System.EventArgs e)
 		{
 
-			Type ieType = Type.GetTypeFromProgID("InternetExplorer.Application");
+			Type ieType = typeof(SHDocVw.InternetExplorerClass);
 			SHDocVw.InternetExplorerClass iexplore =
 				(SHDocVw.InternetExplorerClass)Activator.CreateInstance(ieType);
 			iexplore.Visible = true;
