@@ -70,7 +70,10 @@ namespace LNXMLHelper
 		{
 			XmlElement node = Find(key, false);
 			if (node == null) throw new Err(2, key, "Key not found: " + key);
-			return node.InnerText;
+			// A key's own text: the keys below it are not part of its value.
+			string text = "";
+			foreach (XmlNode part in node.SelectNodes("text()")) text += part.Value;
+			return text;
 		}
 
 		public object GetKey(string key, Type type)
@@ -81,16 +84,18 @@ namespace LNXMLHelper
 				return new XmlSerializer(type).Deserialize(reader);
 		}
 
-		/// <summary>Stores value under key; every caller passes a null parent.</summary>
+		/// <summary>Stores value under key, keeping the keys below a string; every caller passes a null parent.</summary>
 		public void PutKey(string key, XmlElement parent, object value)
 		{
 			XmlElement node = Find(key, true);
-			node.RemoveAll();
 			if (value is string)
 			{
-				node.InnerText = (string)value;
+				for (XmlNode old = node.SelectSingleNode("text()"); old != null; old = node.SelectSingleNode("text()"))
+					node.RemoveChild(old);
+				node.PrependChild(doc.CreateTextNode((string)value));
 				return;
 			}
+			node.RemoveAll();
 			XmlDocument part = new XmlDocument();
 			using (XmlWriter writer = part.CreateNavigator().AppendChild())
 				new XmlSerializer(value.GetType()).Serialize(writer, value);

@@ -26,6 +26,7 @@ namespace FastMailVerifier
 		public System.Windows.Forms.StatusBarPanel stBadBarPanel;
 		public System.Windows.Forms.StatusBarPanel stUnknownBarPanel;
 		public System.Windows.Forms.StatusBarPanel stBrokenBarPanel;
+		public CaldaVio.Registration registration;
 		public System.Windows.Forms.MainMenu mainMenu;
 		public System.Windows.Forms.MenuItem FileMenu;
 		public System.Windows.Forms.MenuItem DeleteMenu;
@@ -118,6 +119,7 @@ namespace FastMailVerifier
 			this.stBadBarPanel = new System.Windows.Forms.StatusBarPanel();
 			this.stUnknownBarPanel = new System.Windows.Forms.StatusBarPanel();
 			this.stBrokenBarPanel = new System.Windows.Forms.StatusBarPanel();
+			this.registration = new CaldaVio.Registration();
 			this.mainMenu = new System.Windows.Forms.MainMenu();
 			this.FileMenu = new System.Windows.Forms.MenuItem();
 			this.DeleteMenu = new System.Windows.Forms.MenuItem();
@@ -209,6 +211,8 @@ namespace FastMailVerifier
 			this.stBadBarPanel.Text = "Bad:0";
 			this.stUnknownBarPanel.Text = "Unknown:0";
 			this.stBrokenBarPanel.Text = "Broken:0";
+			this.registration.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
+			this.registration.Bounds = new System.Drawing.Rectangle(664, 447, 128, 26);
 			// 
 			// mainMenu
 			// 
@@ -337,6 +341,8 @@ namespace FastMailVerifier
 			this.ClientSize = new System.Drawing.Size(792, 473);
 			this.Controls.Add(this.MainList);
 			this.Controls.Add(this.statusBar);
+			this.Controls.Add(this.registration);
+			this.registration.BringToFront();
 			this.Menu = this.mainMenu;
 			this.Name = "MainForm";
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
