@@ -12,6 +12,8 @@ namespace FastMailVerifier
         Unverified,
         Unknown,
         Broken,
-        More
+        More,
+        // SaveFormat's "every item".
+        Null
     }
 }

@@ -632,18 +632,16 @@ this.DialogResult = DialogResult.OK;
 				ArrayList resList = new ArrayList();
 				if (retRes.Length >1)
 				{
-					for (int i = 0;i<retRes.Length-1;i++)
+					for (int i = 0;i<retRes.Length;i++)
 					{
 						string tmpItem = retRes[i];
 						// Neighbouring pieces are glued back together with the separator while
 						// both are non-empty, the left one does not end with the qualifier and the
-						// right one does not start with it.
-						while((!retRes[i].Equals(""))&&(!retRes[i+1].Equals(""))&&(retRes[i][retRes[i].Length-1] != format.TextQualifier)&&(retRes[i+1][0] !=format.TextQualifier))
+						// right one does not start with it. The first test stops at the last
+						// piece, which is kept whether or not it was glued.
+						while((i+1<retRes.Length)&&(!retRes[i].Equals(""))&&(!retRes[i+1].Equals(""))&&(retRes[i][retRes[i].Length-1] != format.TextQualifier)&&(retRes[i+1][0] !=format.TextQualifier))
 						{
 							tmpItem = tmpItem+format.FieldSeparator.ToString()+retRes[i+1];
-							// This stops the inner loop at the last piece so that i+1 stays inside
-							// the array.
-							if (i+1 >=retRes.Length-1)break;
 							i++;
 						}
 						resList.Add(tmpItem);

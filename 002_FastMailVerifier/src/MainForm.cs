@@ -229,6 +229,7 @@ namespace FastMailVerifier
 			this.FileMenu.Text = "&File";
 			this.OpenMenu.Index = 0;
 			this.OpenMenu.Text = "&Open...";
+			this.OpenMenu.Click += new System.EventHandler(this.OpenMenu_Click);
 			this.SaveMenu.Index = 1;
 			this.SaveMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																				 this.SaveAllMenu,
@@ -240,16 +241,22 @@ namespace FastMailVerifier
 			this.SaveMenu.Text = "&Save";
 			this.SaveAllMenu.Index = 0;
 			this.SaveAllMenu.Text = "&All...";
+			this.SaveAllMenu.Click += new System.EventHandler(this.SaveAllMenu_Click);
 			this.SaveGoodMenu.Index = 1;
 			this.SaveGoodMenu.Text = "&Good...";
+			this.SaveGoodMenu.Click += new System.EventHandler(this.SaveGoodMenu_Click);
 			this.SaveBadMenu.Index = 2;
 			this.SaveBadMenu.Text = "&Bad...";
+			this.SaveBadMenu.Click += new System.EventHandler(this.SaveBadMenu_Click);
 			this.SaveUnknownMenu.Index = 3;
 			this.SaveUnknownMenu.Text = "Un&known...";
+			this.SaveUnknownMenu.Click += new System.EventHandler(this.SaveUnknownMenu_Click);
 			this.SaveUnverifiedMenu.Index = 4;
 			this.SaveUnverifiedMenu.Text = "&Unverified...";
+			this.SaveUnverifiedMenu.Click += new System.EventHandler(this.SaveUnverifiedMenu_Click);
 			this.SaveBrokenMenu.Index = 5;
 			this.SaveBrokenMenu.Text = "B&roken...";
+			this.SaveBrokenMenu.Click += new System.EventHandler(this.SaveBrokenMenu_Click);
 			this.ImportMenu.Index = 2;
 			this.ImportMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																				 this.ImportDbMenu,
@@ -424,6 +431,116 @@ namespace FastMailVerifier
 		private void ExitMenu_Click(object sender, System.EventArgs e)
 		{
 			Close();
+		}
+
+		// The table of the last opened text list; each list item's DataIndex is its row.
+		public System.Data.DataTable Data;
+
+		private void OpenMenu_Click(object sender, System.EventArgs e)
+		{
+			OpenFileDialog dlg = new OpenFileDialog();
+			dlg.Filter = "Text files (*.txt;*.csv;*.lst)|*.txt;*.csv;*.lst|All files (*.*)|*.*";
+			if(dlg.ShowDialog(this) == DialogResult.OK)
+				OpenList(dlg.FileName);
+		}
+
+		/// <summary>
+		/// Shows LoadFormat for the file and, on Load, replaces the list with its rows: each item
+		/// is the first cell of its row that holds an "@" (the first cell when none does),
+		/// corrected as the imports do.
+		/// </summary>
+		public void OpenList(string file)
+		{
+			LoadFormat format = new LoadFormat();
+			format.FileName = file;
+			if(format.ShowDialog(this) != DialogResult.OK) return;
+			WaitForm wait = new WaitForm();
+			wait.Show(this);
+			// Lets the dialog's window go and this one come up before the list is filled.
+			Application.DoEvents();
+			Data = format.PrevTable;
+			EmailAddress.Corrector corrector = new EmailAddress.Corrector();
+			int corrected = 0, bad = 0;
+			MainList.BeginUpdate();
+			MainList.Items.Clear();
+			for(int row = 0; row < Data.Rows.Count; row++)
+			{
+				int col = 0;
+				for(int c = Data.Columns.Count - 1; c >= 0; c--)
+					if(Data.Rows[row][c].ToString().IndexOf('@') != -1) col = c;
+				string addr = Data.Rows[row][col].ToString();
+				string correct = corrector.Correct(addr);
+				ListViewItem item = MainList.Items.Add(correct.Equals("") ? addr : correct);
+				ItemData data = new ItemData(item);
+				item.Tag = data;
+				data.Col = col;
+				data.DataIndex = row;
+				if(correct.Equals(""))
+				{
+					data.Result = ResultsEnum.BadSyntax;
+					data.ResultString = "Bad syntax";
+					bad++;
+				}
+				else if(!correct.Equals(addr))
+				{
+					data.Comment = "Corrected";
+					corrected++;
+				}
+			}
+			MainList.EndUpdate();
+			stBarCountPanel.Text = "Total:" + MainList.Items.Count.ToString();
+			stCorrBarPanel.Text = "Corrected:" + corrected.ToString();
+			stBadBarPanel.Text = "Bad:" + bad.ToString();
+			stGoodBarPanel.Text = "Good:0";
+			stUnknownBarPanel.Text = "Unknown:0";
+			stBrokenBarPanel.Text = "Broken:0";
+			wait.Close();
+		}
+
+		private void SaveAllMenu_Click(object sender, System.EventArgs e) { SaveList(ItemTypeEnum.Null); }
+		private void SaveGoodMenu_Click(object sender, System.EventArgs e) { SaveList(ItemTypeEnum.Good); }
+		private void SaveBadMenu_Click(object sender, System.EventArgs e) { SaveList(ItemTypeEnum.Bad); }
+		private void SaveUnknownMenu_Click(object sender, System.EventArgs e) { SaveList(ItemTypeEnum.Unknown); }
+		private void SaveUnverifiedMenu_Click(object sender, System.EventArgs e) { SaveList(ItemTypeEnum.Unverified); }
+		private void SaveBrokenMenu_Click(object sender, System.EventArgs e) { SaveList(ItemTypeEnum.Broken); }
+
+		/// <summary>
+		/// Saving needs a registered copy, and writes the rows of the opened text list whose items
+		/// are in the group.
+		/// </summary>
+		public void SaveList(ItemTypeEnum group)
+		{
+			if(!registration.CanSave)
+			{
+				registration.YouCantSaveMessage();
+				return;
+			}
+			if(Data == null)
+			{
+				MessageBox.Show(this, "Only a list opened from a text file can be saved: open one first.", "Save", MessageBoxButtons.OK, MessageBoxIcon.Information);
+				return;
+			}
+			SaveFileDialog dlg = new SaveFileDialog();
+			dlg.Filter = "Text files (*.txt;*.csv;*.lst)|*.txt;*.csv;*.lst|All files (*.*)|*.*";
+			if(dlg.ShowDialog(this) == DialogResult.OK)
+				SaveListAs(dlg.FileName, group);
+		}
+
+		/// <summary>
+		/// Shows SaveFormat for the group; its Save button writes its preview to the file.
+		/// </summary>
+		public void SaveListAs(string file, ItemTypeEnum group)
+		{
+			SaveFormat format = new SaveFormat();
+			format.FileName = file;
+			format.TextFr = new SylaRa.TextFormat();
+			// The qualifier box starts at a double quote, unticked.
+			format.TextFr.TextQualifier = '"';
+			format.TextFr.HaveTextQualifier = false;
+			format.Data = Data;
+			format.MainList = MainList;
+			format.saveOpt = group;
+			format.ShowDialog(this);
 		}
 	}
 }

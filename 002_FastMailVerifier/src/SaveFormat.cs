@@ -519,6 +519,16 @@ namespace FastMailVerifier
 
 		private void LoadBtn_Click(object sender, System.EventArgs e)
 		{
+			// The file gets exactly the text of the last preview.
+			try
+			{
+				File.WriteAllText(FileName, sw.ToString());
+			}
+			catch(Exception ex)
+			{
+				MessageBox.Show(this, ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return;
+			}
 			this.DialogResult = DialogResult.OK;
 			this.Close();
 		}
