@@ -95,6 +95,7 @@ namespace Tests
 			string file = Path.GetTempFileName();
 			using (MainForm form = Open(List, file))
 			{
+				Assert.False(form.registration.CanSave);
 				string asked = null;
 				OnDialog(form, f => { asked = f.Text; f.DialogResult = DialogResult.No; });
 				form.SaveAllMenu.PerformClick();
