@@ -327,6 +327,7 @@ namespace FastMailVerifier
 			this.ToolsMenu.Text = "&Tools";
 			this.SearchMenu.Index = 0;
 			this.SearchMenu.Text = "&Search files...";
+			this.SearchMenu.Click += new System.EventHandler(this.SearchMenu_Click);
 			this.OptionsMenu.Index = 1;
 			this.OptionsMenu.Text = "&Options...";
 			this.OptionsMenu.Click += new System.EventHandler(this.OptionsMenu_Click);
@@ -424,6 +425,24 @@ namespace FastMailVerifier
 		private void ExitMenu_Click(object sender, System.EventArgs e)
 		{
 			Close();
+		}
+
+		private SearchPrgs searchForm;
+
+		/// <summary>
+		/// Opens the file search; the addresses it finds replace the list. The form is kept, so the
+		/// next search starts with the last mask, folder and results.
+		/// </summary>
+		private void SearchMenu_Click(object sender, System.EventArgs e)
+		{
+			if(searchForm == null)
+			{
+				searchForm = new SearchPrgs();
+				searchForm.MainList = MainList;
+				searchForm.stBarCountPanel = stBarCountPanel;
+				searchForm.stCorrBarPanel = stCorrBarPanel;
+			}
+			searchForm.ShowDialog(this);
 		}
 	}
 }

@@ -258,14 +258,17 @@ namespace FastMailVerifier
 			// Stop is checked between drives.
 			if (Folder.Equals("My Computer"))
 			{
-				Bad = 0;
-				Corrected = 0;
+				Invoke((MethodInvoker)delegate
+				{
+					Bad = 0;
+					Corrected = 0;
 
-				MainList.Items.Clear();
-				EmailList.Items.Clear();
+					MainList.Items.Clear();
+					EmailList.Items.Clear();
 
-				stCorrBarPanel.Text = "Corrected:" + Corrected.ToString();
-				stBarCountPanel.Text = "Total:" + MainList.Items.Count.ToString();
+					stCorrBarPanel.Text = "Corrected:" + Corrected.ToString();
+					stBarCountPanel.Text = "Total:" + MainList.Items.Count.ToString();
+				});
 
 				string[] str = Directory.GetLogicalDrives();
 				foreach(string s in str)
@@ -280,30 +283,39 @@ namespace FastMailVerifier
 			DirectoryInfo di = new DirectoryInfo(Folder);
 			if (!di.Exists)
 			{
-				MessageBox.Show(this, "Invalid folder specification", "Error",MessageBoxButtons.OK,MessageBoxIcon.Stop);
-				StopBtn_Click(this, new EventArgs());
+				BeginInvoke((MethodInvoker)delegate
+				{
+					MessageBox.Show(this, "Invalid folder specification", "Error",MessageBoxButtons.OK,MessageBoxIcon.Stop);
+					StopBtn_Click(this, new EventArgs());
+				});
 				return;
 			}
 
 			// Counters and both lists are reset only after the folder is found to exist, so a bad
 			// path leaves the last results in place.
-			Bad = 0;
-			Corrected = 0;
+			Invoke((MethodInvoker)delegate
+			{
+				Bad = 0;
+				Corrected = 0;
 
-			MainList.Items.Clear();
-			EmailList.Items.Clear();
+				MainList.Items.Clear();
+				EmailList.Items.Clear();
 
-			stCorrBarPanel.Text = "Corrected:" + Corrected.ToString();
-			stBarCountPanel.Text = "Total:" + MainList.Items.Count.ToString();
+				stCorrBarPanel.Text = "Corrected:" + Corrected.ToString();
+				stBarCountPanel.Text = "Total:" + MainList.Items.Count.ToString();
+			});
 
 			Search(this.Folder);
 			// This path resets the buttons itself once the folder tree is done, just as Stop
 			// would.
-			Stop = true;
-			StopBtn.Enabled = false;
-			StartBtn.Enabled = true;
-			CloseBtn.Enabled = true;
-			FileLabel.Text = "";
+			Invoke((MethodInvoker)delegate
+			{
+				Stop = true;
+				StopBtn.Enabled = false;
+				StartBtn.Enabled = true;
+				CloseBtn.Enabled = true;
+				FileLabel.Text = "";
+			});
 		}
 		private void Search(string folder)
 		{
@@ -348,51 +360,54 @@ namespace FastMailVerifier
 					// Duplicates are not merged. Each occurrence adds one row to both lists.
 					foreach(string s in arr)
 					{
-						ListViewItem eitem = new ListViewItem();
-						eitem.Text = s;
-						eitem.SubItems.Add(f.FullName);
-						EmailList.Items.Add(eitem);
-
-						ListViewItem mitem = new ListViewItem();
-						string crrt = corrector.Correct(s);
-
-						bool c = false;
-						// Correct returning an empty string marks bad syntax. The found text is
-						// kept, and the address is counted in Bad instead of Corrected.
-						if (crrt.Equals(s) || crrt.Equals(""))
+						Invoke((MethodInvoker)delegate
 						{
-							mitem.Text = s;
-						}
-						else
-						{
-							mitem.Text = crrt;
-							Corrected++;
-							c = true;
-							stCorrBarPanel.Text = "Corrected:" + Corrected.ToString();
-						}
-						MainList.Items.Add(mitem);
-						ItemData md = new ItemData(mitem);
-						mitem.Tag = md;
+							ListViewItem eitem = new ListViewItem();
+							eitem.Text = s;
+							eitem.SubItems.Add(f.FullName);
+							EmailList.Items.Add(eitem);
 
-						if (crrt.Equals(""))
-						{
-							md.Result = ResultsEnum.BadSyntax;
-							md.ResultString = "Bad syntax";
-							Bad++;
-						}
-						else
-						{
-							md.Result = ResultsEnum.Unverified;
-						}
+							ListViewItem mitem = new ListViewItem();
+							string crrt = corrector.Correct(s);
 
-						md.TaskIndex = -1;
+							bool c = false;
+							// Correct returning an empty string marks bad syntax. The found text is
+							// kept, and the address is counted in Bad instead of Corrected.
+							if (crrt.Equals(s) || crrt.Equals(""))
+							{
+								mitem.Text = s;
+							}
+							else
+							{
+								mitem.Text = crrt;
+								Corrected++;
+								c = true;
+								stCorrBarPanel.Text = "Corrected:" + Corrected.ToString();
+							}
+							MainList.Items.Add(mitem);
+							ItemData md = new ItemData(mitem);
+							mitem.Tag = md;
 
-						if (c)
-						{
-							((ItemData)mitem.Tag).Comment = "Corrected";
-						}
+							if (crrt.Equals(""))
+							{
+								md.Result = ResultsEnum.BadSyntax;
+								md.ResultString = "Bad syntax";
+								Bad++;
+							}
+							else
+							{
+								md.Result = ResultsEnum.Unverified;
+							}
 
-						stBarCountPanel.Text = "Total:" + MainList.Items.Count.ToString();
+							md.TaskIndex = -1;
+
+							if (c)
+							{
+								((ItemData)mitem.Tag).Comment = "Corrected";
+							}
+
+							stBarCountPanel.Text = "Total:" + MainList.Items.Count.ToString();
+						});
 					}
 					
 					str = sr.ReadLine();
@@ -423,7 +438,7 @@ namespace FastMailVerifier
 			
 			ArrayList arr = new ArrayList();
 
-			r = new Regex(@"(\w|([-]))+@(((\w|([-]))+[.](\w|([-]))+[.]\w+)|((\w|([-]))+[.]\w+))", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+			r = new Regex(@"(\w|([-.]))+@(((\w|([-]))+[.])+\w+)", RegexOptions.IgnoreCase | RegexOptions.Compiled);
 			
 			for (Match m = r.Match(source); m.Success; m = m.NextMatch())
 			{
@@ -475,10 +490,10 @@ namespace FastMailVerifier
 			StopBtn.Enabled = false;
 			StartBtn.Enabled = true;
 
-			// Search calls this handler on the worker thread when the folder is invalid. Joining
-			// its own thread would never return.
+			// Search hands this handler to the UI thread when the folder is invalid, after its thread
+			// has ended. The wait handles messages, since the worker Invokes its list updates.
 			if (thread != Thread.CurrentThread)
-				thread.Join(-1);
+				while (!thread.Join(50)) Application.DoEvents();
 
 			CloseBtn.Enabled = true;
 			FileLabel.Text = "";
