@@ -346,6 +346,7 @@ namespace FastMailVerifier
 			this.ToolsMenu.Text = "&Tools";
 			this.SearchMenu.Index = 0;
 			this.SearchMenu.Text = "&Search files...";
+			this.SearchMenu.Click += new System.EventHandler(this.SearchMenu_Click);
 			this.OptionsMenu.Index = 1;
 			this.OptionsMenu.Text = "&Options...";
 			this.OptionsMenu.Click += new System.EventHandler(this.OptionsMenu_Click);
@@ -639,6 +640,24 @@ namespace FastMailVerifier
 			format.MainList = MainList;
 			format.saveOpt = group;
 			format.ShowDialog(this);
+		}
+
+		private SearchPrgs searchForm;
+
+		/// <summary>
+		/// Opens the file search; the addresses it finds replace the list. The form is kept, so the
+		/// next search starts with the last mask, folder and results.
+		/// </summary>
+		private void SearchMenu_Click(object sender, System.EventArgs e)
+		{
+			if(searchForm == null)
+			{
+				searchForm = new SearchPrgs();
+				searchForm.MainList = MainList;
+				searchForm.stBarCountPanel = stBarCountPanel;
+				searchForm.stCorrBarPanel = stCorrBarPanel;
+			}
+			searchForm.ShowDialog(this);
 		}
 	}
 }
