@@ -8,14 +8,16 @@ namespace FastMailVerifier
 	{
 	}
 
-	public class ImpWABPrgs : ExportPrgs
+	public class ImpWABPrgs : ExpWABPrgs
 	{
 		public ImpWABPrgs()
 		{
 			Text = "Import from Windows Address Book";
 			Controls["label1"].Text = "During import process the addresses of the specified address book file will be added to the list.";
-			StatusLab.Text = "Importing";
 			ImpBtn.Text = "Import";
+			StatusLab.Text = "Importing";
+			// The page says "Exporting" when the import starts.
+			StatusLab.TextChanged += delegate { if (StatusLab.Text == "Exporting") StatusLab.Text = "Importing"; };
 		}
 	}
 

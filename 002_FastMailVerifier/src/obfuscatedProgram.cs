@@ -405,7 +405,7 @@ namespace FastMailVerifier
 
 		private void ImpWAB_Load(object sender, EventArgs e)
 		{
-			RegistryKey registryKey = RegistryKey.OpenRemoteBaseKey(RegistryHive.CurrentUser, "");
+			RegistryKey registryKey = Registry.CurrentUser;
 			RegistryKey registryKey2 = registryKey.OpenSubKey("Software\\Microsoft\\WAB\\WAB4\\Wab File Name");
 			// GetValue("") reads the key's default value. A missing key leaves DefaultFilename
 			// null rather than throwing.
