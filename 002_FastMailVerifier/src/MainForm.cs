@@ -264,8 +264,10 @@ namespace FastMailVerifier
 			this.ImportDbMenu.Text = "&Database...";
 			this.ImportWABMenu.Index = 1;
 			this.ImportWABMenu.Text = "&Address book...";
+			this.ImportWABMenu.Click += new System.EventHandler(this.ImportWABMenu_Click);
 			this.ImportEudMenu.Index = 2;
 			this.ImportEudMenu.Text = "&Eudora...";
+			this.ImportEudMenu.Click += new System.EventHandler(this.ImportEudMenu_Click);
 			this.ExportMenu.Index = 3;
 			this.ExportMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																				 this.ExportDbMenu,
@@ -282,8 +284,10 @@ namespace FastMailVerifier
 			this.ExportUpdMenu.Text = "&Update database...";
 			this.ExportWABMenu.Index = 3;
 			this.ExportWABMenu.Text = "&Address book...";
+			this.ExportWABMenu.Click += new System.EventHandler(this.ExportWABMenu_Click);
 			this.ExportEudMenu.Index = 4;
 			this.ExportEudMenu.Text = "&Eudora...";
+			this.ExportEudMenu.Click += new System.EventHandler(this.ExportEudMenu_Click);
 			this.sepFile1.Index = 4;
 			this.sepFile1.Text = "-";
 			this.DeleteMenu.Index = 5;
@@ -430,6 +434,58 @@ namespace FastMailVerifier
 		private void ExitMenu_Click(object sender, System.EventArgs e)
 		{
 			Close();
+		}
+
+		// The files imported last: the exports start from them.
+		private string wabFileName = "";
+		private string eudFileName = "";
+
+		private void ImportWABMenu_Click(object sender, System.EventArgs e)
+		{
+			WABImpWizard wizard = new WABImpWizard(this);
+			string file = wizard.Import(ref MainList);
+			if(file != "") wabFileName = file;
+			ShowImported(wizard.Corrected, wizard.Bad);
+		}
+
+		private void ImportEudMenu_Click(object sender, System.EventArgs e)
+		{
+			EudImpWizard wizard = new EudImpWizard(this);
+			string file = wizard.Import(ref MainList);
+			if(file != "") eudFileName = file;
+			ShowImported(wizard.Corrected, wizard.Bad);
+		}
+
+		/// <summary>
+		/// Shows the list's total and adds an import's corrected and bad addresses to the counters.
+		/// </summary>
+		private void ShowImported(int corrected, int bad)
+		{
+			stBarCountPanel.Text = "Total:" + MainList.Items.Count.ToString();
+			stCorrBarPanel.Text = "Corrected:" + (int.Parse(stCorrBarPanel.Text.Substring(10)) + corrected).ToString();
+			stBadBarPanel.Text = "Bad:" + (int.Parse(stBadBarPanel.Text.Substring(4)) + bad).ToString();
+		}
+
+		private void ExportWABMenu_Click(object sender, System.EventArgs e)
+		{
+			if(!CanSaveOrSay()) return;
+			new WABExpWizard(this).Export(ref MainList, wabFileName);
+		}
+
+		private void ExportEudMenu_Click(object sender, System.EventArgs e)
+		{
+			if(!CanSaveOrSay()) return;
+			new EudExpWizard(this).Export(ref MainList, eudFileName);
+		}
+
+		/// <summary>
+		/// Saving and exporting need a registered copy (CanSave); otherwise the user is told so.
+		/// </summary>
+		private bool CanSaveOrSay()
+		{
+			if(registration.CanSave) return true;
+			MessageBox.Show(this, "Exporting is available in the registered version only.", "Registration", MessageBoxButtons.OK, MessageBoxIcon.Information);
+			return false;
 		}
 	}
 }
