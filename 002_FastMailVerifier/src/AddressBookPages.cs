@@ -6,6 +6,10 @@ namespace FastMailVerifier
 	/// </summary>
 	public class ImpWAB : ExpWAB
 	{
+		public ImpWAB()
+		{
+			Controls["label1"].Text = "This wizard will add the addresses of a Windows address book file to the list. Windows address book files have wab extension. You can specify a file name or use the default one.";
+		}
 	}
 
 	public class ImpWABPrgs : ExpWABPrgs
