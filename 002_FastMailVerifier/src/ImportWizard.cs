@@ -181,7 +181,11 @@ namespace FastMailVerifier
 					try
 					{
 						//заповняєм список таблиць
-						if (4 != SelDbTypeForm.TypeIndex) //excel-type!
+						if (6 == SelDbTypeForm.TypeIndex) //txt-type: no tables
+						{
+							SelTbForm.Tables = null;
+						}
+						else if (4 != SelDbTypeForm.TypeIndex) //excel-type!
 						{
 							// Excel sources list worksheet names instead of tables; a
 							// ConvException leaves Next disabled so the wizard cannot go on
@@ -371,6 +375,7 @@ namespace FastMailVerifier
 						MessageBoxIcon.Error);
 					return;
 				}
+				SelClForm.ColListBox.Items.Clear();
 				for (int i = 0; i < rec.Fields.Count; i++)
 				{
 					SelClForm.ColListBox.Items.Add(rec.Fields[i].Name);
@@ -387,6 +392,7 @@ namespace FastMailVerifier
 		}
 		public void NextSelCl(object sender, EventArgs args)
 		{
+			SelIdForm.ColListBox.Items.Clear();
 			for (int i = 0; i < rec.Fields.Count; i++)
 			{
 				SelIdForm.ColListBox.Items.Add(rec.Fields[i].Name);

@@ -258,6 +258,7 @@ namespace FastMailVerifier
 			this.ImportMenu.Text = "&Import";
 			this.ImportDbMenu.Index = 0;
 			this.ImportDbMenu.Text = "&Database...";
+			this.ImportDbMenu.Click += new System.EventHandler(this.ImportDbMenu_Click);
 			this.ImportWABMenu.Index = 1;
 			this.ImportWABMenu.Text = "&Address book...";
 			this.ImportEudMenu.Index = 2;
@@ -424,6 +425,15 @@ namespace FastMailVerifier
 		private void ExitMenu_Click(object sender, System.EventArgs e)
 		{
 			Close();
+		}
+
+		private void ImportDbMenu_Click(object sender, System.EventArgs e)
+		{
+			ImportWizard wizard = new ImportWizard(this);
+			wizard.Import(ref MainList);
+			stBarCountPanel.Text = "Total:" + MainList.Items.Count.ToString();
+			stCorrBarPanel.Text = "Corrected:" + wizard.Corrected.ToString();
+			stBadBarPanel.Text = "Bad:" + wizard.Bad.ToString();
 		}
 	}
 }
