@@ -3,6 +3,8 @@ using System.IO;
 using System.Windows.Forms;
 using FastMailVerifier;
 using Mono.Data.Sqlite;
+using NPOI.HSSF.UserModel;
+using NPOI.SS.UserModel;
 using Xunit;
 
 namespace Tests
@@ -11,16 +13,24 @@ namespace Tests
 	{
 		/// <summary>
 		/// Plays the steps in order while File > Import > Database runs its dialogs: each step waits
-		/// for its form (a wizard page, the file dialog or a message box) to be up and ready.
+		/// for its form (a wizard page, the file dialog or a message box) to be up and ready. After
+		/// 30 s every form is closed, so a step that never comes fails the test instead of hanging it.
 		/// </summary>
 		private static void Drive(params Func<Form, bool>[] steps)
 		{
 			int next = 0;
+			DateTime end = DateTime.Now.AddSeconds(30);
 			Timer timer = new Timer();
 			timer.Interval = 100;
 			timer.Tick += delegate
 			{
 				if (next == steps.Length) { timer.Stop(); return; }
+				if (DateTime.Now > end)
+				{
+					timer.Stop();
+					foreach (Form f in new System.Collections.ArrayList(Application.OpenForms)) f.Close();
+					return;
+				}
 				foreach (Form f in Application.OpenForms)
 					if (f.Visible && steps[next](f)) { next++; return; }
 			};
@@ -128,15 +138,21 @@ namespace Tests
 			return file;
 		}
 
+		/// <summary>Imports the email column of the people table in file, with code as a numeric ID.</summary>
+		private static Func<Form, bool>[] AccessSteps(string file, Func<Form, bool> last)
+		{
+			return new[] { ChooseType(0), Press("SelectDB", "Select"), PickFile(file), FileNext(),
+				Next<SelectTable>(p => p.TableListBox.SelectedItem = "people"),
+				Next<SelectColumn>(p => p.ColListBox.SelectedItem = "email"),
+				Next<SelectId>(p => { p.ColListBox.SelectedItem = "code"; p.IdTypeCom.SelectedIndex = 1; }),
+				Import(), last };
+		}
+
 		[Fact]
 		public void ImportsAddressAndIdColumnsOfAnAccessTable()
 		{
 			string file = AccessFile("root@good.test", "17", " <x@good.test> ", "18", "no address", "19");
-			using (MainForm form = RunImport(ChooseType(0), Press("SelectDB", "Select"), PickFile(file), FileNext(),
-				Next<SelectTable>(p => p.TableListBox.SelectedItem = "people"),
-				Next<SelectColumn>(p => p.ColListBox.SelectedItem = "email"),
-				Next<SelectId>(p => { p.ColListBox.SelectedItem = "code"; p.IdTypeCom.SelectedIndex = 1; }),
-				Import(), Close()))
+			using (MainForm form = RunImport(AccessSteps(file, Close())))
 			{
 				Assert.Equal(3, form.MainList.Items.Count);
 				Assert.Equal("x@good.test", form.MainList.Items[1].Text);
@@ -144,6 +160,68 @@ namespace Tests
 				Assert.Equal(ResultsEnum.BadSyntax, ((ItemData)form.MainList.Items[2].Tag).Result);
 				Assert.Equal(18u, ((ItemData)form.MainList.Items[1].Tag).NumId);
 				Assert.Equal(new[] { "Total:3", "Corrected:1", "Bad:1" }, new[] { form.stBarCountPanel.Text, form.stCorrBarPanel.Text, form.stBadBarPanel.Text });
+			}
+		}
+
+		[Fact]
+		public void ImportsAWorksheetColumnBetweenFirstAndLastRow()
+		{
+			string file = Temp("book.xls");
+			HSSFWorkbook book = new HSSFWorkbook();
+			book.CreateSheet("Other");
+			ISheet sheet = book.CreateSheet("Mail");
+			string[] column = { "Address", "skipped@good.test", "a@good.test", "mailto:b@good.test", "c@good.test", "after@good.test" };
+			for (int i = 0; i < column.Length; i++)
+				sheet.CreateRow(i).CreateCell(1).SetCellValue(column[i]);
+			using (FileStream stream = File.Create(file))
+				book.Write(stream);
+			using (MainForm form = RunImport(ChooseType(4), Press("SelectDB", "Select"), PickFile(file), FileNext(),
+				Next<SelectTable>(p => { p.TableListBox.SelectedItem = "Mail"; p.ColCom.SelectedIndex = 1; p.FirstRowText.Text = "3"; p.LastRowText.Text = "5"; }),
+				Import(), Close()))
+			{
+				Assert.Equal(new[] { "a@good.test", "b@good.test", "c@good.test" },
+					new[] { form.MainList.Items[0].Text, form.MainList.Items[1].Text, form.MainList.Items[2].Text });
+				Assert.Equal(new[] { "Total:3", "Corrected:1", "Bad:0" }, new[] { form.stBarCountPanel.Text, form.stCorrBarPanel.Text, form.stBadBarPanel.Text });
+			}
+		}
+
+		[Fact]
+		public void ImportsATextFile()
+		{
+			string file = Temp("list.txt");
+			File.WriteAllLines(file, new[] { "root@good.test", "\"y@good.test\"", "no address" });
+			using (MainForm form = RunImport(ChooseType(6), Press("SelectDB", "Select"), PickFile(file), FileNext(), Import(), Close()))
+			{
+				Assert.Equal(new[] { "root@good.test", "y@good.test", "no address" },
+					new[] { form.MainList.Items[0].Text, form.MainList.Items[1].Text, form.MainList.Items[2].Text });
+				Assert.Equal(new[] { "Total:3", "Corrected:1" }, new[] { form.stBarCountPanel.Text, form.stCorrBarPanel.Text });
+			}
+		}
+
+		[Fact]
+		public void ImportsThroughADataLinkWithoutAnId()
+		{
+			string file = AccessFile("root@good.test", "B1", "x@good.test", "B2");
+			using (MainForm form = RunImport(ChooseType(5), Press("SelectDB", "Select"),
+				Press("Form", "OK", f => f.Controls["ConnectionText"].Text = "Data Source=" + file), FileNext(),
+				Next<SelectTable>(p => p.TableListBox.SelectedItem = "people"),
+				Next<SelectColumn>(p => p.ColListBox.SelectedItem = "email"),
+				Next<SelectId>(p => p.NotUseCheck.Checked = true),
+				Import(), Close()))
+			{
+				Assert.Equal(new[] { "root@good.test", "x@good.test" }, new[] { form.MainList.Items[0].Text, form.MainList.Items[1].Text });
+				Assert.Null(((ItemData)form.MainList.Items[1].Tag).StrId);
+			}
+		}
+
+		[Fact]
+		public void AsksWhetherToGoOnWhenANumericIdDoesNotParse()
+		{
+			string file = AccessFile("a@good.test", "1", "b@good.test", "B2", "c@good.test", "3");
+			using (MainForm form = RunImport(AccessSteps(file, Press("MessageBox", "No"))))
+			{
+				Assert.Equal(2, form.MainList.Items.Count);
+				Assert.Equal(1u, ((ItemData)form.MainList.Items[0].Tag).NumId);
 			}
 		}
 	}

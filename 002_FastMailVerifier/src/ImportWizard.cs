@@ -416,14 +416,14 @@ namespace FastMailVerifier
 			Cancel = true;
 		}
 		/// <summary>
-		/// The import runs on a separate thread so the progress dialog stays responsive and Cancel
-		/// can be pressed while rows are read.
+		/// The import runs on the list's own thread (Mono's ListView breaks when another thread
+		/// changes it), after this click returns; each row lets the progress dialog repaint and
+		/// Cancel be pressed while rows are read.
 		/// </summary>
 		public void OnProgress(object sender, EventArgs args)
 		{
 			ThreadStart threadStart = new ThreadStart(Import);
-			Thread importer = new Thread(threadStart);
-			importer.Start();
+			Prgs.BeginInvoke(threadStart);
 		}
 		/// <summary>
 		/// Fills resultList from the chosen source. Each row becomes one item tagged with ItemData;
@@ -476,6 +476,7 @@ namespace FastMailVerifier
 				while (!rec.EOF)
 				{
 					Prgs.PrgsBar.Value += 1;
+					System.Windows.Forms.Application.DoEvents();
 					string addr = rec.Fields[SelClForm.ColListBox.SelectedIndex].Value.ToString();
 					ListViewItem item = new ListViewItem();
 
@@ -618,6 +619,7 @@ namespace FastMailVerifier
 
 				for (int i = FirstRow; i <= total; i++)
 				{
+					System.Windows.Forms.Application.DoEvents();
 					Range cell = (Range) sheet.Cells[i, Col];
 					if (null != cell.Value)
 					{
@@ -712,11 +714,12 @@ namespace FastMailVerifier
 				while (null != line)
 				{
 					Prgs.PrgsBar.Value += 1;
+					System.Windows.Forms.Application.DoEvents();
 					string addr = line;
 					ListViewItem item = new ListViewItem();
 
 					string Corrected = corrector.Correct(addr);
-					if (Corrected.Equals(addr))
+					if (Corrected.Equals(addr) || Corrected.Equals(""))
 					{
 						item.Text = addr;
 					}
