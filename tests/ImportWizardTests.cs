@@ -111,9 +111,10 @@ namespace Tests
 			return form;
 		}
 
+		private static readonly string dir = Path.Combine(Path.GetTempPath(), "import-" + Guid.NewGuid().ToString("N"));
+
 		private static string Temp(string name)
 		{
-			string dir = Path.Combine(Path.GetTempPath(), "importtests");
 			Directory.CreateDirectory(dir);
 			string path = Path.Combine(dir, name);
 			if (File.Exists(path)) File.Delete(path);
