@@ -437,6 +437,9 @@ namespace FastMailVerifier
 		}
 		private void OnPrgsCompleted(object sender, EventArgs args)
 		{
+			// Raised on the worker thread; run on the form's own thread, after the Export button's
+			// click has reset the Cancel button, so the button is left saying Close.
+			if (Prgs.InvokeRequired) { Prgs.Invoke(new SylaRa.ProgressCompletedHandler(OnPrgsCompleted), new object[] { sender, args }); return; }
 			Prgs.CancelBtn.Text="Close";
 			Prgs.StatusLab.Text="Completed";
 			Prgs.BackBtn.Visible=false;

@@ -331,6 +331,9 @@ namespace FastMailVerifier
 
 		private void OnPrgsCompleted(object sender, System.EventArgs args)
 		{
+			// Called from the Export thread; run on the form's own thread, after the Export button's
+			// click has reset the Cancel button, so the button is left saying Close.
+			if (Prgs.InvokeRequired) { Prgs.Invoke(new SylaRa.ProgressCompletedHandler(OnPrgsCompleted), new object[] { sender, args }); return; }
 			Prgs.StatusLab.Text = "Completed";
 			Prgs.BackBtn.Visible = false;
 			Prgs.ImpBtn.Visible = false;
@@ -480,10 +483,7 @@ namespace FastMailVerifier
 				Prgs.PrgsBar.Value += 1;	
 			}
 
-			Prgs.StatusLab.Text = "Completed";
-			Prgs.BackBtn.Visible = false;
-			Prgs.ImpBtn.Visible = false;
-			Prgs.CancelBtn.Text = "Close";
+			OnPrgsCompleted(this, new EventArgs());
 		}
 
 		private void OnCancelProgress(object sender, System.EventArgs args)
