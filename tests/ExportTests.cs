@@ -48,6 +48,15 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ExportMenusAskForRegistrationWhenTheLicenceCannotSave()
+		{
+			Assert.False(main.registration.CanSave);
+			foreach (MenuItem menu in new[] { main.ExportDbMenu, main.ExportExcelMenu, main.ExportUpdMenu })
+				// Answering No opens no wizard page: a page would be left waiting and time out.
+				Drive(menu.PerformClick, f => f.GetType().Name == "MessageBoxForm" && f.Text == "Alert" ? () => Press(f, "No") : (Action)null);
+		}
+
+		[Fact]
 		public void ExportWizardFillsTableOfAccessFileWithChosenGroupsAndColumns()
 		{
 			string mdb = Path.Combine(dir, "results.mdb");
@@ -109,24 +118,23 @@ namespace Tests
 		public void UpdWizardSetsChosenColumnsOnRowsMatchingByAddressAndById()
 		{
 			string mdb = Path.Combine(dir, "people.mdb");
-			Query(mdb, "CREATE TABLE People (Email TEXT, Id INTEGER, Code INTEGER, Note TEXT, Mx TEXT)");
+			Query(mdb, "CREATE TABLE People (Email TEXT, Id INTEGER, Sid TEXT, Code INTEGER, Note TEXT, Mx TEXT, Txt TEXT)");
 			for (int r = 0; r < 8; r++)
-				Query(mdb, "INSERT INTO People VALUES ('r" + r + "@good.test', " + (100 + r) + ", -1, '', '')");
-			Query(mdb, "INSERT INTO People VALUES ('other@good.test', 99, -1, '', '')");
-			// By address: Code receives the result code, Note the comment.
-			Update(mdb, 0, "Code", 1, "Note", 3);
-			// By numeric id: Mx receives the SMTP server.
-			Update(mdb, 1, "Mx", 4);
+				Query(mdb, "INSERT INTO People VALUES ('r" + r + "@good.test', " + (100 + r) + ", 'id" + r + "', -1, '', '', '')");
+			Query(mdb, "INSERT INTO People VALUES ('other@good.test', 99, 'id9', -1, '', '', '')");
+			// By address Code receives the result code and Note the comment; by numeric id Mx the
+			// SMTP server; by string id Txt the result text.
+			Update(mdb, "Email", 0, "Code", 1, "Note", 3);
+			Update(mdb, "Id", 1, "Mx", 4);
+			Update(mdb, "Sid", 2, "Txt", 2);
 			// Codes: 0 bad, no SMTP server, no mailbox; 1 exists, busy; 2 unknown; 3 broken; 4 unverified.
-			Assert.Equal(new[] { "r0@good.test|100|0|it's 0|mx0", "r1@good.test|101|1|it's 1|mx1", "r2@good.test|102|0|it's 2|mx2",
-				"r3@good.test|103|0|it's 3|mx3", "r4@good.test|104|1|it's 4|mx4", "r5@good.test|105|2|it's 5|mx5",
-				"r6@good.test|106|4|it's 6|mx6", "r7@good.test|107|3|it's 7|mx7", "other@good.test|99|-1||" },
-				Query(mdb, "SELECT * FROM People ORDER BY Id > 99 DESC, Id"));
+			Assert.Equal(new[] { "0|it's 0|mx0|text0", "1|it's 1|mx1|text1", "0|it's 2|mx2|text2", "0|it's 3|mx3|text3", "1|it's 4|mx4|text4",
+				"2|it's 5|mx5|text5", "4|it's 6|mx6|text6", "3|it's 7|mx7|text7", "-1|||" }, Query(mdb, "SELECT Code, Note, Mx, Txt FROM People ORDER BY Id > 99 DESC, Id"));
 		}
 
-		/// <summary>Runs the update wizard on the table People: key field Email (value 0) or Id
-		/// (value 1), then each field with what it receives.</summary>
-		void Update(string mdb, int key, params object[] sets)
+		/// <summary>Runs the update wizard on the table People: the key field and its value (0
+		/// address, 1 numeric id, 2 string id), then each field to set and what it receives.</summary>
+		void Update(string mdb, string key, int value, params object[] sets)
 		{
 			bool done = false;
 			ListView list = main.MainList;
@@ -143,7 +151,7 @@ namespace Tests
 						Press(p, "Add >>");
 					}
 				}),
-				Page<UpdCondForm>(p => { p.FieldsCombo.SelectedItem = key == 0 ? "Email" : "Id"; p.ValuesCombo.SelectedIndex = key; }),
+				Page<UpdCondForm>(p => { p.FieldsCombo.SelectedItem = key; p.ValuesCombo.SelectedIndex = value; }),
 				Progress<ExportPrgs>()));
 			Assert.True(done);
 		}

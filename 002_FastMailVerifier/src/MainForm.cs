@@ -276,10 +276,13 @@ namespace FastMailVerifier
 			this.ExportMenu.Text = "&Export";
 			this.ExportDbMenu.Index = 0;
 			this.ExportDbMenu.Text = "&Database or text file...";
+			this.ExportDbMenu.Click += new System.EventHandler(this.ExportDbMenu_Click);
 			this.ExportExcelMenu.Index = 1;
 			this.ExportExcelMenu.Text = "E&xcel...";
+			this.ExportExcelMenu.Click += new System.EventHandler(this.ExportExcelMenu_Click);
 			this.ExportUpdMenu.Index = 2;
 			this.ExportUpdMenu.Text = "&Update database...";
+			this.ExportUpdMenu.Click += new System.EventHandler(this.ExportUpdMenu_Click);
 			this.ExportWABMenu.Index = 3;
 			this.ExportWABMenu.Text = "&Address book...";
 			this.ExportEudMenu.Index = 4;
@@ -430,6 +433,31 @@ namespace FastMailVerifier
 		private void ExitMenu_Click(object sender, System.EventArgs e)
 		{
 			Close();
+		}
+
+		/// <summary>
+		/// Exports run only when the licence lets the program save; otherwise the user is asked
+		/// to register.
+		/// </summary>
+		private bool CanExport()
+		{
+			if (!registration.CanSave) registration.YouCantSaveMessage();
+			return registration.CanSave;
+		}
+
+		private void ExportDbMenu_Click(object sender, System.EventArgs e)
+		{
+			if (CanExport()) new ExportWizard(this).Export(ref MainList);
+		}
+
+		private void ExportExcelMenu_Click(object sender, System.EventArgs e)
+		{
+			if (CanExport()) new ExcelExportWizard(this).Export(ref MainList);
+		}
+
+		private void ExportUpdMenu_Click(object sender, System.EventArgs e)
+		{
+			if (CanExport()) new UpdWizard(this).Update(ref MainList);
 		}
 	}
 }
