@@ -146,8 +146,8 @@ namespace Tests
 				{
 					for (int i = 0; i < sets.Length; i += 2)
 					{
-						p.FieldCombo.SelectedItem = sets[i];
-						p.ValueCombo.SelectedIndex = (int)sets[i + 1];
+						p.FieldsCombo.SelectedItem = sets[i];
+						p.ValuesCombo.SelectedIndex = (int)sets[i + 1];
 						Press(p, "Add >>");
 					}
 				}),

@@ -6,7 +6,7 @@ namespace FastMailVerifier
 {
 	/// <summary>
 	/// Update wizard step: the key field of the table (FieldsCombo) and the value of each address
-	/// it must match (ValuesCombo: 0 address, 1 numeric id, 2 string id).
+	/// it must match (ValuesCombo: 0 address, 1 numeric id, 2 string id). UpdCol derives from it.
 	/// </summary>
 	public class UpdCondForm : System.Windows.Forms.Form
 	{
@@ -14,11 +14,11 @@ namespace FastMailVerifier
 		public System.Windows.Forms.Button NextBtn;
 		private System.Windows.Forms.Button CancelBtn;
 		private System.Windows.Forms.GroupBox groupBox1;
-		private System.Windows.Forms.Label label2;
+		public System.Windows.Forms.Label InfoLab;
 		private System.Windows.Forms.GroupBox groupBox2;
-		private System.Windows.Forms.Label label1;
+		public System.Windows.Forms.Label FieldLab;
 		public System.Windows.Forms.ComboBox FieldsCombo;
-		private System.Windows.Forms.Label label3;
+		public System.Windows.Forms.Label ValueLab;
 		public System.Windows.Forms.ComboBox ValuesCombo;
 
 		/// <summary>
@@ -45,11 +45,11 @@ namespace FastMailVerifier
 			this.NextBtn = new System.Windows.Forms.Button();
 			this.CancelBtn = new System.Windows.Forms.Button();
 			this.groupBox1 = new System.Windows.Forms.GroupBox();
-			this.label2 = new System.Windows.Forms.Label();
+			this.InfoLab = new System.Windows.Forms.Label();
 			this.groupBox2 = new System.Windows.Forms.GroupBox();
-			this.label1 = new System.Windows.Forms.Label();
+			this.FieldLab = new System.Windows.Forms.Label();
 			this.FieldsCombo = new System.Windows.Forms.ComboBox();
-			this.label3 = new System.Windows.Forms.Label();
+			this.ValueLab = new System.Windows.Forms.Label();
 			this.ValuesCombo = new System.Windows.Forms.ComboBox();
 			this.SuspendLayout();
 			// 
@@ -88,13 +88,13 @@ namespace FastMailVerifier
 			this.groupBox1.Size = new System.Drawing.Size(395, 4);
 			this.groupBox1.TabStop = false;
 			// 
-			// label2
+			// InfoLab
 			// 
-			this.label2.BackColor = System.Drawing.SystemColors.ActiveCaptionText;
-			this.label2.Dock = System.Windows.Forms.DockStyle.Top;
-			this.label2.Name = "label2";
-			this.label2.Size = new System.Drawing.Size(392, 52);
-			this.label2.Text = "A record is updated when its key field equals the value below of one of the " +
+			this.InfoLab.BackColor = System.Drawing.SystemColors.ActiveCaptionText;
+			this.InfoLab.Dock = System.Windows.Forms.DockStyle.Top;
+			this.InfoLab.Name = "InfoLab";
+			this.InfoLab.Size = new System.Drawing.Size(392, 52);
+			this.InfoLab.Text = "A record is updated when its key field equals the value below of one of the " +
 				"addresses.";
 			// 
 			// groupBox2
@@ -104,28 +104,28 @@ namespace FastMailVerifier
 			this.groupBox2.Size = new System.Drawing.Size(395, 4);
 			this.groupBox2.TabStop = false;
 			// 
-			// label1
+			// FieldLab
 			// 
-			this.label1.Location = new System.Drawing.Point(12, 76);
-			this.label1.Name = "label1";
-			this.label1.Size = new System.Drawing.Size(120, 16);
-			this.label1.Text = "Key field";
+			this.FieldLab.Location = new System.Drawing.Point(8, 60);
+			this.FieldLab.Name = "FieldLab";
+			this.FieldLab.Size = new System.Drawing.Size(144, 16);
+			this.FieldLab.Text = "Key field";
 			// 
 			// FieldsCombo
 			// 
 			this.FieldsCombo.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-			this.FieldsCombo.Location = new System.Drawing.Point(140, 72);
+			this.FieldsCombo.Location = new System.Drawing.Point(8, 78);
 			this.FieldsCombo.Name = "FieldsCombo";
-			this.FieldsCombo.Size = new System.Drawing.Size(180, 21);
+			this.FieldsCombo.Size = new System.Drawing.Size(144, 21);
 			this.FieldsCombo.TabIndex = 1;
 			this.FieldsCombo.SelectedIndexChanged += new System.EventHandler(this.FieldsCombo_SelectedIndexChanged);
 			// 
-			// label3
+			// ValueLab
 			// 
-			this.label3.Location = new System.Drawing.Point(12, 116);
-			this.label3.Name = "label3";
-			this.label3.Size = new System.Drawing.Size(120, 16);
-			this.label3.Text = "must equal the";
+			this.ValueLab.Location = new System.Drawing.Point(8, 106);
+			this.ValueLab.Name = "ValueLab";
+			this.ValueLab.Size = new System.Drawing.Size(144, 16);
+			this.ValueLab.Text = "must equal the";
 			// 
 			// ValuesCombo
 			// 
@@ -134,9 +134,9 @@ namespace FastMailVerifier
 															 "Address",
 															 "Numeric ID",
 															 "String ID"});
-			this.ValuesCombo.Location = new System.Drawing.Point(140, 112);
+			this.ValuesCombo.Location = new System.Drawing.Point(8, 124);
 			this.ValuesCombo.Name = "ValuesCombo";
-			this.ValuesCombo.Size = new System.Drawing.Size(180, 21);
+			this.ValuesCombo.Size = new System.Drawing.Size(144, 21);
 			this.ValuesCombo.TabIndex = 2;
 			this.ValuesCombo.SelectedIndex = 0;
 			// 
@@ -146,11 +146,11 @@ namespace FastMailVerifier
 			this.ClientSize = new System.Drawing.Size(392, 269);
 			this.Controls.AddRange(new System.Windows.Forms.Control[] {
 																		  this.ValuesCombo,
-																		  this.label3,
+																		  this.ValueLab,
 																		  this.FieldsCombo,
-																		  this.label1,
+																		  this.FieldLab,
 																		  this.groupBox2,
-																		  this.label2,
+																		  this.InfoLab,
 																		  this.groupBox1,
 																		  this.CancelBtn,
 																		  this.NextBtn,
@@ -175,10 +175,18 @@ namespace FastMailVerifier
 			FieldsCombo.Items.Clear();
 			FieldsCombo.Items.AddRange(Fields.ToArray());
 			FieldsCombo.SelectedIndex = FieldsCombo.Items.IndexOf(key);
-			NextBtn.Enabled = FieldsCombo.SelectedIndex != -1;
+			FieldsChanged();
 		}
 
 		private void FieldsCombo_SelectedIndexChanged(object sender, System.EventArgs e)
+		{
+			FieldsChanged();
+		}
+
+		/// <summary>
+		/// Next needs a key field here; a derived page may ask for something else.
+		/// </summary>
+		protected virtual void FieldsChanged()
 		{
 			NextBtn.Enabled = FieldsCombo.SelectedIndex != -1;
 		}
