@@ -286,10 +286,13 @@ namespace FastMailVerifier
 			this.ExportMenu.Text = "&Export";
 			this.ExportDbMenu.Index = 0;
 			this.ExportDbMenu.Text = "&Database or text file...";
+			this.ExportDbMenu.Click += new System.EventHandler(this.ExportDbMenu_Click);
 			this.ExportExcelMenu.Index = 1;
 			this.ExportExcelMenu.Text = "E&xcel...";
+			this.ExportExcelMenu.Click += new System.EventHandler(this.ExportExcelMenu_Click);
 			this.ExportUpdMenu.Index = 2;
 			this.ExportUpdMenu.Text = "&Update database...";
+			this.ExportUpdMenu.Click += new System.EventHandler(this.ExportUpdMenu_Click);
 			this.ExportWABMenu.Index = 3;
 			this.ExportWABMenu.Text = "&Address book...";
 			this.ExportWABMenu.Click += new System.EventHandler(this.ExportWABMenu_Click);
@@ -704,13 +707,13 @@ namespace FastMailVerifier
 		}
 
 		/// <summary>
-		/// Saving and exporting need a registered copy (CanSave); otherwise the user is told so.
+		/// Saving and exporting need a registered copy (CanSave); otherwise the user is asked to
+		/// register, and may go on once registered.
 		/// </summary>
 		private bool CanSaveOrSay()
 		{
-			if(registration.CanSave) return true;
-			registration.YouCantSaveMessage();
-			return false;
+			if (!registration.CanSave) registration.YouCantSaveMessage();
+			return registration.CanSave;
 		}
 
 		private void ImportDbMenu_Click(object sender, System.EventArgs e)
@@ -720,6 +723,25 @@ namespace FastMailVerifier
 			stBarCountPanel.Text = "Total:" + MainList.Items.Count.ToString();
 			stCorrBarPanel.Text = "Corrected:" + wizard.Corrected.ToString();
 			stBadBarPanel.Text = "Bad:" + wizard.Bad.ToString();
+		}
+
+		/// <summary>
+		/// Exports run only when the licence lets the program save; otherwise the user is asked
+		/// to register.
+		/// </summary>
+		private void ExportDbMenu_Click(object sender, System.EventArgs e)
+		{
+			if (CanSaveOrSay()) new ExportWizard(this).Export(ref MainList);
+		}
+
+		private void ExportExcelMenu_Click(object sender, System.EventArgs e)
+		{
+			if (CanSaveOrSay()) new ExcelExportWizard(this).Export(ref MainList);
+		}
+
+		private void ExportUpdMenu_Click(object sender, System.EventArgs e)
+		{
+			if (CanSaveOrSay()) new UpdWizard(this).Update(ref MainList);
 		}
 	}
 }
