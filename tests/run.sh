@@ -20,7 +20,7 @@ postconf -e "inet_interfaces = loopback-only" "inet_protocols = ipv4" "mydestina
 if postfix status >/dev/null 2>&1; then postfix reload >/dev/null 2>&1; else postfix start >/dev/null 2>&1; stop_postfix=1; fi
 sleep 1
 log=$(mktemp)
-MONO_IOMAP=all xvfb-run -a mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe \
+MONO_IOMAP=all timeout 1200 xvfb-run -a mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe \
 	tests/bin/Debug/net48/Tests.dll -noshadow -parallel none "$@" 2>&1 | tee "$log"
 [ -n "${stop_postfix:-}" ] && postfix stop >/dev/null 2>&1
 [ ${#pids[@]} -gt 0 ] && kill "${pids[@]}" 2>/dev/null

@@ -537,6 +537,19 @@ namespace FastMailVerifier
 			return allStr;
 		}
 
+		/// <summary>
+		/// The mailer reports on its own threads, and Mono's list may only be changed on the
+		/// window's thread: the report is handed there. True when it was handed (or the window is
+		/// gone).
+		/// </summary>
+		private bool OnWindowThread(Delegate handler, params object[] args)
+		{
+			Control window = (Control)hWnd;
+			if (!window.InvokeRequired) return false;
+			if (!window.IsDisposed) window.Invoke(handler, args);
+			return true;
+		}
+
 		public delegate void StopHandler();
 		public event StopHandler StopEvent;
 
@@ -587,6 +600,7 @@ namespace FastMailVerifier
         /// <param name="_mesInfo">Result information</param>
 		public void	OnMessageSended(object source, LNetwork.SMTP.SMTPMessageInfo _mesInfo)
 		{
+			if (OnWindowThread(MessageSendedHandler, source, _mesInfo)) return;
 			// Takes the queued entry whose TaskIndex equals the reported task id; a task this run did
 			// not queue (or that a stop dropped) is not reported.
 			object sendedItem = null;
@@ -718,6 +732,7 @@ namespace FastMailVerifier
         /// <param name="conInfo">Addition info</param>
 		public void OnConnected(object source, LNetwork.SMTP.ConnectedToSmtpEventArg conInfo)
 		{
+			if (OnWindowThread(ConnectedToSmtpHandler, source, conInfo)) return;
 			object sendedItem = null;
 			lock(taskList.SyncRoot)
 			{
@@ -761,6 +776,7 @@ namespace FastMailVerifier
         /// <param name="mxInfo">Addition info</param>
 		public void OnMxGetted(object source, LNetwork.SMTP.MxGettedEventArg mxInfo)
 		{
+			if (OnWindowThread(MxGettedHandler, source, mxInfo)) return;
 			object sendedItem = null;
 			lock(taskList.SyncRoot)
 			{
