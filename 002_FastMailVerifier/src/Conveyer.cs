@@ -155,7 +155,8 @@ namespace FastMailVerifier
 			this.PoolZero = false;
             // stops all SMTP conversation
 			mailer.RemoveAllTasks();
-			taskList.Clear();
+			// Under the lock that the reports on the window's thread search it under.
+			lock(taskList.SyncRoot) taskList.Clear();
 		}
 
         /// <summary>
@@ -208,11 +209,13 @@ namespace FastMailVerifier
 
 		public void OnInitStop(Object sender,InitStopPrgs initStop)
 		{
+			if (OnWindowThread(new InitStopEventHandler(OnInitStop), sender, initStop)) return;
 			prgs.LoadPrgs.Maximum = initStop.Count;
 		}
 
 		public void OnStopPrgs(Object sender,EventArgs e)
 		{
+			if (OnWindowThread(new EventHandler(OnStopPrgs), sender, e)) return;
 			if (prgs.LoadPrgs.Value < prgs.LoadPrgs.Maximum)
 				prgs.LoadPrgs.Value += 1;
 		}
@@ -222,9 +225,11 @@ namespace FastMailVerifier
 			
 			lock(Completed)
 			{
-				prgs.Close();
 				this.StopComplet = true;
 			}
+			// Closed on the window's thread once the lock is left: Stop may hold it while it
+			// shows the form there.
+			if (!OnWindowThread(new MethodInvoker(prgs.Close))) prgs.Close();
 			StopEvent();
 			if (settings.PlayBell)
 				Interaction.Beep();
@@ -341,12 +346,15 @@ namespace FastMailVerifier
 					// continue also skips the Handled notification.
 					if (s.Equals(""))
 					{
+						// Items change on the window's thread (Mono's list breaks when another thread changes it).
+						((Control)hWnd).Invoke((MethodInvoker)delegate {
 						this.ChangeStatus(((ItemData)OutputList.SelectedItems[j].Tag).Result,
 							ResultsEnum.BadSyntax);
 						((ItemData)OutputList.SelectedItems[j].Tag).Result = ResultsEnum.BadSyntax;
 						((ItemData)OutputList.SelectedItems[j].Tag).ResultString = "Bad syntax";
 						((ItemData)OutputList.SelectedItems[j].Tag).Log += "Invalid syntax of the email address.";
 						((ItemData)OutputList.SelectedItems[j].Tag).Comment = "";
+						});
 
 						continue;
 
@@ -354,6 +362,7 @@ namespace FastMailVerifier
 						
 					// Resetting to Unverified before queueing takes the address out of its old
 					// total, so the later result event counts it once from a neutral state.
+					((Control)hWnd).Invoke((MethodInvoker)delegate {
 					this.ChangeStatus(((ItemData)OutputList.SelectedItems[j].Tag).Result,
 						ResultsEnum.Unverified);
 					
@@ -361,6 +370,7 @@ namespace FastMailVerifier
 					((ItemData)OutputList.SelectedItems[j].Tag).ResultString = "";
 					((ItemData)OutputList.SelectedItems[j].Tag).Log += "";
 					((ItemData)OutputList.SelectedItems[j].Tag).Comment = "";
+					});
 					
 					newRCPT[0] = ((ItemData)OutputList.SelectedItems[j].Tag).Address;
 					newTask.RCPT = newRCPT;
@@ -438,17 +448,20 @@ namespace FastMailVerifier
 						string s = corrector.Correct(((ItemData)OutputList.Items[j].Tag).Address);
 						if (s.Equals(""))
 						{
+							((Control)hWnd).Invoke((MethodInvoker)delegate {
 							this.ChangeStatus(((ItemData)OutputList.Items[j].Tag).Result,
 								ResultsEnum.BadSyntax);
 							((ItemData)OutputList.Items[j].Tag).Result = ResultsEnum.BadSyntax;
 							((ItemData)OutputList.Items[j].Tag).ResultString = "Bad syntax";
 							((ItemData)OutputList.Items[j].Tag).Log += "Invalid syntax of the email address.";
 							((ItemData)OutputList.Items[j].Tag).Comment = "";
+							});
 
 							continue;
 
 						}
 						
+						((Control)hWnd).Invoke((MethodInvoker)delegate {
 						this.ChangeStatus(((ItemData)OutputList.Items[j].Tag).Result,
 							ResultsEnum.Unverified);
 					
@@ -456,6 +469,7 @@ namespace FastMailVerifier
 						((ItemData)OutputList.Items[j].Tag).ResultString = "";
 						((ItemData)OutputList.Items[j].Tag).Log += "";
 						((ItemData)OutputList.Items[j].Tag).Comment = "";
+						});
 					
 						newRCPT[0] = ((ItemData)OutputList.Items[j].Tag).Address;
 						newTask.RCPT = newRCPT;

@@ -88,11 +88,11 @@ namespace FastMailVerifier
 
         public void OnProgress(object sender, EventArgs args)
         {
-            // Export runs on a new thread so the progress dialog stays responsive; it updates the
-            // progress controls directly from that thread.
+            // Export runs on the dialog's own thread after this click returns (Mono's forms break
+            // when another thread changes them); each line lets the dialog repaint and Cancel be
+            // pressed.
             ThreadStart job = new ThreadStart(Export);
-            Thread thread = new Thread(job);
-            thread.Start();
+            Prgs.BeginInvoke(job);
         }
 
         /// <summary>
@@ -170,6 +170,7 @@ namespace FastMailVerifier
             do
             {
                 Prgs.PrgsBar.Value++;
+                Application.DoEvents();
                 ArrayList els = FindEmails(str);
 
                 if (els != null)

@@ -80,13 +80,14 @@ namespace FastMailVerifier
 		public void OnProgress(object sender, System.EventArgs args)
 		{
 			ThreadStart pth = new ThreadStart(this.Import);
-			Thread ptd = new Thread(pth);
-			ptd.Start();
+			Prgs.BeginInvoke(pth);
 		}
 
 		/// <summary>
-		/// Runs on the worker thread started by OnProgress; the file is read twice, first to size
-		/// the progress bar and then to extract addresses.
+		/// Runs on the list's own thread (Mono's ListView breaks when another thread changes it),
+		/// after the click that raised Progress returns; each line lets the progress dialog repaint
+		/// and Cancel be pressed. The file is read twice, first to size the progress bar and then
+		/// to extract addresses.
 		/// </summary>
 		private void Import()
 		{
@@ -113,6 +114,7 @@ namespace FastMailVerifier
 			do
 			{
 				Prgs.PrgsBar.Value += 1;
+				Application.DoEvents();
 				ArrayList emails = FindEmails(line);
 				if(emails != null)
 				{

@@ -424,6 +424,9 @@ namespace FastMailVerifier
 		}
 		private void OnInitPrgs(object sender,InitProgressEventArgs args)
 		{
+			// Raised on the converter's thread: posted to the form's own thread without waiting,
+			// since a cancel waits there for the converter to end.
+			if (Prgs.InvokeRequired) { Prgs.BeginInvoke(new SylaRa.InitProgressHandler(OnInitPrgs), new object[] { sender, args }); return; }
 			Prgs.PrgsBar.Minimum=args.Min;
 			Prgs.PrgsBar.Maximum=args.Max;
 			
@@ -432,6 +435,8 @@ namespace FastMailVerifier
 		{
 			// The progress value rises by the converter's counter. It stays within Minimum and
 			// Maximum only while the counters add up to no more than the range set by OnInitPrgs.
+			// Posted like OnInitPrgs, so they come in order.
+			if (Prgs.InvokeRequired) { Prgs.BeginInvoke(new SylaRa.ProgressEventHandler(OnPrgs), new object[] { sender, args }); return; }
 			Prgs.PrgsBar.Value+=args.Counter;
 		
 		}
@@ -469,6 +474,8 @@ namespace FastMailVerifier
 			// back or start the export again.
 			if(converter!=null)
 				converter.CancelConvertion();
+			// The progress the converter posted before it ended is shown before the reset.
+			Application.DoEvents();
 			Prgs.BackBtn.Enabled = true;
 			Prgs.ImpBtn.Enabled =true;
 			Prgs.StatusLab.Text = "Canceled";

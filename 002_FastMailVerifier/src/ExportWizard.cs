@@ -614,6 +614,8 @@ namespace FastMailVerifier
 			if (converter != null)
 			{
 				converter.CancelConvertion();
+				// The progress the converter posted before it ended is shown before the reset.
+				Application.DoEvents();
 			}
 			Prgs.BackBtn.Enabled =true;
 			Prgs.ImpBtn.Enabled = true;
@@ -634,13 +636,17 @@ namespace FastMailVerifier
 		}
 		private void OnInitPrgs(object sender, InitProgressEventArgs args)
 		{
+			// Raised on the converter's thread: posted to the form's own thread without waiting,
+			// since a cancel waits there for the converter to end.
+			if (Prgs.InvokeRequired) { Prgs.BeginInvoke(new InitProgressHandler(OnInitPrgs), new object[] { sender, args }); return; }
 			Prgs.PrgsBar.Minimum = args.Min;
 			Prgs.PrgsBar.Maximum = args.Max;
 		}
 		private void OnPrgs(object sender, ProgressEventArgs args)
 		{
 			// Counter is an increment, not a position; the bar relies on OnInitPrgs having set
-			// Minimum and Maximum first.
+			// Minimum and Maximum first. Posted like OnInitPrgs, so they come in order.
+			if (Prgs.InvokeRequired) { Prgs.BeginInvoke(new ProgressEventHandler(OnPrgs), new object[] { sender, args }); return; }
 			Prgs.PrgsBar.Value +=args.Counter;
 		}
 		private void OnPrgsCompleted(object sender, EventArgs args)

@@ -305,11 +305,11 @@ namespace FastMailVerifier
 
 		private void OnProgress(object sender, System.EventArgs args)
 		{
-			// Export runs on its own thread so this handler returns at once and the progress
-			// dialog is not blocked while records are updated.
+			// Export runs on the dialog's own thread after this handler returns (Mono's forms
+			// break when another thread changes them); each record lets the dialog repaint and
+			// Cancel be pressed while records are updated.
 			ThreadStart th = new ThreadStart(Export);
-			Thread t = new Thread(th);
-			t.Start();
+			Prgs.BeginInvoke(th);
 		}
 
 		private void OnConverterError(object sender, SylaRa.ErrorArgs args)
@@ -331,9 +331,8 @@ namespace FastMailVerifier
 
 		private void OnPrgsCompleted(object sender, System.EventArgs args)
 		{
-			// Called from the Export thread; run on the form's own thread, after the Export button's
-			// click has reset the Cancel button, so the button is left saying Close.
-			if (Prgs.InvokeRequired) { Prgs.Invoke(new SylaRa.ProgressCompletedHandler(OnPrgsCompleted), new object[] { sender, args }); return; }
+			// Called at the end of Export, which runs after the Export button's click has reset
+			// the Cancel button, so the button is left saying Close.
 			Prgs.StatusLab.Text = "Completed";
 			Prgs.BackBtn.Visible = false;
 			Prgs.ImpBtn.Visible = false;
@@ -481,6 +480,7 @@ namespace FastMailVerifier
 
 				// increment the counter
 				Prgs.PrgsBar.Value += 1;	
+				Application.DoEvents();
 			}
 
 			OnPrgsCompleted(this, new EventArgs());

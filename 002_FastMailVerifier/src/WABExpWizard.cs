@@ -109,10 +109,11 @@ namespace FastMailVerifier
 		/// </summary>
 		public void OnProgress(object sender, System.EventArgs args)
 		{
-			// The export runs on a new thread each time so the progress dialog stays responsive.
+			// The export runs on the dialog's own thread after this click returns (Mono's forms
+			// break when another thread changes them); each item lets the dialog repaint and
+			// Cancel be pressed.
 			ThreadStart job = new ThreadStart(Export);	
-			Thread thread = new Thread(job);
-			thread.Start();
+			Prgs.BeginInvoke(job);
 		}
 
 		/// <summary>
@@ -165,6 +166,7 @@ namespace FastMailVerifier
 			for (int k = 0; k < resultList.Items.Count; k++)
 			{
 				Prgs.PrgsBar.Value += 1;
+				Application.DoEvents();
 				bool check				= true;
 				bool found				= false;
 				ResultsEnum	vresult	    = ((ItemData)resultList.Items[k].Tag).Result;

@@ -83,16 +83,16 @@ namespace FastMailVerifier
 		}
 
 		/// <summary>
-		/// Each Progress event starts a separate import thread, so raising it twice adds the
-		/// contacts twice.
+		/// Each Progress event starts a separate import, so raising it twice adds the contacts
+		/// twice. It runs on the list's own thread (Mono's ListView breaks when another thread
+		/// changes it) after this click returns; each contact lets the dialog repaint and Cancel
+		/// be pressed.
 		/// </summary>
 		public void OnProgress( Object sender, EventArgs args )
 		{
 			ThreadStart start = new ThreadStart( this.Import );
 	
-			Thread t = new Thread( start );
-	
-			t.Start();
+			Prgs.BeginInvoke( start );
 		}
 		
 		private ArrayList FindEmails(string source)
@@ -120,6 +120,7 @@ namespace FastMailVerifier
 			{				
 				// Advanced before reading, so the bar reaches Maximum on the last contact.
 				Prgs.PrgsBar.Value++;
+				Application.DoEvents();
 				string email=wab.GetProperty("Email");
 				string emails=wab.GetProperty("Emails");
 				ArrayList allEmailAddrs = new ArrayList(); 
@@ -187,7 +188,7 @@ namespace FastMailVerifier
 
 		public void OnCancelProgress( Object sender, EventArgs args )
 		{
-			// Only sets a flag; the worker thread stops at its next check.
+			// Only sets a flag; the import stops at its next check.
 			Cancel = true;
 		}
 
