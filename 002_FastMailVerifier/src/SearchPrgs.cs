@@ -338,7 +338,7 @@ namespace FastMailVerifier
 			{
 				if (Stop) return;
 
-				FileLabel.Text = f.FullName;
+				Invoke((MethodInvoker)delegate { FileLabel.Text = f.FullName; });
 
 				StreamReader sr;
 				try
