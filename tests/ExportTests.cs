@@ -187,10 +187,12 @@ namespace Tests
 			Assert.Equal(steps.Length, next);
 		}
 
-		/// <summary>A step for a page of type T: act on it, then press Next.</summary>
+		/// <summary>A step for a page of type T: act on it, then press Next. A file page waits until
+		/// its Next is enabled, i.e. the file dialog above it has returned (under load the timer can
+		/// see the page before the dialog's Open has been handled).</summary>
 		static Func<Form, Action> Page<T>(Action<T> act) where T : Form
 		{
-			return f => f is T ? () => { act((T)f); Click(f, "NextBtn"); } : (Action)null;
+			return f => f is T && (!(f is SelectDB) || ((SelectDB)f).NextBtn.Enabled) ? () => { act((T)f); Click(f, "NextBtn"); } : (Action)null;
 		}
 
 		/// <summary>A step for a page with a Select button: press it (a file dialog opens).</summary>
