@@ -13,7 +13,7 @@ namespace Tests
 		const string List = "\"Name\";Email\n\"Smith; John\";john@good.test\n\n\"Ann\";  <ann@good.test>\n\"Bob\";bob@@bad.test\n";
 
 		// Runs act on the dialog the next modal loop shows.
-		static void OnDialog(Form main, Action<Form> act)
+		internal static void OnDialog(Form main, Action<Form> act)
 		{
 			EventHandler idle = null;
 			idle = delegate

@@ -48,6 +48,8 @@ namespace Tests
 		{
 			menu.PerformClick();
 			Assert.False(form.VerifyAllMenu.Enabled);
+			// The commands that change the list are off while the run goes on.
+			Assert.False(form.OpenMenu.Enabled || form.ImportMenu.Enabled || form.SearchMenu.Enabled || form.DeleteMenu.Enabled);
 			PumpUntil(() => form.VerifyAllMenu.Enabled && Application.OpenForms["OpenPrgs"] == null);
 		}
 
@@ -98,6 +100,25 @@ namespace Tests
 				// A second run takes each item out of its old count before counting it again.
 				Verify(form, form.VerifyAllMenu);
 				Assert.Equal("Good:1 Bad:2 Unknown:1 Broken:0", Counts(form));
+
+				// File > Open replaces the list: its bad-syntax row counts at once, and opening and
+				// verifying the same list again counts each row once.
+				string file = System.IO.Path.GetTempFileName();
+				System.IO.File.WriteAllText(file, "root@good.test\npostmaster@good.test\nnosuchuser@good.test\nsomeone@nomx.test\nx@nodomain.test\nbad@@x\n");
+				for (int i = 0; i < 2; i++)
+				{
+					OpenSaveListTests.OnDialog(form, f => { ((LoadFormat)f).FirstColNameCheck.Checked = false; ((Button)f.Controls.Find("LoadBtn", true)[0]).PerformClick(); });
+					form.OpenList(file);
+					Assert.Equal("Good:0 Bad:1 Unknown:0 Broken:0", Counts(form));
+					Verify(form, form.VerifyAllMenu);
+					Assert.Equal("Good:2 Bad:2 Unknown:2 Broken:0", Counts(form));
+				}
+				System.IO.File.Delete(file);
+				Assert.True(form.OpenMenu.Enabled && form.DeleteMenu.Enabled);
+				form.settings.AskDeleteConfirmation = false;
+				form.MainList.Items[2].Selected = true;
+				form.DeleteMenu.PerformClick();
+				Assert.Equal("Good:2 Bad:1 Unknown:2 Broken:0", Counts(form));
 			}
 		}
 

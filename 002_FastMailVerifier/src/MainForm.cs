@@ -407,7 +407,8 @@ namespace FastMailVerifier
 
 		private void MainList_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
 		{
-			if(e.KeyCode == Keys.Delete) DeleteSelected();
+			// Off with File > Delete selected while a run goes on.
+			if(e.KeyCode == Keys.Delete && DeleteMenu.Enabled) DeleteSelected();
 		}
 
 		private void DeleteMenu_Click(object sender, System.EventArgs e)
@@ -429,6 +430,7 @@ namespace FastMailVerifier
 				MainList.Items.Remove(item);
 			MainList.EndUpdate();
 			stBarCountPanel.Text = "Total:" + MainList.Items.Count.ToString();
+			CountList();
 		}
 
 		private void OptionsMenu_Click(object sender, System.EventArgs e)
@@ -472,8 +474,8 @@ namespace FastMailVerifier
 		}
 
 		/// <summary>
-		/// Verifies the items of one group with the current settings. One Conveyer serves the window,
-		/// so its Good, Bad, Unknown and Broken counts follow the items from run to run.
+		/// Verifies the items of one group with the current settings. One Conveyer serves the window:
+		/// it starts from the counts of the list's rows and keeps them while the run changes them.
 		/// </summary>
 		public void Verify(ItemTypeEnum type)
 		{
@@ -485,6 +487,13 @@ namespace FastMailVerifier
 				conveyer.StopEvent += new Conveyer.StopHandler(OnStop);
 			}
 			else if(conveyer.Status != ConvStatus.Stoped) return;
+			CountList();
+			// "DNS from TCP/IP" with no server stored yet takes the machine's first, as Options fills it.
+			if(settings.DNSfromTCPIP && (settings.PrimaryDNS == null || settings.PrimaryDNS == ""))
+			{
+				ArrayList servers = new DNSHelper5.Dns().GetDnsServers();
+				if(servers.Count > 0) settings.PrimaryDNS = (string)servers[0];
+			}
 			conveyer.settings = settings;
 			conveyer.OutputList = MainList;
 			conveyer.hWnd = this;
@@ -493,11 +502,43 @@ namespace FastMailVerifier
 			conveyer.Start();
 		}
 
+		/// <summary>
+		/// During a run the Verify items and the commands that change the list are off, Stop is on.
+		/// </summary>
 		private void EnableVerify(bool enable)
 		{
 			foreach(MenuItem item in VerifyMenu.MenuItems)
 				item.Enabled = enable;
 			StopMenu.Enabled = !enable;
+			OpenMenu.Enabled = ImportMenu.Enabled = SearchMenu.Enabled = DeleteMenu.Enabled = enable;
+		}
+
+		/// <summary>
+		/// Counts the list's rows as Conveyer.ChangeStatus groups their results, shows the counts,
+		/// and hands them to the Conveyer, which goes on from them during a run.
+		/// </summary>
+		private void CountList()
+		{
+			int good = 0, bad = 0, unknown = 0, broken = 0;
+			foreach(ListViewItem item in MainList.Items)
+				switch(((ItemData)item.Tag).Result)
+				{
+					case ResultsEnum.BadSyntax: case ResultsEnum.NoMailbox: case ResultsEnum.noSMTPSrv: bad++; break;
+					case ResultsEnum.busyMailbox: case ResultsEnum.EddressExists: good++; break;
+					case ResultsEnum.Unknown: unknown++; break;
+					case ResultsEnum.Broken: broken++; break;
+				}
+			if(conveyer != null)
+			{
+				conveyer.Good = good;
+				conveyer.Bad = bad;
+				conveyer.Unknown = unknown;
+				conveyer.Broken = broken;
+			}
+			stGoodBarPanel.Text = "Good:" + good.ToString();
+			stBadBarPanel.Text = "Bad:" + bad.ToString();
+			stUnknownBarPanel.Text = "Unknown:" + unknown.ToString();
+			stBrokenBarPanel.Text = "Broken:" + broken.ToString();
 		}
 
 		/// <summary>
@@ -567,7 +608,7 @@ namespace FastMailVerifier
 			Application.DoEvents();
 			Data = format.PrevTable;
 			EmailAddress.Corrector corrector = new EmailAddress.Corrector();
-			int corrected = 0, bad = 0;
+			int corrected = 0;
 			MainList.BeginUpdate();
 			MainList.Items.Clear();
 			for(int row = 0; row < Data.Rows.Count; row++)
@@ -586,7 +627,6 @@ namespace FastMailVerifier
 				{
 					data.Result = ResultsEnum.BadSyntax;
 					data.ResultString = "Bad syntax";
-					bad++;
 				}
 				else if(!correct.Equals(addr))
 				{
@@ -597,10 +637,7 @@ namespace FastMailVerifier
 			MainList.EndUpdate();
 			stBarCountPanel.Text = "Total:" + MainList.Items.Count.ToString();
 			stCorrBarPanel.Text = "Corrected:" + corrected.ToString();
-			stBadBarPanel.Text = "Bad:" + bad.ToString();
-			stGoodBarPanel.Text = "Good:0";
-			stUnknownBarPanel.Text = "Unknown:0";
-			stBrokenBarPanel.Text = "Broken:0";
+			CountList();
 			wait.Close();
 		}
 
@@ -662,6 +699,7 @@ namespace FastMailVerifier
 				searchForm.stCorrBarPanel = stCorrBarPanel;
 			}
 			searchForm.ShowDialog(this);
+			CountList();
 		}
 
 		// The files imported last: the exports start from them.
@@ -673,7 +711,7 @@ namespace FastMailVerifier
 			WABImpWizard wizard = new WABImpWizard(this);
 			string file = wizard.Import(ref MainList);
 			if(file != "") wabFileName = file;
-			ShowImported(wizard.Corrected, wizard.Bad);
+			ShowImported(wizard.Corrected);
 		}
 
 		private void ImportEudMenu_Click(object sender, System.EventArgs e)
@@ -681,17 +719,17 @@ namespace FastMailVerifier
 			EudImpWizard wizard = new EudImpWizard(this);
 			string file = wizard.Import(ref MainList);
 			if(file != "") eudFileName = file;
-			ShowImported(wizard.Corrected, wizard.Bad);
+			ShowImported(wizard.Corrected);
 		}
 
 		/// <summary>
-		/// Shows the list's total and adds an import's corrected and bad addresses to the counters.
+		/// Shows the list's total and counts, and adds an import's corrected addresses to the counter.
 		/// </summary>
-		private void ShowImported(int corrected, int bad)
+		private void ShowImported(int corrected)
 		{
 			stBarCountPanel.Text = "Total:" + MainList.Items.Count.ToString();
 			stCorrBarPanel.Text = "Corrected:" + (int.Parse(stCorrBarPanel.Text.Substring(10)) + corrected).ToString();
-			stBadBarPanel.Text = "Bad:" + (int.Parse(stBadBarPanel.Text.Substring(4)) + bad).ToString();
+			CountList();
 		}
 
 		private void ExportWABMenu_Click(object sender, System.EventArgs e)
@@ -719,10 +757,11 @@ namespace FastMailVerifier
 		private void ImportDbMenu_Click(object sender, System.EventArgs e)
 		{
 			ImportWizard wizard = new ImportWizard(this);
-			wizard.Import(ref MainList);
+			// The import replaces the list; a cancelled one leaves the corrected count as it was.
+			if(wizard.Import(ref MainList))
+				stCorrBarPanel.Text = "Corrected:" + wizard.Corrected.ToString();
 			stBarCountPanel.Text = "Total:" + MainList.Items.Count.ToString();
-			stCorrBarPanel.Text = "Corrected:" + wizard.Corrected.ToString();
-			stBadBarPanel.Text = "Bad:" + wizard.Bad.ToString();
+			CountList();
 		}
 
 		/// <summary>
