@@ -80,15 +80,15 @@ namespace Tests
 		public void ExportWizardWritesTextFile()
 		{
 			string txt = Path.Combine(dir, "results.txt");
-			bool done = false;
+			bool done = false, refused = false;
 			ListView list = main.MainList;
 			Drive(() => done = new ExportWizard(main).Export(ref list), Join(
 				Page<SelectExpDbType>(p => p.TypeListBox.SelectedIndex = 6),
 				Select<SelectExpDB>(), FileDialog(txt), Page<SelectExpDB>(p => { }),
 				Page<TxtFormat>(p => { p.CommaRadio.Checked = true; p.FirstColNameCheck.Checked = true; }),
-				Page<ExpFilter>(p => { p.ExpValidCheck.Checked = false; p.ExpUnknCheck.Checked = true; p.ExpBrokenCheck.Checked = true; p.ExpUnverCheck.Checked = true; p.WithoutCodeCheck.Checked = false; p.radioStr.Checked = true; p.WithoutComCheck.Checked = false; }),
+				Page<ExpFilter>(p => { p.ExpValidCheck.Checked = false; refused = !p.NextBtn.Enabled; p.ExpUnknCheck.Checked = true; p.ExpBrokenCheck.Checked = true; p.ExpUnverCheck.Checked = true; p.WithoutCodeCheck.Checked = false; p.radioStr.Checked = true; p.WithoutComCheck.Checked = false; }),
 				Progress<ExportPrgs>()));
-			Assert.True(done);
+			Assert.True(done && refused);
 			Assert.Equal(new[] { "Email,Resultcode,Comments", "r5@good.test,Unknown,it's 5", "r6@good.test,Unverified,it's 6", "r7@good.test,Broken,it's 7" },
 				File.ReadAllLines(txt));
 		}

@@ -191,6 +191,7 @@ namespace FastMailVerifier
 			this.ExpUnknCheck.Size = new System.Drawing.Size(216, 24);
 			this.ExpUnknCheck.TabIndex = 34;
 			this.ExpUnknCheck.Text = "Export addresses with unknown status";
+			this.ExpUnknCheck.CheckedChanged += new System.EventHandler(this.ExpUnknCheck_CheckedChanged);
 			// 
 			// ExpInvalidCheck
 			// 
@@ -199,6 +200,7 @@ namespace FastMailVerifier
 			this.ExpInvalidCheck.Size = new System.Drawing.Size(152, 24);
 			this.ExpInvalidCheck.TabIndex = 33;
 			this.ExpInvalidCheck.Text = "Export invalid addresses";
+			this.ExpInvalidCheck.CheckedChanged += new System.EventHandler(this.ExpInvalidCheck_CheckedChanged);
 			// 
 			// ExpValidCheck
 			// 
@@ -209,6 +211,7 @@ namespace FastMailVerifier
 			this.ExpValidCheck.Size = new System.Drawing.Size(144, 24);
 			this.ExpValidCheck.TabIndex = 32;
 			this.ExpValidCheck.Text = "Export valid addresses";
+			this.ExpValidCheck.CheckedChanged += new System.EventHandler(this.ExpValidCheck_CheckedChanged);
 			// 
 			// WithoutCodeCheck
 			// 
