@@ -86,10 +86,10 @@ namespace Tests
 				Page<SelectExpDbType>(p => p.TypeListBox.SelectedIndex = 6),
 				Select<SelectExpDB>(), FileDialog(txt), Page<SelectExpDB>(p => { }),
 				Page<TxtFormat>(p => { p.CommaRadio.Checked = true; p.FirstColNameCheck.Checked = true; }),
-				Page<ExpFilter>(p => { p.ExpValidCheck.Checked = false; refused = !p.NextBtn.Enabled; p.ExpUnknCheck.Checked = true; p.ExpBrokenCheck.Checked = true; p.ExpUnverCheck.Checked = true; p.WithoutCodeCheck.Checked = false; p.radioStr.Checked = true; p.WithoutComCheck.Checked = false; }),
+				Page<ExpFilter>(p => { p.ExpValidCheck.Checked = false; refused = !p.NextBtn.Enabled; p.ExpInvalidCheck.Checked = p.ExpUnknCheck.Checked = true; p.ExpBrokenCheck.Checked = true; p.ExpUnverCheck.Checked = true; p.WithoutCodeCheck.Checked = false; p.radioStr.Checked = true; p.WithoutComCheck.Checked = false; }),
 				Progress<ExportPrgs>()));
 			Assert.True(done && refused);
-			Assert.Equal(new[] { "Email,Resultcode,Comments", "r5@good.test,Unknown,it's 5", "r6@good.test,Unverified,it's 6", "r7@good.test,Broken,it's 7" },
+			Assert.Equal(new[] { "Email,Resultcode,Comments", "r0@good.test,BadSyntax,it's 0", "r2@good.test,noSMTPSrv,it's 2", "r3@good.test,NoMailbox,it's 3", "r5@good.test,Unknown,it's 5", "r6@good.test,Unverified,it's 6", "r7@good.test,Broken,it's 7" },
 				File.ReadAllLines(txt));
 		}
 

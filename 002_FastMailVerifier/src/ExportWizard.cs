@@ -497,12 +497,12 @@ namespace FastMailVerifier
 			{
 				if (resultList.Items[i].Tag != null )
 				{
-					// Valid means exists or busy; invalid means no mailbox, address not found or
+					// Valid means exists or busy; invalid means no mailbox, bad syntax or
 					// no SMTP server; unknown, broken and unverified each have their own check. An
 					// item matching no checked kind is skipped.
 					if( 
 						(SelFltForm.ExpValidCheck.Checked && (((ItemData)resultList.Items[i].Tag).Result == ResultsEnum.EddressExists || ((ItemData)resultList.Items[i].Tag).Result == ResultsEnum.busyMailbox)) ||
-						(SelFltForm.ExpInvalidCheck.Checked && (((ItemData)resultList.Items[i].Tag).Result == ResultsEnum.NoMailbox || ((ItemData)resultList.Items[i].Tag).Result == ResultsEnum.EddressNotFound || ((ItemData)resultList.Items[i].Tag).Result == ResultsEnum.noSMTPSrv))
+						(SelFltForm.ExpInvalidCheck.Checked && (((ItemData)resultList.Items[i].Tag).Result == ResultsEnum.NoMailbox || ((ItemData)resultList.Items[i].Tag).Result == ResultsEnum.BadSyntax || ((ItemData)resultList.Items[i].Tag).Result == ResultsEnum.noSMTPSrv))
 						||	(SelFltForm.ExpUnknCheck.Checked && ((ItemData)resultList.Items[i].Tag).Result == ResultsEnum.Unknown)
 						||	(SelFltForm.ExpBrokenCheck.Checked && ((ItemData)resultList.Items[i].Tag).Result == ResultsEnum.Broken)
 						||	(SelFltForm.ExpUnverCheck.Checked && ((ItemData)resultList.Items[i].Tag).Result == ResultsEnum.Unverified)

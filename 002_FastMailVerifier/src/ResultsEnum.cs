@@ -16,10 +16,6 @@ namespace FastMailVerifier
         busyMailbox,
         Unknown,
         Unverified,
-        Broken,
-        // The exporters name the "invalid" group three ways (these two and the value 0); all
-        // three are one slot, so every exporter puts a bad syntax result in that group.
-        NoAddress = BadSyntax,
-        EddressNotFound = BadSyntax
+        Broken
     }
 }

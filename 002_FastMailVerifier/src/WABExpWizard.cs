@@ -182,7 +182,7 @@ namespace FastMailVerifier
 				{
 					check = check && 
 						((((ItemData)resultList.Items[k].Tag).Result != ResultsEnum.NoMailbox) &&
-						(((ItemData)resultList.Items[k].Tag).Result != ResultsEnum.NoAddress) &&
+						(((ItemData)resultList.Items[k].Tag).Result != ResultsEnum.BadSyntax) &&
 						(((ItemData)resultList.Items[k].Tag).Result != ResultsEnum.noSMTPSrv));
 				}
 				if (SelFltForm.ExpDelBrokenCheck.Checked)
