@@ -78,7 +78,7 @@ namespace Tests
 		private string FileBehindLicence(string name, string[] lines, MenuItem menu, ResultsEnum bad)
 		{
 			string path = Write(name, lines);
-			string[] addresses = { "good@good.test", "gone@good.test", "unknown@good.test", "bad@good.test" };
+			string[] addresses = { "good@good.test", "first.last@good.test", "unknown@good.test", "bad@good.test" };
 			ResultsEnum[] results = { ResultsEnum.EddressExists, ResultsEnum.NoMailbox, ResultsEnum.Unknown, bad };
 			for (int i = 0; i < addresses.Length; i++)
 			{
@@ -100,24 +100,24 @@ namespace Tests
 		public void ImportsWabAndEudoraFilesIntoTheList()
 		{
 			string wab = Write("book.wab", "root@good.test second@good.test", "<fix@good.test>", "", "broken@");
-			string eud = Write("NNdbase.txt", "alias joe joe@good.test", "alias team ann@good.test, bob@good.test", "alias old x@y.z");
+			string eud = Write("NNdbase.txt", "alias joe joe@good.test", "alias team ann@good.test, first.last@good.test", "alias old x@y.z, deep@a.b.good.test");
 			Drive(() => form.ImportWABMenu.PerformClick(), new[] { Page<ImpWAB>(p => { p.FileName.Text = wab; p.NextBtn.PerformClick(); }) }
 				.Concat(Run<ImpWABPrgs>()).ToArray());
 			Drive(() => form.ImportEudMenu.PerformClick(), new[] { Page<ImpEud>(p => { p.FileName.Text = eud; p.NextBtn.PerformClick(); }) }
 				.Concat(Run<ImpEudPrgs>()).ToArray());
 
-			Assert.Equal(new[] { "root@good.test", "fix@good.test", "broken@", "joe@good.test", "ann@good.test", "bob@good.test", "x@y.z" },
+			Assert.Equal(new[] { "root@good.test", "fix@good.test", "broken@", "joe@good.test", "ann@good.test", "first.last@good.test", "x@y.z", "deep@a.b.good.test" },
 				form.MainList.Items.Cast<ListViewItem>().Select(i => i.Text));
 			Assert.Equal(ResultsEnum.BadSyntax, ((ItemData)form.MainList.Items[2].Tag).Result);
 			Assert.Equal("Corrected", ((ItemData)form.MainList.Items[1].Tag).Comment);
-			Assert.Equal(new[] { "Total:7", "Corrected:1", "Bad:2" }, new[] { form.stBarCountPanel.Text, form.stCorrBarPanel.Text, form.stBadBarPanel.Text });
+			Assert.Equal(new[] { "Total:8", "Corrected:1", "Bad:2" }, new[] { form.stBarCountPanel.Text, form.stCorrBarPanel.Text, form.stBadBarPanel.Text });
 		}
 
 		[Fact]
 		public void RemovesInvalidAddressesFromWabAndKeepsBackup()
 		{
 			// A contact's address is compared as corrected, as it was imported.
-			string[] book = { "good@good.test", "<gone@good.test> other@good.test", "unknown@good.test", "bad@good.test" };
+			string[] book = { "good@good.test", "<first.last@good.test> other@good.test", "unknown@good.test", "bad@good.test" };
 			string wab = FileBehindLicence("book.wab", book, form.ExportWABMenu, ResultsEnum.noSMTPSrv);
 
 			// The address book keeps the checked groups: everything but the invalid addresses.
@@ -134,7 +134,7 @@ namespace Tests
 		[Fact]
 		public void RemovesInvalidAddressesFromEudoraMailboxAndItsToc()
 		{
-			string[] mailbox = { "From: good@good.test", "To: gone@good.test, bad@good.test", "Cc: unknown@good.test" };
+			string[] mailbox = { "From: good@good.test", "To: first.last@good.test, bad@good.test", "Cc: unknown@good.test" };
 			string toc = Write("In.toc", "index");
 			string mbx = FileBehindLicence("In.mbx", mailbox, form.ExportEudMenu, ResultsEnum.BadSyntax);
 

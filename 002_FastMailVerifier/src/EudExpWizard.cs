@@ -243,7 +243,7 @@ namespace FastMailVerifier
 
             ArrayList foundemail = new ArrayList();
 
-            regEx = new Regex(@"(\w|([-]))+@(((\w|([-]))+[.](\w|([-]))+[.]\w+)|((\w|([-]))+[.]\w+))",
+            regEx = new Regex(@"(\w|([-.]))+@(((\w|([-]))+[.])+\w+)",
                 RegexOptions.Compiled | RegexOptions.IgnoreCase);
 
             for (mat = regEx.Match(source); mat.Success; mat = mat.NextMatch())

@@ -207,7 +207,7 @@ namespace FastMailVerifier
 			{
 				return emails;
 			}
-			emailRegex = new Regex("(\\w|([-]))+@(((\\w|([-]))+[.](\\w|([-]))+[.]\\w+)|((\\w|([-]))+[.]\\w+))", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+			emailRegex = new Regex("(\\w|([-.]))+@(((\\w|([-]))+[.])+\\w+)", RegexOptions.IgnoreCase | RegexOptions.Compiled);
 			for(match = emailRegex.Match(source); match.Success; match = match.NextMatch())
 			{
 				emails.Add(match.Groups[0].Captures[0].Value);

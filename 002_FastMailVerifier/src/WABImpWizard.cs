@@ -100,7 +100,7 @@ namespace FastMailVerifier
 			Regex rx;
 			Match match;
 			ArrayList AllEmails = new ArrayList();
-			rx = new Regex( @"(\w|([-]))+@(((\w|([-]))+[.](\w|([-]))+[.]\w+)|((\w|([-]))+[.]\w+))", RegexOptions.IgnoreCase | RegexOptions.Compiled );
+			rx = new Regex( @"(\w|([-.]))+@(((\w|([-]))+[.])+\w+)", RegexOptions.IgnoreCase | RegexOptions.Compiled );
 			for (match = rx.Match(source);match.Success;match = match.NextMatch())
 			{
 				AllEmails.Add(match.Groups[ 0 ].Captures[ 0 ].Value);
