@@ -329,9 +329,9 @@ namespace FastMailVerifier
 		#region Events
 		private void BackBtn_Click(object sender, System.EventArgs e)
 		{
-			// The step hides itself before BackClick is raised, so the handler can show the
-			// previous step without both being on screen.
-			this.Hide();
+			// The step closes itself before BackClick is raised, so the handler can show the
+			// previous step, enabled again, without both being on screen.
+			this.Close();
 
 			BackClick(this, new EventArgs());
 		}

@@ -230,9 +230,9 @@ namespace FastMailVerifier
 
 		private void BackBtn_Click(object sender, System.EventArgs e)
 		{
-			// Hidden before BackClick is raised, so the handler can bring back the previous step
-			// alone.
-			this.Hide();
+			// Closed before BackClick is raised, so the handler can bring back the previous step
+			// alone, enabled again.
+			this.Close();
 
 			BackClick(this, new EventArgs());
 		}

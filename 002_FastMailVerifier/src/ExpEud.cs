@@ -262,7 +262,7 @@ namespace FastMailVerifier {
 		/// </summary>
 		private void BackBtn_Click(object sender, System.EventArgs e)
 		{
-			this.Hide();
+			this.Close();
 			BackHandlerDel(this, new EventArgs());
 		}
 

@@ -316,9 +316,9 @@ namespace FastMailVerifier
 
 		private void BackBtn_Click(object sender, System.EventArgs e)
 		{
-			// The page is hidden first, so a handler that shows the neighbouring page never leaves
-			// both on screen.
-			this.Hide();	
+			// The page is closed first, so a handler that shows the neighbouring page never leaves
+			// both on screen and finds it enabled again.
+			this.Close();	
 			BackClick(this, new System.EventArgs());
 		}
 

@@ -199,7 +199,7 @@ namespace FastMailVerifier
 		#endregion
 		private void BackBtn_Click(object sender, System.EventArgs e)
 		{
-			Hide();
+			Close();
    BackClick(this, new System.EventArgs());
 		}
 

@@ -260,7 +260,7 @@ namespace FastMailVerifier
 
 		private void BackBtn_Click(object sender, System.EventArgs e) 
 		{
-			this.Hide();
+			this.Close();
 		}
 
 		private void NextBtn_Click(object sender, System.EventArgs e) 
@@ -704,7 +704,7 @@ namespace FastMailVerifier
 
 		private void BackBtn_Click(object sender, System.EventArgs e) 
 		{
-			this.Hide();
+			this.Close();
 			// Unlike the first step, Back here also notifies the host; a BackClick handler must be
 			// attached.
 			BackEvent(this, new EventArgs());

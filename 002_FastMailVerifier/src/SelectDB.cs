@@ -167,7 +167,7 @@ namespace FastMailVerifier
 
 		private void BackBtn_Click(object sender, System.EventArgs e)
 		{
-			this.Hide();
+			this.Close();
 			BackClick(this, new EventArgs());
 		}
 

@@ -273,7 +273,7 @@ namespace FastMailVerifier
 
 		private void BackBtn_Click(object sender, System.EventArgs e)
 		{
-			this.Hide();
+			this.Close();
 			BackClick(this, new EventArgs());
 		}
 

@@ -175,7 +175,7 @@ namespace FastMailVerifier
 
 		private void BackBtn_Click(object sender, EventArgs e)
 		{
-			Hide();
+			Close();
 			BackClick(this, new EventArgs());
 		}
 
@@ -384,7 +384,7 @@ namespace FastMailVerifier
 
 		private void BackBtn_Click(object sender, EventArgs e)
 		{
-			Hide();
+			Close();
 			BackClick(this, new EventArgs());
 		}
 
