@@ -81,9 +81,9 @@ namespace FastMailVerifier
         private void OnCancel(object sender, EventArgs args)
         {
             Succeed = false;
-            SelFlForm.Close();
-            SelFltForm.Close();
             Prgs.Close();
+            SelFltForm.Close();
+            SelFlForm.Close();
         }
 
         public void OnProgress(object sender, EventArgs args)
@@ -269,8 +269,8 @@ namespace FastMailVerifier
         {
             Succeed = true;
             Prgs.Close();
-            SelFlForm.Close();
             SelFltForm.Close();
+            SelFlForm.Close();
         }
         private void NextSelFlt(object sender, EventArgs args)
         {

@@ -73,8 +73,8 @@ namespace FastMailVerifier
 		private void OnCancel(object sender, System.EventArgs args)
 		{
 			Succeed = false;
-			SelFlForm.Close();
 			Prgs.Close();
+			SelFlForm.Close();
 		}
 		
 		public void OnProgress(object sender, System.EventArgs args)

@@ -121,21 +121,19 @@ namespace FastMailVerifier
 		
 		private void OnCancel(object sender, System.EventArgs args)
 		{
-			// Closes every step, so the modal chain unwinds back to Export with Succeed false.
+			// Closes every step, the last opened first (Mono enables a step again only when the step
+			// opened over it closes), so the modal chain unwinds back to Export with Succeed false.
 			Succeed = false;
-			SelDbForm.Close();
-			SelTbForm.Close();
-			SelFltForm.Close();
 			Prgs.Close();
+			SelFltForm.Close();
+			SelTbForm.Close();
+			SelDbForm.Close();
 		}
 		private void PrgsClose(object sender, EventArgs args)
 		{
-			// Closing from the progress dialog counts as success and shuts the earlier steps. The
-			// progress dialog closes itself.
+			// Closing from the progress dialog counts as success and shuts every step.
+			OnCancel(sender, args);
 			Succeed = true;
-			SelDbForm.Close();
-			SelTbForm.Close();
-			SelFltForm.Close();
 		}
 		private void SelDbChanged(object sender,EventArgs args)
 		{

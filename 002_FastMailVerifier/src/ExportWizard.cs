@@ -212,14 +212,15 @@ namespace FastMailVerifier
 		}
 
 		/// <summary>
-		/// Shared by every page's Cancel and by any failed step; closes all pages so each nested
-		/// ShowDialog returns and Export reports false.
+		/// Shared by every page's Cancel and by any failed step; closes all pages, the last opened
+		/// first (Mono enables a page again only when the page opened over it closes), so each
+		/// nested ShowDialog returns and Export reports false.
 		/// </summary>
 		private void OnCancel(object sender, EventArgs args)
 		{
 			Succeed = false;
-			SelDbTypeForm.Close();
-			SelDbForm.Close();
+			Prgs.Close();
+			SelFltForm.Close();
 			// Text targets skip the table page and use the format page instead, so only the page
 			// actually on the path is closed.
 			if(SelDbTypeForm.TypeIndex != (int)FormatType.Text) 
@@ -230,17 +231,16 @@ namespace FastMailVerifier
 			{
 				SelFrForm.Close();
 			}
-			SelFltForm.Close();
-			Prgs.Close();
+			SelDbForm.Close();
+			SelDbTypeForm.Close();
 		}
 
 		private void PrgsClose(object sender, EventArgs args)
 		{
-			// Reached only from the progress page's Close; closing the first two pages unwinds the
-			// nested dialogs so Export can return true.
+			// Reached only from the progress page's Close; closing the pages unwinds the nested
+			// dialogs so Export can return true.
+			OnCancel(sender, args);
 			Succeed = true;
-			SelDbTypeForm.Close();
-			SelDbForm.Close();
 		}
 
 		/// <summary>

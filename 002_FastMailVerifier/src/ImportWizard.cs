@@ -232,19 +232,20 @@ namespace FastMailVerifier
 			SelDbTypeForm.Show();
 		}
 		/// <summary>
-		/// Closes every wizard form, so the nested ShowDialog calls all return and Import reports
+		/// Closes every wizard form, the last opened first (Mono enables a form again only when the
+		/// form opened over it closes), so the nested ShowDialog calls all return and Import reports
 		/// failure; closing the recordset may throw if it is already closed, which is ignored.
 		/// </summary>
 		private void OnCancel(object sender, EventArgs args)
 		{
 			Succeed = false;
 			//закриваюсь!
-			SelDbTypeForm.Close();
-			SelDbForm.Close();
-			SelTbForm.Close();
-			SelClForm.Close();
-			SelIdForm.Close();
 			Prgs.Close();
+			SelIdForm.Close();
+			SelClForm.Close();
+			SelTbForm.Close();
+			SelDbForm.Close();
+			SelDbTypeForm.Close();
 			if (null != rec)
 			{
 				try
@@ -257,14 +258,12 @@ namespace FastMailVerifier
 			}
 		}
 		/// <summary>
-		/// Only the first two forms are closed here; closing the root type dialog is what ends
-		/// Import with Succeed set.
+		/// Closes the forms as Cancel does, but Import reports success.
 		/// </summary>
 		private void PrgsClose(object sender, EventArgs args)
 		{
+			OnCancel(sender, args);
 			Succeed = true;
-			SelDbTypeForm.Close();
-			SelDbForm.Close();
 		}
 
 		//зміна джерела

@@ -193,13 +193,14 @@ namespace FastMailVerifier
 		private void OnCancel(object sender, System.EventArgs args)
 		{
 			Succeed = false;
-			//close all child forms
-			this.SelDbTypeForm.Close();
-			this.SelDbForm.Close();
-			this.SelColForm.Close();
-			this.SelCondForm.Close();
-			this.SelTbForm.Close();
+			//close all child forms, the last opened first: Mono enables a form again only when
+			//the form opened over it closes
 			this.Prgs.Close();
+			this.SelCondForm.Close();
+			this.SelColForm.Close();
+			this.SelTbForm.Close();
+			this.SelDbForm.Close();
+			this.SelDbTypeForm.Close();
 			if (rec != null)
 				rec.Close();
 		}
@@ -208,16 +209,8 @@ namespace FastMailVerifier
 		{
 			// Succeed becomes true only when the progress form is closed normally; every other
 			// exit leaves it false.
+			OnCancel(sender, args);
 			Succeed = true;
-			//close all child forms
-			this.SelDbTypeForm.Close();
-			this.SelDbForm.Close();
-			this.SelColForm.Close();
-			this.SelCondForm.Close();
-			this.SelTbForm.Close();
-			this.Prgs.Close();
-			if (rec != null)
-				rec.Close();
 		}
 
 		private void SelTypeChanged(object sender, System.EventArgs args)

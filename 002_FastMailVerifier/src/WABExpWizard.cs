@@ -99,9 +99,9 @@ namespace FastMailVerifier
 		{
 			// Close all the export forms.
 			Succeed = false;
-			SelFlForm.Close();
-			SelFltForm.Close();
 			Prgs.Close();
+			SelFltForm.Close();
+			SelFlForm.Close();
 		}
 
 		/// <summary>
@@ -278,8 +278,8 @@ namespace FastMailVerifier
 		{
 			Succeed = true;
 			Prgs.Close();
-			SelFlForm.Close();
 			SelFltForm.Close();
+			SelFlForm.Close();
 		}
 
 		private void NextSelFlt(object sender, System.EventArgs args)

@@ -78,8 +78,8 @@ namespace FastMailVerifier
 		private void OnCancel( Object sender, EventArgs args )
 		{
 			Succeed = false;
-			SelFlForm.Close();
 			Prgs.Close();
+			SelFlForm.Close();
 		}
 
 		/// <summary>
