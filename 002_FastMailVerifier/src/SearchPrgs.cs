@@ -198,6 +198,7 @@ namespace FastMailVerifier
 			this.ShearchInFolder.TabIndex = 12;
 			this.ShearchInFolder.Text = "";
 			this.ShearchInFolder.TextChanged += new System.EventHandler(this.ShearchInFolder_TextChanged);
+			this.ShearchInFolder.Validating += new System.ComponentModel.CancelEventHandler(this.ShearchInFolder_Validating);
 			// 
 			// SelectBtn
 			// 
@@ -247,8 +248,9 @@ namespace FastMailVerifier
 
 		private void CancelBtn_Click(object sender, System.EventArgs e)
 		{
-			// The form is hidden, not closed, so its list and settings stay for the next use.
-			Hide();
+			// Closing a modal dialog hides it and ends ShowDialog; the form is not disposed, so its
+			// list and settings stay for the next use.
+			Close();
 		}
 
 		// Search
@@ -506,8 +508,8 @@ namespace FastMailVerifier
 
 		private void ShearchInFolder_Validating(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			DirectoryInfo di = new DirectoryInfo(ShearchInFolder.Text);
-			if (!di.Exists)
+			// "My Computer" is every drive (Search); an empty name is no folder either.
+			if (!ShearchInFolder.Text.Equals("My Computer") && !Directory.Exists(ShearchInFolder.Text))
 			{
 				MessageBox.Show(this, "Invalid folder specification", "Error", MessageBoxButtons.OK,MessageBoxIcon.Stop);
 				e.Cancel = true;
