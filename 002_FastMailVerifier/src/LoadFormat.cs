@@ -113,7 +113,7 @@ namespace FastMailVerifier {
 			this.ImpDataGrid.ReadOnly = true;
 			this.ImpDataGrid.RowHeaderWidth = 20;
 			this.ImpDataGrid.Size = new System.Drawing.Size(424, 164);
-			this.ImpDataGrid.TabIndex = 0;
+			this.ImpDataGrid.TabIndex = 36;
 			this.ImpDataGrid.MouseDown += new System.Windows.Forms.MouseEventHandler(this.ImpDataGrid_MouseDown);
 			this.ImpDataGrid.Click += new System.EventHandler(this.ImpDataGrid_Click);
 			this.ImpDataGrid.Navigate += new System.Windows.Forms.NavigateEventHandler(this.ImpDataGrid_Navigate);

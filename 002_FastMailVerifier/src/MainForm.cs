@@ -379,11 +379,16 @@ namespace FastMailVerifier
 		#endregion
 
 		/// <summary>
-		/// The main entry point for the application.
+		/// The main entry point for the application. An exception on the window's thread shows its
+		/// message and the program goes on, as .NET's own dialog lets the user do (Mono would end it).
 		/// </summary>
 		[STAThread]
 		static void Main() 
 		{
+			Application.ThreadException += delegate(object sender, System.Threading.ThreadExceptionEventArgs e)
+			{
+				MessageBox.Show(e.Exception.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+			};
 			Application.Run(new MainForm());
 		}
 
