@@ -28,13 +28,17 @@ namespace Tests
 			Directory.Delete(dir, true);
 		}
 
+		/// <summary>The page of type T that is up and enabled, as a user needs it.</summary>
 		private static T Showing<T>() where T : Form
 		{
-			return Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && f.GetType() == typeof(T));
+			return Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && f.Enabled && f.GetType() == typeof(T));
 		}
 
-		/// <summary>Runs start while a timer takes each step in turn once it returns true.</summary>
-		private static void Drive(Action start, params Func<bool>[] steps)
+		/// <summary>
+		/// Runs start while a timer takes each step in turn once it returns true; the main window
+		/// takes clicks again afterwards.
+		/// </summary>
+		private void Drive(Action start, params Func<bool>[] steps)
 		{
 			int next = 0;
 			DateTime end = DateTime.Now.AddSeconds(30);
@@ -44,11 +48,13 @@ namespace Tests
 			{
 				if (next < steps.Length && steps[next]()) next++;
 				if (DateTime.Now > end)
-					foreach (Form f in Application.OpenForms.Cast<Form>().ToArray()) if (!(f is MainForm)) f.Close();
+					// Enabled first: Mono does not close a disabled form.
+					foreach (Form f in Application.OpenForms.Cast<Form>().ToArray()) if (!(f is MainForm)) { f.Enabled = true; f.Close(); }
 			};
 			timer.Start();
 			try { start(); } finally { timer.Stop(); }
 			Assert.Equal(steps.Length, next);
+			Assert.True(form.Enabled);
 		}
 
 		private static Func<bool> Page<T>(Action<T> act) where T : Form
@@ -101,7 +107,9 @@ namespace Tests
 		{
 			string wab = Write("book.wab", "root@good.test second@good.test", "<fix@good.test>", "", "broken@");
 			string eud = Write("NNdbase.txt", "alias joe joe@good.test", "alias team ann@good.test, bob@good.test", "alias old x@y.z");
-			Drive(() => form.ImportWABMenu.PerformClick(), new[] { Page<ImpWAB>(p => { p.FileName.Text = wab; p.NextBtn.PerformClick(); }) }
+			// Back on the progress page brings the file page back.
+			Drive(() => form.ImportWABMenu.PerformClick(), new[] { Page<ImpWAB>(p => { p.FileName.Text = wab; p.NextBtn.PerformClick(); }),
+				Page<ImpWABPrgs>(p => p.BackBtn.PerformClick()), Page<ImpWAB>(p => p.NextBtn.PerformClick()) }
 				.Concat(Run<ImpWABPrgs>()).ToArray());
 			Drive(() => form.ImportEudMenu.PerformClick(), new[] { Page<ImpEud>(p => { p.FileName.Text = eud; p.NextBtn.PerformClick(); }) }
 				.Concat(Run<ImpEudPrgs>()).ToArray());
@@ -120,8 +128,13 @@ namespace Tests
 			string[] book = { "good@good.test", "<gone@good.test> other@good.test", "unknown@good.test", "bad@good.test" };
 			string wab = FileBehindLicence("book.wab", book, form.ExportWABMenu, ResultsEnum.noSMTPSrv);
 
-			// The address book keeps the checked groups: everything but the invalid addresses.
+			// Cancel on the filter page ends the wizard.
 			ListView list = form.MainList;
+			Drive(() => new WABExpWizard(form).Export(ref list, wab), Page<ExpWAB>(p => { p.FileName.Text = wab; p.NextBtn.PerformClick(); }),
+				Page<ExpWABFilter>(p => ((Button)p.Controls["CancelBtn"]).PerformClick()));
+			Assert.Equal(book, File.ReadAllLines(wab));
+
+			// The address book keeps the checked groups: everything but the invalid addresses.
 			Drive(() => new WABExpWizard(form).Export(ref list, wab), new[] {
 				Page<ExpWAB>(p => { p.FileName.Text = wab; p.NextBtn.PerformClick(); }),
 				Page<ExpWABFilter>(p => { p.ExpInvalidCheck.Checked = false; p.ExpUnknCheck.Checked = p.ExpDelBrokenCheck.Checked = p.ExpUnvCheck.Checked = true; p.NextBtn.PerformClick(); }) }
@@ -138,11 +151,12 @@ namespace Tests
 			string toc = Write("In.toc", "index");
 			string mbx = FileBehindLicence("In.mbx", mailbox, form.ExportEudMenu, ResultsEnum.BadSyntax);
 
-			// Eudora removes the checked groups; invalid is the one checked at first.
+			// Eudora removes the checked groups; invalid is the one checked at first. Back on the
+			// filter page brings the file page back.
 			ListView list = form.MainList;
 			Drive(() => new EudExpWizard(form).Export(ref list, mbx), new[] {
-				Page<ExpEud>(p => p.NextBtn.PerformClick()),
-				Page<ExpEudFilter>(p => p.NextBtn.PerformClick()) }
+				Page<ExpEud>(p => p.NextBtn.PerformClick()), Page<ExpEudFilter>(p => ((Button)p.Controls["BackBtn"]).PerformClick()),
+				Page<ExpEud>(p => p.NextBtn.PerformClick()), Page<ExpEudFilter>(p => p.NextBtn.PerformClick()) }
 				.Concat(Run<ExpEudPrgs>()).ToArray());
 
 			Assert.Equal(new[] { "From: good@good.test", "To: , ", "Cc: unknown@good.test" }, File.ReadAllLines(mbx));

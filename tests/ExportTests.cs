@@ -132,6 +132,31 @@ namespace Tests
 				"2|it's 5|mx5|text5", "4|it's 6|mx6|text6", "3|it's 7|mx7|text7", "-1|||" }, Query(mdb, "SELECT Code, Note, Mx, Txt FROM People ORDER BY Id > 99 DESC, Id"));
 		}
 
+		[Fact]
+		public void BackBringsTheEarlierPageAndCancelEndsTheWizards()
+		{
+			string mdb = Path.Combine(dir, "results.mdb"), xls = Path.Combine(dir, "results.xls");
+			Query(mdb, "CREATE TABLE Results (Email TEXT)");
+			bool done = true;
+			ListView list = main.MainList;
+			Drive(() => done = new ExportWizard(main).Export(ref list), Button<SelectExpDbType>("Back"));
+			Assert.False(done);
+			Drive(() => done = new ExportWizard(main).Export(ref list), Join(
+				Page<SelectExpDbType>(p => p.TypeListBox.SelectedIndex = 0), Select<SelectExpDB>(), FileDialog(mdb), Page<SelectExpDB>(p => { }),
+				Button<SelectExpTb>("Back"), Page<SelectExpDB>(p => { }), Page<SelectExpTb>(p => p.TableListBox.SelectedItem = "Results"),
+				Button<ExpFilter>("Cancel")));
+			Assert.False(done);
+			Drive(() => done = new ExcelExportWizard(main).Export(ref list), Join(
+				Select<ExcelExpFile>(), FileDialog(xls), Page<ExcelExpFile>(p => { }), Button<ExcelExpSheet>("Back"),
+				Page<ExcelExpFile>(p => { }), Button<ExcelExpSheet>("Cancel")));
+			Assert.False(done);
+			Drive(() => done = new UpdWizard(main).Update(ref list), Join(
+				Page<UpdSelectExpDbType>(p => p.TypeListBox.SelectedIndex = 0), Select<UpdSelectExpDB>(), FileDialog(mdb), Page<UpdSelectExpDB>(p => { }),
+				Page<UpdSelectExpTb>(p => p.TableListBox.SelectedItem = "Results"), Button<UpdCol>("Back"),
+				Page<UpdSelectExpTb>(p => p.TableListBox.SelectedItem = "Results"), Button<UpdCol>("Cancel")));
+			Assert.False(done);
+		}
+
 		/// <summary>Runs the update wizard on the table People: the key field and its value (0
 		/// address, 1 numeric id, 2 string id), then each field to set and what it receives.</summary>
 		void Update(string mdb, string key, int value, params object[] sets)
@@ -178,21 +203,31 @@ namespace Tests
 				if (box == null && DateTime.Now < deadline) return;
 				messages.Add(box != null ? box.Text + ": " + box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box) : "timed out at step " + next);
 				timer.Stop();
-				foreach (Form f in forms.Where(f => f != main)) f.Close();
+				// Enabled first: Mono does not close a disabled form.
+				foreach (Form f in forms.Where(f => f != main)) { f.Enabled = true; f.Close(); }
 			};
 			timer.Start();
 			try { start(); }
 			finally { timer.Stop(); }
 			Assert.Empty(messages);
 			Assert.Equal(steps.Length, next);
+			// However the wizard ended, the main window takes clicks again.
+			Assert.True(main.Enabled);
 		}
 
-		/// <summary>A step for a page of type T: act on it, then press Next. A file page waits until
-		/// its Next is enabled, i.e. the file dialog above it has returned (under load the timer can
-		/// see the page before the dialog's Open has been handled).</summary>
+		/// <summary>A step for a page of type T, once it is enabled as a user needs it: act on it,
+		/// then press Next. A file page waits until its Next is enabled, i.e. the file dialog above
+		/// it has returned (under load the timer can see the page before the dialog's Open has been
+		/// handled).</summary>
 		static Func<Form, Action> Page<T>(Action<T> act) where T : Form
 		{
-			return f => f is T && (!(f is SelectDB) || ((SelectDB)f).NextBtn.Enabled) ? () => { act((T)f); Click(f, "NextBtn"); } : (Action)null;
+			return f => f is T && f.Enabled && (!(f is SelectDB) || ((SelectDB)f).NextBtn.Enabled) ? () => { act((T)f); Click(f, "NextBtn"); } : (Action)null;
+		}
+
+		/// <summary>A step for a page of type T: press the button with that text.</summary>
+		static Func<Form, Action> Button<T>(string text) where T : Form
+		{
+			return f => f is T ? () => Press(f, text) : (Action)null;
 		}
 
 		/// <summary>A step for a page with a Select button: press it (a file dialog opens).</summary>

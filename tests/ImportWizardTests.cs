@@ -14,7 +14,7 @@ namespace Tests
 		/// <summary>
 		/// Plays the steps in order while File > Import > Database runs its dialogs: each step waits
 		/// for its form (a wizard page, the file dialog or a message box) to be up and ready. After
-		/// 30 s every form is closed, so a step that never comes fails the test instead of hanging it.
+		/// 30 s every wizard form is closed, so a step that never comes fails the test instead of hanging it.
 		/// </summary>
 		private static void Drive(params Func<Form, bool>[] steps)
 		{
@@ -28,7 +28,8 @@ namespace Tests
 				if (DateTime.Now > end)
 				{
 					timer.Stop();
-					foreach (Form f in new System.Collections.ArrayList(Application.OpenForms)) f.Close();
+					// Enabled first: Mono does not close a disabled form.
+					foreach (Form f in new System.Collections.ArrayList(Application.OpenForms)) if (!(f is MainForm)) { f.Enabled = true; f.Close(); }
 					return;
 				}
 				foreach (Form f in Application.OpenForms)
@@ -37,12 +38,13 @@ namespace Tests
 			timer.Start();
 		}
 
-		/// <summary>A step on the page of exactly type T, once ready says so; the action runs after the tick.</summary>
+		/// <summary>A step on the page of exactly type T, once it is enabled (as a user needs it) and
+		/// ready says so; the action runs after the tick.</summary>
 		private static Func<Form, bool> Page<T>(Action<T> act, Func<T, bool> ready = null) where T : Form
 		{
 			return f =>
 			{
-				if (f.GetType() != typeof(T) || (ready != null && !ready((T)f))) return false;
+				if (f.GetType() != typeof(T) || !f.Enabled || (ready != null && !ready((T)f))) return false;
 				f.BeginInvoke((MethodInvoker)delegate { act((T)f); });
 				return true;
 			};
@@ -108,6 +110,8 @@ namespace Tests
 			form.Show();
 			Drive(steps);
 			form.ImportDbMenu.PerformClick();
+			// However the wizard ended, the main window takes clicks again.
+			Assert.True(form.Enabled);
 			return form;
 		}
 
@@ -213,6 +217,17 @@ namespace Tests
 				Assert.Equal(new[] { "root@good.test", "x@good.test" }, new[] { form.MainList.Items[0].Text, form.MainList.Items[1].Text });
 				Assert.Null(((ItemData)form.MainList.Items[1].Tag).StrId);
 			}
+		}
+
+		[Fact]
+		public void BackBringsTheEarlierPageAndCancelEndsTheWizard()
+		{
+			string file = AccessFile("a@good.test", "1");
+			RunImport(Press("SelectDatabase", "Back")).Dispose();
+			using (MainForm form = RunImport(ChooseType(0), Press("SelectDB", "Select"), PickFile(file), FileNext(),
+				Press("SelectTable", "Back"), FileNext(), Next<SelectTable>(p => p.TableListBox.SelectedItem = "people"),
+				Press("SelectColumn", "Cancel")))
+				Assert.Equal(0, form.MainList.Items.Count);
 		}
 
 		[Fact]

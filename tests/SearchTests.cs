@@ -57,6 +57,8 @@ namespace Tests
 				t.Start();
 				form.SearchMenu.PerformClick();
 				t.Dispose();
+				// Close ended the dialog: the main window takes clicks again.
+				Assert.True(form.Enabled);
 
 				Assert.Equal(new[] { "first.last@mail.example.co.uk " + a, "sales@example.com " + a, "x@host.123 " + a, "admin@good.test " + b },
 					search.EmailList.Items.Cast<ListViewItem>().Select(i => i.Text + " " + i.SubItems[1].Text));
@@ -69,6 +71,36 @@ namespace Tests
 				Assert.Equal("Corrected:0", form.stCorrBarPanel.Text);
 			}
 			Directory.Delete(dir, true);
+		}
+
+		[Fact]
+		public void AnEmptyFolderIsRefused()
+		{
+			using (MainForm form = new MainForm())
+			using (SearchPrgs search = new SearchPrgs())
+			{
+				form.Show();
+				search.Show(form);
+				Control box = search.Controls["ShearchInFolder"];
+				box.Text = "";
+				search.ActiveControl = box;
+				string said = null;
+				Timer t = new Timer();
+				t.Interval = 50;
+				t.Tick += delegate
+				{
+					Form message = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+					if (message == null) return;
+					said = (string)message.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(message);
+					message.Close();
+				};
+				t.Start();
+				// As a click on Start takes the focus from the box.
+				search.ActiveControl = search.StartBtn;
+				t.Dispose();
+				Assert.Equal("Invalid folder specification", said);
+				Assert.Same(box, search.ActiveControl);
+			}
 		}
 
 		[Fact]
