@@ -69,6 +69,7 @@ namespace Tests
 				Assert.Equal(1, search.Bad);
 				Assert.Equal("Total:4", form.stBarCountPanel.Text);
 				Assert.Equal("Corrected:0", form.stCorrBarPanel.Text);
+				Assert.Equal("Bad:1", form.stBadBarPanel.Text);
 			}
 			Directory.Delete(dir, true);
 		}
