@@ -123,6 +123,25 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AConveyerVerifiesWithTheSettingsItIsBuiltWith()
+		{
+			using (MainForm form = NewForm("root@good.test"))
+			{
+				Conveyer conveyer = new Conveyer(form.settings);
+				conveyer.OutputList = form.MainList;
+				conveyer.hWnd = form;
+				conveyer.ItemType = ItemTypeEnum.All;
+				bool stopped = false;
+				conveyer.Handled += delegate { };
+				conveyer.SmtpEvent += delegate { };
+				conveyer.StopEvent += delegate { stopped = true; };
+				conveyer.Start();
+				PumpUntil(() => stopped && Application.OpenForms["OpenPrgs"] == null);
+				Assert.Equal(ResultsEnum.EddressExists, Data(form, 0).Result);
+			}
+		}
+
+		[Fact]
 		public void ThroughSocksProxyWithAuthentication()
 		{
 			using (MainForm form = NewForm("root@good.test"))

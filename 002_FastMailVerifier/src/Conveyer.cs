@@ -62,7 +62,7 @@ namespace FastMailVerifier
         /// <param name="settings">Verification process settings</param>
         public Conveyer(VerifierSettings settings)
         {
-
+            this.settings = settings;
             status = ConvStatus.Stoped;
             mailer = LNetwork.SMTP.SMTPMailer.GetInstance();
 
