@@ -659,7 +659,7 @@ namespace FastMailVerifier
 						// Drops the final character of the server reply, so the reply must not be
 						// empty.
 						s = s.Remove(s.Length-1,1);
-						((ItemData)sendedItem).Log += s.Replace("\n", "\r\n").Replace("\r", "") + "\r\n";
+						((ItemData)sendedItem).Log += s.Replace("\r", "").Replace("\n", "\r\n") + "\r\n";
 					}
 				}
 				else if (_mesInfo.ErrorInfo.ErrorCode == 552)

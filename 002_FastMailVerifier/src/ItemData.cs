@@ -126,6 +126,7 @@ namespace FastMailVerifier
                     item2.SubItems[item2.ListView.Columns.IndexOf(SecResultsHeader)].Text = resultString;
                 if (item2.ListView.Columns.IndexOf(SecSMTPHeader) != -1)
                     item2.SubItems[item2.ListView.Columns.IndexOf(SecSMTPHeader)].Text = smtp;
+                SetColor(result);
             }
         }
 
