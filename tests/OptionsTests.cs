@@ -51,6 +51,54 @@ namespace Tests
 			}
 		}
 
+		/// <summary>Runs act and closes the message box it shows; gives the box's text.</summary>
+		static string Said(Action act)
+		{
+			string said = null;
+			Timer t = new Timer();
+			t.Interval = 50;
+			t.Tick += delegate
+			{
+				Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+				if (box == null) return;
+				said = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+				box.Close();
+			};
+			t.Start();
+			act();
+			t.Dispose();
+			return said;
+		}
+
+		[Fact]
+		public void ABadProxyPortIsRefusedAndNothingApplied()
+		{
+			VerifierSettings settings = new VerifierSettings();
+			int applied = 0;
+			using (Options opt = new Options())
+			{
+				opt.settings = settings;
+				opt.ApplyClick += delegate { applied++; };
+				opt.Show();
+				((TextBox)MainFormTests.Field(opt, "DomainForHelo")).Text = "helo.test";
+				foreach (string port in new[] { "", "abc", "65536" })
+				{
+					((TextBox)MainFormTests.Field(opt, "ProxyPortBox")).Text = port;
+					Assert.Contains("port", Said(((Button)MainFormTests.Field(opt, "ApplyBtn")).PerformClick));
+					Assert.Contains("port", Said(((Button)MainFormTests.Field(opt, "OkBtn")).PerformClick));
+				}
+				Assert.True(opt.Visible);
+				Assert.Equal(0, applied);
+				Assert.Equal("hotmail.com", settings.DomainForHELO);
+				((TextBox)MainFormTests.Field(opt, "ProxyPortBox")).Text = "1081";
+				((Button)MainFormTests.Field(opt, "OkBtn")).PerformClick();
+				Assert.False(opt.Visible);
+				Assert.Equal(1, applied);
+				Assert.Equal(1081, settings.ProxyPort);
+				Assert.Equal("helo.test", settings.DomainForHELO);
+			}
+		}
+
 		[Fact]
 		public void DnsServersAreTheMachines()
 		{

@@ -703,12 +703,11 @@ namespace FastMailVerifier
 		}
 
 		/// <summary>
-		/// Apply runs before Close, so if Apply throws, the dialog stays open.
+		/// Closes only when Apply took the settings, so a refused proxy port keeps the dialog open.
 		/// </summary>
 		private void OkBtn_Click(object sender, System.EventArgs e)
 		{
-			Apply();
-			Close();
+			if(Apply()) Close();
 		}
 
 		/// <summary>
@@ -804,10 +803,18 @@ namespace FastMailVerifier
 		/// <summary>
 		/// Copies the controls into settings and hands them to the ApplyClick handlers. Colours and
 		/// EnableColors are not copied here; their own handlers write settings as soon as they
-		/// change.
+		/// change. A proxy port that is not a number from 0 to 65535 is refused before anything
+		/// is copied, and false is returned.
 		/// </summary>
-		private void Apply()
+		private bool Apply()
 		{
+			ushort port;
+			if(!ushort.TryParse(ProxyPortBox.Text, out port))
+			{
+				MessageBox.Show(this, "Proxy port must be a number from 0 to 65535!",
+					"Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return false;
+			}
 			//Common page
 			settings.PlayBell = SoundCheck.Checked;
 			settings.CommentOff = DisComCheck.Checked;
@@ -822,9 +829,7 @@ namespace FastMailVerifier
 			//Proxy
 			settings.UseProxy=UseProxyCheck.Checked;
 			settings.ProxyAddress=ProxyAddressBox.Text;
-			// ushort.Parse throws on empty, non-numeric or out-of-range text (above 65535). The
-			// settings after this line are then not copied, and no ApplyClick handler runs.
-			settings.ProxyPort=ushort.Parse(ProxyPortBox.Text);
+			settings.ProxyPort=port;
 			settings.UseProxyAuthentication=UseAuthCheck.Checked;
 			settings.ProxyUsername=ProxyUserBox.Text;
 			settings.ProxyPassword=ProxyPswBox.Text;
@@ -841,6 +846,7 @@ namespace FastMailVerifier
 			// There is no null check here, so a handler must be attached through ApplyClick before
 			// Apply runs.
 			eh(this,new ApplyArgs(settings));
+			return true;
 		}
 
 		//for Windows versions before 2000
