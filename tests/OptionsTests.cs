@@ -34,6 +34,11 @@ namespace Tests
 				((TextBox)MainFormTests.Field(opt, "PrDNS")).Text = "127.0.0.1";
 				((TextBox)MainFormTests.Field(opt, "DomainForHelo")).Text = "helo.test";
 				((CheckBox)MainFormTests.Field(opt, "AskDeleteCheck")).Checked = false;
+				// Colours are on by default, and opening the dialog keeps them.
+				Assert.True(((CheckBox)MainFormTests.Field(opt, "EnaColCheck")).Checked);
+				Assert.Equal(System.Drawing.Color.PaleGreen.ToArgb(), main.settings.GoodColor);
+				((CheckBox)MainFormTests.Field(opt, "EnaColCheck")).Checked = false;
+				main.settings.VerifyPrimaryOnly = main.settings.UseDNSCash = true;
 				((Button)MainFormTests.Field(opt, "OkBtn")).PerformClick();
 			}
 			try
@@ -44,6 +49,15 @@ namespace Tests
 				Assert.Equal("127.0.0.1", read.PrimaryDNS);
 				Assert.False(read.DNSfromTCPIP);
 				Assert.False(read.AskDeleteConfirmation);
+				Assert.True(read.VerifyPrimaryOnly && read.UseDNSCash);
+				Assert.False(read.EnableColors);
+				using (Options opt = new Options())
+				{
+					opt.settings = read;
+					opt.Show();
+					Assert.False(((CheckBox)MainFormTests.Field(opt, "EnaColCheck")).Checked);
+					Assert.False(((Button)MainFormTests.Field(opt, "GoodColBtn")).Enabled);
+				}
 			}
 			finally
 			{

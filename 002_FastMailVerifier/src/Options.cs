@@ -731,6 +731,9 @@ namespace FastMailVerifier
 			// and the stored addresses stay.
 			DNSTCPIPCheck.Checked = settings.DNSfromTCPIP;
 			//Color
+			// Unchecking raises EnaColCheck_CheckedChanged, which turns the colour buttons off and
+			// stores white, as the stored colours already are when colours are off.
+			EnaColCheck.Checked = settings.EnableColors;
 			this.UnverifiedColBtn.BackColor	= Color.FromArgb(settings.UnverifiedColor);
 			// Preview rows are matched by position: 0 unverified, 1 good, 2 broken, 3 bad, 4
 			// unknown. Every colour handler below uses the same indices.

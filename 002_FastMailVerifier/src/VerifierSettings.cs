@@ -54,6 +54,7 @@ namespace FastMailVerifier
 			ProxyUsername = "";
 			UseProxy = false;
 			UseProxyAuthentication = false;
+			EnableColors = true;
 			// Colours are stored as ARGB integers so they save as plain numbers; use
 			// Color.FromArgb to turn them back into colours.
 			UnverifiedColor = System.Drawing.Color.WhiteSmoke.ToArgb();
@@ -187,6 +188,9 @@ namespace FastMailVerifier
 				this.UseProxy = me.UseProxy;
 				this.UseProxyAuthentication = me.UseProxyAuthentication;
 				this.DNSfromTCPIP = me.DNSfromTCPIP;
+				this.VerifyPrimaryOnly = me.VerifyPrimaryOnly;
+				this.UseDNSCash = me.UseDNSCash;
+				this.EnableColors = me.EnableColors;
 				// The DNS values are copied through the fields and skip the property setters.
 				this.primaryDNS = me.primaryDNS;
 				this.secondaryDNS = me.secondaryDNS;
