@@ -599,9 +599,8 @@ this.DialogResult = DialogResult.OK;
 			{
 				string lastVal = retRes[retRes.Length-1].Trim();
 				// An empty last field has no first character, so the qualifier test is skipped for
-				// it.
-				if (!lastVal.Equals(""))
-				while ((lastVal[0] == format.TextQualifier)&&(lastVal[lastVal.Length-1] != format.TextQualifier))
+				// it, also after a following line is joined.
+				while ((!lastVal.Equals(""))&&(lastVal[0] == format.TextQualifier)&&(lastVal[lastVal.Length-1] != format.TextQualifier))
 				{
 					string qBuff;
 					//if this is a last column, get another line from text
@@ -635,11 +634,12 @@ this.DialogResult = DialogResult.OK;
 					for (int i = 0;i<retRes.Length;i++)
 					{
 						string tmpItem = retRes[i];
-						// Neighbouring pieces are glued back together with the separator while
-						// both are non-empty, the left one does not end with the qualifier and the
-						// right one does not start with it. The first test stops at the last
-						// piece, which is kept whether or not it was glued.
-						while((i+1<retRes.Length)&&(!retRes[i].Equals(""))&&(!retRes[i+1].Equals(""))&&(retRes[i][retRes[i].Length-1] != format.TextQualifier)&&(retRes[i+1][0] !=format.TextQualifier))
+						// The next piece is glued back on with the separator while the field so
+						// far opens with the qualifier and does not yet close with it, so that a
+						// quoted field holding separators (even empty pieces) is whole again and
+						// unquoted pieces stay apart. The first test stops at the last piece, which
+						// is kept whether or not it was glued.
+						while((i+1<retRes.Length)&&(tmpItem.Trim().StartsWith(format.TextQualifier.ToString()))&&((tmpItem.Trim().Length==1)||(!tmpItem.Trim().EndsWith(format.TextQualifier.ToString()))))
 						{
 							tmpItem = tmpItem+format.FieldSeparator.ToString()+retRes[i+1];
 							i++;
