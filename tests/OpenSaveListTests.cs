@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using FastMailVerifier;
 using Xunit;
@@ -115,6 +116,85 @@ namespace Tests
 				Assert.Equal(3, ((ItemData)form.MainList.Items[0].Tag).Col);
 			}
 			File.Delete(file);
+		}
+
+		[Fact]
+		public void QualifiedRowsKeepPlainQuotedAndLastFields()
+		{
+			string file = Path.GetTempFileName();
+			// A plain row, a quoted field holding the separator, a quoted last field over two lines
+			// with an empty field after it, and a quoted field holding an empty piece.
+			File.WriteAllText(file, "Name;Email;Note\nAnn;ann@good.test;x\n\"Smith; John\";john@good.test;\"two\nlines\";\nBob;;\"a;;b\"\n");
+			using (LoadFormat f = new LoadFormat())
+			{
+				f.FileName = file;
+				f.TextFr = new SylaRa.TextFormat();
+				f.TextFr.TextQualifier = '"';
+				f.TextFr.HaveTextQualifier = true;
+				f.ImportText(true);
+				Assert.Equal("Name Email Note", string.Join(" ", f.PrevTable.Columns.Cast<System.Data.DataColumn>().Select(c => c.ColumnName)));
+				Assert.Equal(new[] { "Ann|ann@good.test|x", "Smith; John|john@good.test|twolines", "Bob||a;;b" },
+					f.PrevTable.Rows.Cast<System.Data.DataRow>().Select(r => string.Join("|", r.ItemArray)));
+			}
+			File.Delete(file);
+		}
+
+		// Other with "|" typed, then Comma, then Other again.
+		static void PickOtherAgain(Form f)
+		{
+			RadioButton other = (RadioButton)f.Controls.Find("OtherRBtn", true)[0];
+			other.Checked = true;
+			f.Controls.Find("OtherSep", true)[0].Text = "|";
+			((RadioButton)f.Controls.Find("CommaRadio", true)[0]).Checked = true;
+			other.Checked = true;
+		}
+
+		[Fact]
+		public void OtherSeparatorCountsWhenPickedAgain()
+		{
+			string file = Path.GetTempFileName(), saved = Path.GetTempFileName();
+			File.WriteAllText(file, "Name|Email\nAnn|ann@good.test\n");
+			using (MainForm form = new MainForm())
+			{
+				form.Show();
+				OnDialog(form, f => { PickOtherAgain(f); Click(f, "LoadBtn"); });
+				form.OpenList(file);
+				Assert.Equal("Name Email", form.Data.Columns[0].ColumnName + " " + form.Data.Columns[1].ColumnName);
+				OnDialog(form, f => { PickOtherAgain(f); Click(f, "LoadBtn"); });
+				form.SaveListAs(saved, ItemTypeEnum.Null);
+				Assert.Equal("Name|Email\nAnn|ann@good.test\n", File.ReadAllText(saved));
+			}
+			File.Delete(file);
+			File.Delete(saved);
+		}
+
+		[Fact]
+		public void AFailedLoadIsShownAndTheDialogStays()
+		{
+			string file = Path.GetTempFileName();
+			File.WriteAllText(file, "Email\nann@good.test\n");
+			using (LoadFormat f = new LoadFormat())
+			{
+				f.FileName = file;
+				f.Show();
+				File.Delete(file);
+				string said = null;
+				Timer t = new Timer();
+				t.Interval = 50;
+				t.Tick += delegate
+				{
+					Form message = Application.OpenForms.Cast<Form>().FirstOrDefault(m => m.GetType().Name == "MessageBoxForm");
+					if (message == null) return;
+					said = (string)message.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(message);
+					message.Close();
+				};
+				t.Start();
+				Click(f, "LoadBtn");
+				t.Dispose();
+				Assert.StartsWith("Error opening source file", said);
+				Assert.Equal(Cursors.Default, f.Cursor);
+				Assert.True(f.Visible);
+			}
 		}
 
 		[Theory]

@@ -511,8 +511,9 @@ namespace FastMailVerifier {
 		private void OtherRBtn_CheckedChanged(object sender, System.EventArgs e)
 		{
 			OtherSep.Enabled = OtherRBtn.Checked;
-			if (OtherSep.Text.Length != 0)
+			if (OtherRBtn.Checked && OtherSep.Text.Length != 0)
 			{
+				TextFr.FieldSeparator = OtherSep.Text[0];
 			 RefreshPrev();
 			}
 		}
@@ -531,7 +532,15 @@ namespace FastMailVerifier {
 			PrevTable.Rows.Clear();
 			this.Cursor = Cursors.WaitCursor;
 			// ImportText builds a new PrevTable, which the caller reads after the OK result.
-			ImportText(true);
+			try{
+				ImportText(true);
+			}catch(Exception ex)
+			{
+				// A failed load is shown and the dialog stays open.
+				this.Cursor = Cursors.Default;
+				MessageBox.Show(this,ex.Message,"Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
+				return;
+			}
 			this.Cursor = Cursors.Default;
 this.DialogResult = DialogResult.OK;
 			this.Close();

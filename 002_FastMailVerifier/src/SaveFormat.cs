@@ -500,10 +500,11 @@ namespace FastMailVerifier
 		private void OtherRBtn_CheckedChanged(object sender, System.EventArgs e)
 		{
 			OtherSep.Enabled = OtherRBtn.Checked;
-			// Only refreshes the preview. The separator itself is set from OtherSep when its text
-			// changes.
-			if(OtherSep.Text.Length > 0)
+			// Picking Other takes the separator already typed in OtherSep; its text changes set it
+			// too.
+			if(OtherRBtn.Checked && OtherSep.Text.Length > 0)
 			{
+				TextFr.FieldSeparator = OtherSep.Text[0];
 				RefreshPrev();
 			}
 		}
