@@ -692,12 +692,13 @@ namespace FastMailVerifier
 		private void FixedCheck_CheckedChanged(object sender, System.EventArgs e) 
 		{
 			// Fixed width and a column separator exclude each other: the separator choices are
-			// enabled only when fixed width is off, and the width field only when it is on.
+			// enabled only when fixed width is off (the custom box only with Other), and the width
+			// field only when it is on.
 			radioButton1.Enabled=!FixedCheck.Checked;
 			CommaRadio.Enabled=!FixedCheck.Checked;
 			SemiRadio.Enabled=!FixedCheck.Checked;
 			SpaceRadio.Enabled=!FixedCheck.Checked;
-			OtherSep.Enabled=!FixedCheck.Checked;
+			OtherSep.Enabled=!FixedCheck.Checked && radioButton1.Checked;
 			WidthLab.Enabled=FixedCheck.Checked;
 			WidthText.Enabled=FixedCheck.Checked;
 		}

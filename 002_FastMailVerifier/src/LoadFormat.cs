@@ -412,7 +412,7 @@ namespace FastMailVerifier {
 			CommaRadio.Enabled =  FixedCheck.Checked ? false:true;
 			SpaceRadio.Enabled = FixedCheck.Checked ? false:true;
 			OtherRBtn.Enabled = FixedCheck.Checked ? false:true;
-			OtherSep.Enabled = FixedCheck.Checked ? false:true;
+			OtherSep.Enabled = FixedCheck.Checked ? false:OtherRBtn.Checked;
 
 
 			RefreshPrev();
@@ -678,10 +678,12 @@ this.DialogResult = DialogResult.OK;
 		public void ImportText(bool all)
 		{
 			
-			// This switches the culture of the whole calling thread, usually the UI thread, and it
-			// stays switched after the method returns.
+			// This switches the culture of the whole calling thread, usually the UI thread, until
+			// the method returns or throws.
 			CultureInfo current = new CultureInfo("en-US");
+			CultureInfo previous = Thread.CurrentThread.CurrentCulture;
 			Thread.CurrentThread.CurrentCulture = current;
+			try{
 
 			
 		   
@@ -704,6 +706,8 @@ this.DialogResult = DialogResult.OK;
 				{
 					throw new ConvException(124,"Text import","Error opening source file. Please verify if file exists or access permissions.");
 				}
+				// A record or a column name that fails closes the reader too.
+				try{
 				// The first record fixes colCount. Later rows with more fields are cut to that
 				// count, and rows with fewer leave the rest of their cells empty.
 				string[] col = GetRaw(format,ref rd);
@@ -788,7 +792,14 @@ this.DialogResult = DialogResult.OK;
 				}
 				
 			rd.Close();
-			
+				}catch(Exception)
+				{
+					rd.Close();
+					throw;
+				}
+			}finally{
+				Thread.CurrentThread.CurrentCulture = previous;
+			}
 		}
 
 		

@@ -396,7 +396,7 @@ namespace FastMailVerifier
 			CommaRadio.Enabled = !FixedCheck.Checked;
 			SpaceRadio.Enabled = !FixedCheck.Checked;
 			OtherRBtn.Enabled = !FixedCheck.Checked;
-			OtherSep.Enabled = !FixedCheck.Checked;
+			OtherSep.Enabled = !FixedCheck.Checked && OtherRBtn.Checked;
 			RefreshPrev();
 		}
 
@@ -572,7 +572,8 @@ namespace FastMailVerifier
 			SylaRa.TextFormat tf = TextFr;
 			string strSep;
 			System.Globalization.CultureInfo ci = new System.Globalization.CultureInfo("en-US");
-			// This changes the culture of the whole calling thread, not just this export.
+			// This changes the culture of the whole calling thread until the export returns.
+			System.Globalization.CultureInfo previous = System.Threading.Thread.CurrentThread.CurrentCulture;
 			System.Threading.Thread.CurrentThread.CurrentCulture = ci;
 
 			//Determine delimiter
@@ -611,6 +612,7 @@ namespace FastMailVerifier
 			if(Data.Rows.Count == 0)
 			{
 				MessageBox.Show(this, "The datasource is empty.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				System.Threading.Thread.CurrentThread.CurrentCulture = previous;
 				return;
 			}
 			
@@ -657,6 +659,7 @@ namespace FastMailVerifier
 				}
 
 			}
+			System.Threading.Thread.CurrentThread.CurrentCulture = previous;
 		}
 
 		/// <summary>
