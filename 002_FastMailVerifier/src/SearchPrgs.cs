@@ -279,6 +279,8 @@ namespace FastMailVerifier
 
 					Search(s);
 				}
+				// The buttons are reset as Stop resets them, after this thread ends.
+				BeginInvoke((MethodInvoker)delegate { StopBtn_Click(this, new EventArgs()); });
 				return;
 			}
 
@@ -414,13 +416,14 @@ namespace FastMailVerifier
 					
 					str = sr.ReadLine();
 
-					// Stop is checked after every line, so a long file does not delay stopping.
-					if (Stop) return;
+					// Stop is checked after every line, so a long file does not delay stopping; the
+					// file is closed before the search returns.
+					if (Stop) break;
 				}
 
 				sr.Close();
 
-				FileLabel.Text = "";
+				Invoke((MethodInvoker)delegate { FileLabel.Text = ""; });
 			}
 
 			// Subfolders are searched depth first, after the files of this folder.
