@@ -412,7 +412,7 @@ namespace FastMailVerifier {
 			CommaRadio.Enabled =  FixedCheck.Checked ? false:true;
 			SpaceRadio.Enabled = FixedCheck.Checked ? false:true;
 			OtherRBtn.Enabled = FixedCheck.Checked ? false:true;
-			OtherSep.Enabled = FixedCheck.Checked ? false:true;
+			OtherSep.Enabled = FixedCheck.Checked ? false:OtherRBtn.Checked;
 
 
 			RefreshPrev();
@@ -511,8 +511,9 @@ namespace FastMailVerifier {
 		private void OtherRBtn_CheckedChanged(object sender, System.EventArgs e)
 		{
 			OtherSep.Enabled = OtherRBtn.Checked;
-			if (OtherSep.Text.Length != 0)
+			if (OtherRBtn.Checked && OtherSep.Text.Length != 0)
 			{
+				TextFr.FieldSeparator = OtherSep.Text[0];
 			 RefreshPrev();
 			}
 		}
@@ -531,7 +532,15 @@ namespace FastMailVerifier {
 			PrevTable.Rows.Clear();
 			this.Cursor = Cursors.WaitCursor;
 			// ImportText builds a new PrevTable, which the caller reads after the OK result.
-			ImportText(true);
+			try{
+				ImportText(true);
+			}catch(Exception ex)
+			{
+				// A failed load is shown and the dialog stays open.
+				this.Cursor = Cursors.Default;
+				MessageBox.Show(this,ex.Message,"Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
+				return;
+			}
 			this.Cursor = Cursors.Default;
 this.DialogResult = DialogResult.OK;
 			this.Close();
@@ -599,9 +608,8 @@ this.DialogResult = DialogResult.OK;
 			{
 				string lastVal = retRes[retRes.Length-1].Trim();
 				// An empty last field has no first character, so the qualifier test is skipped for
-				// it.
-				if (!lastVal.Equals(""))
-				while ((lastVal[0] == format.TextQualifier)&&(lastVal[lastVal.Length-1] != format.TextQualifier))
+				// it, also after a following line is joined.
+				while ((!lastVal.Equals(""))&&(lastVal[0] == format.TextQualifier)&&(lastVal[lastVal.Length-1] != format.TextQualifier))
 				{
 					string qBuff;
 					//if this is a last column, get another line from text
@@ -635,11 +643,12 @@ this.DialogResult = DialogResult.OK;
 					for (int i = 0;i<retRes.Length;i++)
 					{
 						string tmpItem = retRes[i];
-						// Neighbouring pieces are glued back together with the separator while
-						// both are non-empty, the left one does not end with the qualifier and the
-						// right one does not start with it. The first test stops at the last
-						// piece, which is kept whether or not it was glued.
-						while((i+1<retRes.Length)&&(!retRes[i].Equals(""))&&(!retRes[i+1].Equals(""))&&(retRes[i][retRes[i].Length-1] != format.TextQualifier)&&(retRes[i+1][0] !=format.TextQualifier))
+						// The next piece is glued back on with the separator while the field so
+						// far opens with the qualifier and does not yet close with it, so that a
+						// quoted field holding separators (even empty pieces) is whole again and
+						// unquoted pieces stay apart. The first test stops at the last piece, which
+						// is kept whether or not it was glued.
+						while((i+1<retRes.Length)&&(tmpItem.Trim().StartsWith(format.TextQualifier.ToString()))&&((tmpItem.Trim().Length==1)||(!tmpItem.Trim().EndsWith(format.TextQualifier.ToString()))))
 						{
 							tmpItem = tmpItem+format.FieldSeparator.ToString()+retRes[i+1];
 							i++;
@@ -669,10 +678,12 @@ this.DialogResult = DialogResult.OK;
 		public void ImportText(bool all)
 		{
 			
-			// This switches the culture of the whole calling thread, usually the UI thread, and it
-			// stays switched after the method returns.
+			// This switches the culture of the whole calling thread, usually the UI thread, until
+			// the method returns or throws.
 			CultureInfo current = new CultureInfo("en-US");
+			CultureInfo previous = Thread.CurrentThread.CurrentCulture;
 			Thread.CurrentThread.CurrentCulture = current;
+			try{
 
 			
 		   
@@ -695,6 +706,8 @@ this.DialogResult = DialogResult.OK;
 				{
 					throw new ConvException(124,"Text import","Error opening source file. Please verify if file exists or access permissions.");
 				}
+				// A record or a column name that fails closes the reader too.
+				try{
 				// The first record fixes colCount. Later rows with more fields are cut to that
 				// count, and rows with fewer leave the rest of their cells empty.
 				string[] col = GetRaw(format,ref rd);
@@ -779,7 +792,14 @@ this.DialogResult = DialogResult.OK;
 				}
 				
 			rd.Close();
-			
+				}catch(Exception)
+				{
+					rd.Close();
+					throw;
+				}
+			}finally{
+				Thread.CurrentThread.CurrentCulture = previous;
+			}
 		}
 
 		

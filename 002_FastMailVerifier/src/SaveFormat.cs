@@ -396,7 +396,7 @@ namespace FastMailVerifier
 			CommaRadio.Enabled = !FixedCheck.Checked;
 			SpaceRadio.Enabled = !FixedCheck.Checked;
 			OtherRBtn.Enabled = !FixedCheck.Checked;
-			OtherSep.Enabled = !FixedCheck.Checked;
+			OtherSep.Enabled = !FixedCheck.Checked && OtherRBtn.Checked;
 			RefreshPrev();
 		}
 
@@ -500,10 +500,11 @@ namespace FastMailVerifier
 		private void OtherRBtn_CheckedChanged(object sender, System.EventArgs e)
 		{
 			OtherSep.Enabled = OtherRBtn.Checked;
-			// Only refreshes the preview. The separator itself is set from OtherSep when its text
-			// changes.
-			if(OtherSep.Text.Length > 0)
+			// Picking Other takes the separator already typed in OtherSep; its text changes set it
+			// too.
+			if(OtherRBtn.Checked && OtherSep.Text.Length > 0)
 			{
+				TextFr.FieldSeparator = OtherSep.Text[0];
 				RefreshPrev();
 			}
 		}
@@ -571,7 +572,8 @@ namespace FastMailVerifier
 			SylaRa.TextFormat tf = TextFr;
 			string strSep;
 			System.Globalization.CultureInfo ci = new System.Globalization.CultureInfo("en-US");
-			// This changes the culture of the whole calling thread, not just this export.
+			// This changes the culture of the whole calling thread until the export returns.
+			System.Globalization.CultureInfo previous = System.Threading.Thread.CurrentThread.CurrentCulture;
 			System.Threading.Thread.CurrentThread.CurrentCulture = ci;
 
 			//Determine delimiter
@@ -610,6 +612,7 @@ namespace FastMailVerifier
 			if(Data.Rows.Count == 0)
 			{
 				MessageBox.Show(this, "The datasource is empty.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				System.Threading.Thread.CurrentThread.CurrentCulture = previous;
 				return;
 			}
 			
@@ -656,6 +659,7 @@ namespace FastMailVerifier
 				}
 
 			}
+			System.Threading.Thread.CurrentThread.CurrentCulture = previous;
 		}
 
 		/// <summary>
