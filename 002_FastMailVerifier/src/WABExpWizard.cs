@@ -149,12 +149,20 @@ namespace FastMailVerifier
             string fileName = GetFileName(FileName);
             fileName = "CopyOf" + fileName;
             string newFileName = path + "\\" + fileName; 
+            LNWABHlp.LNWABAccess addrb = new LNWABHlp.LNWABAccess();
             // A backup is written next to the book before any record is deleted, overwriting an
             // earlier one. For example, C:\a\book.wab is copied to C:\a\CopyOfbook.wab.
-            System.IO.File.Copy(FileName, newFileName, true);
-
-            LNWABHlp.LNWABAccess addrb = new LNWABHlp.LNWABAccess();
-			addrb.Open(FileName);
+            try
+            {
+                System.IO.File.Copy(FileName, newFileName, true);
+                addrb.Open(FileName);
+            }
+            catch (Exception e)
+            {
+                MessageBox.Show(Prgs, e.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                OnCancel(this, new EventArgs());
+                return;
+            }
 			Prgs.PrgsBar.Minimum	= 0;
 			// The bar advances by one per result item, so it reaches Maximum after the last item.
 			Prgs.PrgsBar.Maximum	= resultList.Items.Count;
@@ -221,6 +229,7 @@ namespace FastMailVerifier
 						if (Cancel)
 						{							
 							Prgs.PrgsBar.Value = 0;
+							addrb.Close();
 							return;
 						}
 						// The cursor is not advanced after a Delete, only after a record that was
