@@ -136,9 +136,18 @@ namespace FastMailVerifier
             // Directory.Move fails if the target exists.
             String tempfilename = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData) + "\\Veldaren\\\\" + GetFileName(SelFlForm.FileName.Text) + ".FEV";
             FileInfo fi = new FileInfo(tempfilename);
-            if (fi.Exists)
-                fi.Delete();
-            Directory.Move(SelFlForm.FileName.Text, tempfilename);
+            try
+            {
+                if (fi.Exists)
+                    fi.Delete();
+                Directory.Move(SelFlForm.FileName.Text, tempfilename);
+            }
+            catch (Exception e)
+            {
+                MessageBox.Show(Prgs, e.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                OnCancel(this, new EventArgs());
+                return;
+            }
 
             // The sibling ".toc" file is deleted, presumably an index; GetBaseName drops the last
             // four characters, so "In.mbx" becomes "In" and the path gives "C:\Mail\In.toc".
@@ -164,10 +173,9 @@ namespace FastMailVerifier
             Prgs.PrgsBar.Maximum = Lines;
             Prgs.PrgsBar.Value = 0;
 
-            // If the file is empty, str is null here and FindEmails fails on the null input.
             string str = reader.ReadLine();
 
-            do
+            while (str != null)
             {
                 Prgs.PrgsBar.Value++;
                 Application.DoEvents();
@@ -207,26 +215,26 @@ namespace FastMailVerifier
                                 )
                                 if (els[i].Equals(resultList.Items[j].Text))
                                 {
-                                    // Replace removes every occurrence in the line, including the
-                                    // address as a substring of a longer one, while the rest of
+                                    // Every occurrence of the address is removed from the line,
+                                    // but not the same text inside a longer address; the rest of
                                     // the line is kept.
-                                    str = str.Replace((string)els[i], "");
+                                    str = Regex.Replace(str, @"(?<![\w.-])" + Regex.Escape((string)els[i]) + @"(?![\w-]|\.\w)", "");
                                 }
                         }
 
                     }
                 }
-                // The line is written before the cancel check, so after a cancel the output file
-                // ends with the last processed line and the remaining lines are not copied.
+                // The line is written before the cancel check; after a cancel the remaining lines
+                // are copied as they are.
                 writer.WriteLine(str);
                 if (Cancel)
                 {
                     Prgs.PrgsBar.Value = 0;
+                    writer.Write(reader.ReadToEnd());
                     break;
                 }
                 str = reader.ReadLine();
             }
-            while (str != null);
             reader.Close();
             writer.Close();
 
