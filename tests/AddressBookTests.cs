@@ -166,5 +166,61 @@ namespace Tests
 			Assert.Equal(mailbox, File.ReadAllLines(moved));
 			File.Delete(moved);
 		}
+
+		private void Add(ResultsEnum result, params string[] addresses)
+		{
+			foreach (string a in addresses) { ListViewItem item = form.MainList.Items.Add(a); item.Tag = new ItemData(item); ((ItemData)item.Tag).Result = result; }
+		}
+
+		/// <summary>The progress page: start, cancel at the first row, then Close.</summary>
+		private static Func<bool>[] Cancel<T>() where T : ExpWABPrgs
+		{
+			return new[] { Page<T>(p => { p.ImpBtn.PerformClick(); p.BeginInvoke((MethodInvoker)(() => p.CancelBtn.PerformClick())); }) }.Concat(Run<T>().Skip(1)).ToArray();
+		}
+
+		/// <summary>The progress page: start, then an error box, which ends the wizard.</summary>
+		private static Func<bool>[] Fail<T>() where T : ExpWABPrgs
+		{
+			return new[] { Page<T>(p => p.ImpBtn.PerformClick()), () =>
+			{
+				Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Text == "Error");
+				if (box != null) box.Close();
+				return box != null;
+			} };
+		}
+
+		[Fact]
+		public void WabExportCancelWritesTheBookAndAMissingBookIsReported()
+		{
+			// Cancel at the first address: the contact removed so far is written back, the rest kept.
+			string wab = Write("book.wab", "bad@good.test", "good@good.test", "x@good.test");
+			Add(ResultsEnum.NoMailbox, "bad@good.test", "x@good.test");
+			ListView list = form.MainList;
+			Drive(() => new WABExpWizard(form).Export(ref list, wab), new[] { Page<ExpWAB>(p => { p.FileName.Text = wab; p.NextBtn.PerformClick(); }),
+				Page<ExpWABFilter>(p => p.NextBtn.PerformClick()) }.Concat(Cancel<ExpWABPrgs>()).ToArray());
+			Assert.Equal(new[] { "good@good.test", "x@good.test" }, File.ReadAllLines(wab));
+
+			Drive(() => new WABExpWizard(form).Export(ref list, wab), new[] { Page<ExpWAB>(p => { p.FileName.Text = wab; p.NextBtn.PerformClick(); }),
+				Page<ExpWABFilter>(p => { File.Delete(wab); p.NextBtn.PerformClick(); }) }.Concat(Fail<ExpWABPrgs>()).ToArray());
+		}
+
+		[Fact]
+		public void EudoraExportKeepsTheMailboxWholeOnCancelAndWhenEmpty()
+		{
+			Add(ResultsEnum.NoMailbox, "bad@good.test");
+			ListView list = form.MainList;
+			string mbx = Write("Out.mbx", "To: bad@good.test", "Cc: bad@good.test", "Bye"), empty = Write("Empty.mbx");
+			Func<bool>[] pages = { Page<ExpEud>(p => p.NextBtn.PerformClick()), Page<ExpEudFilter>(p => p.NextBtn.PerformClick()) };
+			Drive(() => new EudExpWizard(form).Export(ref list, mbx), pages.Concat(Cancel<ExpEudPrgs>()).ToArray());
+			Assert.Equal(new[] { "To: ", "Cc: bad@good.test", "Bye" }, File.ReadAllLines(mbx));
+			Drive(() => new EudExpWizard(form).Export(ref list, empty), pages.Concat(Run<ExpEudPrgs>()).ToArray());
+			Assert.Equal(0, new FileInfo(empty).Length);
+			// A mailbox that is not there is reported.
+			Drive(() => new EudExpWizard(form).Export(ref list, Path.Combine(dir, "Gone.mbx")), pages.Concat(Fail<ExpEudPrgs>()).ToArray());
+
+			string moved = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "/Veldaren/";
+			File.Delete(moved + "Out.mbx.FEV");
+			File.Delete(moved + "Empty.mbx.FEV");
+		}
 	}
 }
