@@ -214,6 +214,7 @@ namespace FastMailVerifier {
 			Filedlg.Filter = "Windows Address Books (*.txt)|*.txt";
 			Filedlg.FileOk += new System.ComponentModel.CancelEventHandler(OnFileOk);
 			Filedlg.ShowDialog();
+			Filedlg.Dispose();
 		}
 
 		/// <summary>
@@ -291,9 +292,7 @@ namespace FastMailVerifier {
 
 		private void FileName_TextChanged(object sender, System.EventArgs e)
 		{
-			// This only ever enables Next. Clearing the box later does not disable it again.
-			if (!FileName.Text.Equals(""))
-				NextBtn.Enabled = true;
+			NextBtn.Enabled = !FileName.Text.Equals("");
 		}
 
 		/// <summary>

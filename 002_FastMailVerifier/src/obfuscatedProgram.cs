@@ -375,6 +375,7 @@ namespace FastMailVerifier
 			openFileDialog.CheckFileExists = false;
 			openFileDialog.FileOk += new System.ComponentModel.CancelEventHandler(OnFileOk);
 			openFileDialog.ShowDialog();
+			openFileDialog.Dispose();
 		}
 
 		public void OnFileOk(object sender, System.ComponentModel.CancelEventArgs e)
