@@ -210,7 +210,10 @@ namespace SylaRa
 				Thread.CurrentThread.CurrentCulture = culture;
 				// Fixed width means Width spaces between fields, not padded columns. With Width 3,
 				// a and b are joined as "a   b".
-				if(txtFormat.FixedWidth == true)
+				// A missing format is reported below as error 105.
+				if(txtFormat == null)
+					Separator = "";
+				else if(txtFormat.FixedWidth == true)
 				{
 					Separator="";
 					for(int i=0;i<txtFormat.Width;i++)
@@ -409,7 +412,10 @@ namespace SylaRa
 				string Separator;
 				CultureInfo culture = new CultureInfo("en-US");
 				Thread.CurrentThread.CurrentCulture = culture;
-				if(txtFormat.FixedWidth == true)
+				// A missing format is reported below as error 105.
+				if(txtFormat == null)
+					Separator = "";
+				else if(txtFormat.FixedWidth == true)
 				{
 					Separator="";
 					for(int i=0;i<txtFormat.Width;i++)
@@ -579,7 +585,10 @@ namespace SylaRa
 				string Separator;
 				CultureInfo culture = new CultureInfo("en-US");
 				Thread.CurrentThread.CurrentCulture = culture;
-				if(txtFormat.FixedWidth == true)
+				// A missing format is reported below as error 105.
+				if(txtFormat == null)
+					Separator = "";
+				else if(txtFormat.FixedWidth == true)
 				{
 					Separator="";
 					for(int i=0;i<txtFormat.Width;i++)
