@@ -226,6 +226,35 @@ namespace Tests
 		{
 			DataConverter converter = new DataConverter(Table(Path.Combine(dir, "none.mdb")), new DataSource(Path.Combine(dir, "out.txt"), Format(';', true)));
 			Assert.StartsWith("125 ", Run(converter, converter.Convert));
+			converter = new DataConverter(Table(Path.Combine(dir, "none.mdb")), Table(MakeDb()));
+			Assert.StartsWith("124 ", Run(converter, converter.Convert));
+		}
+
+		[Fact]
+		public void ReportsMissingTextFormatAndEmptyRecordset()
+		{
+			DataTable table = new DataTable();
+			table.Columns.Add("name");
+			table.Rows.Add("ann");
+			DataConverter converter = new DataConverter();
+			converter.Destination = new DataSource(FormatType.Text, Path.Combine(dir, "out.txt"));
+			Assert.StartsWith("105 ", Run(converter, () => converter.ExportTableToText(table)));
+			DataConverter excel = new DataConverter();
+			excel.Destination = new DataSource(FormatType.Excel, Path.Combine(dir, "out.xls"));
+			Assert.StartsWith("104 ", Run(excel, () => excel.ExportToExcel(excel.ImportRecordset(Table(MakeDb())))));
+		}
+
+		[Fact]
+		public void WritesAfternoonTimesOnTheTwentyFourHourClock()
+		{
+			DataTable table = new DataTable();
+			table.Columns.Add("at", typeof(DateTime));
+			table.Rows.Add(new DateTime(2020, 1, 3, 14, 5, 9));
+			string output = Path.Combine(dir, "out.txt");
+			DataConverter converter = new DataConverter();
+			converter.Destination = new DataSource(output, Format(';', false));
+			Assert.Null(Run(converter, () => converter.ExportTableToText(table)));
+			Assert.Equal("01/03/2020 14:05:09\n", File.ReadAllText(output).Replace("\r", ""));
 		}
 	}
 }

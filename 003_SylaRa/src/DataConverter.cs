@@ -1267,6 +1267,13 @@ namespace SylaRa
 		
 		private void  _ExportToExcel()
 		{
+			// MoveFirst fails on a recordset with no rows, so such a source is refused as in the
+			// text export, before Excel starts.
+			if(Results.BOF && Results.EOF)
+			{
+				Error(this,new ErrorArgs(104,"ExportToExcel","The datasource is empty."));
+				return;
+			}
 			// SourceName is the workbook path. FileInfo caches Exists, so it keeps describing the
 			// file as it was before the export, and that decides between SaveAs and Save on every
 			// exit.
