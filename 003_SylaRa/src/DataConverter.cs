@@ -921,7 +921,16 @@ namespace SylaRa
 				{
 					/// Converting any database to any database
 					//Import the  Recordset
-					Results = ImportRecordset(_Source);
+					try
+					{
+						Results = ImportRecordset(_Source);
+					}
+					catch(ConvException ex)
+					{
+						// ImportRecordset throws without raising Error, so it is reported here.
+						Error(this,new ErrorArgs(ex.Number,ex.source,ex.Message));
+						return;
+					}
 					if(Cancel)
 					{
 						if(Results != null)
