@@ -1048,13 +1048,12 @@ namespace SylaRa
 	
 		/// <summary>
 		/// The delimiter is spliced into a custom format string, so a delimiter that is itself a
-		/// format character is read as one. '/' prints as the en-US date separator. hh is the
-		/// 12-hour clock and no AM/PM marker is added, so 3 Jan 2020 14:05:09 with '-' gives
-		/// 01-03-2020 02:05:09.
+		/// format character is read as one. '/' prints as the en-US date separator. HH is the
+		/// 24-hour clock, so 3 Jan 2020 14:05:09 with '-' gives 01-03-2020 14:05:09.
 		/// </summary>
 		private string FormatDateTime(DateTime dateTime, char separator)
 		{
-			string frmt = "MM" + separator + "dd" + separator + "yyyy hh:mm:ss";
+			string frmt = "MM" + separator + "dd" + separator + "yyyy HH:mm:ss";
 			return dateTime.ToString(frmt);
 		}
 		/// <summary>
