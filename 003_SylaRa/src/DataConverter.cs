@@ -2818,7 +2818,7 @@ namespace SylaRa
 		/// <summary>
 		/// Turns one text field into a value for an ADO field of the given type. A parse failure
 		/// becomes ConvException 142 carrying the offending text, which the import loop reports as
-		/// an insert error. Types not listed here return null.
+		/// an insert error. Types not listed here get the text as it is, for the provider to convert.
 		/// </summary>
 		private object ConvertTo(ADODB.DataTypeEnum typeValue, string Value)
 		{
@@ -2943,7 +2943,7 @@ namespace SylaRa
 						return (object) uintInput;
 					}
 				}
-			return null;
+			return (object) Value;
 		}
 		/// <summary>
 		/// Lists every provider error on the connection, numbered from 0, for appending to error
