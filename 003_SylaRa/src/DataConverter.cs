@@ -271,6 +271,7 @@ namespace SylaRa
 					// completion follows, after any header line has already been written.
 					if(recSource.BOF&&recSource.EOF)
 					{
+						OutputFile.Close();
 						Error(this,new ErrorArgs(104,"ExportToText","The datasource is empty."));
 					}
 					else
@@ -471,6 +472,7 @@ namespace SylaRa
 					}
 					if(Table.Rows.Count == 0)
 					{
+						OutputFile.Close();
 						Error(this,new ErrorArgs(104,"ExportTableToText","The datasource is empty."));
 					}
 					else
@@ -644,6 +646,7 @@ namespace SylaRa
 					}
 					if(RowArray.Length == 0)
 					{
+						OutputFile.Close();
 						Error(this,new ErrorArgs(104,"ExportRowsToText","The datasource is empty."));
 					}
 					else
