@@ -1887,6 +1887,8 @@ namespace SylaRa
 			}
 			if(Cancel)
 			{
+				if(cnn != null)
+					cnn.Close();
 				return;
 			}
 			// Checked after the connection opens, so the connection can be closed on this error.
@@ -1980,6 +1982,10 @@ namespace SylaRa
 						// The first failing row stops the job, and rows already updated stay in
 						// the destination.
 						Error(this,new ErrorArgs(124,"Data transfer","Error inserting data.\nNative errors: " + ex.Message + "\n" + GetError(cnn)));
+						if(destRec != null)
+							destRec.Close();
+						if(cnn != null)
+							cnn.Close();
 						return;
 					}
 					// acessing the next record
@@ -2045,6 +2051,8 @@ namespace SylaRa
 			}
 			if(Cancel)
 			{
+				if(cnn != null)
+					cnn.Close();
 				return;
 			}
 			if(_Destination.TableName == "")
@@ -2112,6 +2120,10 @@ namespace SylaRa
 					catch(Exception ex)
 					{
 						Error(this,new ErrorArgs(124,"Data transfer","Error inserting data.\nNative errors: " + ex.Message + "\n" + GetError(cnn)));
+						if(destRec != null)
+							destRec.Close();
+						if(cnn != null)
+							cnn.Close();
 						return;
 					}
 					ProgressEvent(this,new ProgressEventArgs(1));
@@ -2175,6 +2187,8 @@ namespace SylaRa
 			}
 			if(Cancel)
 			{
+				if(cnn != null)
+					cnn.Close();
 				return;
 			}
 			if(_Destination.TableName == "")
@@ -2243,6 +2257,10 @@ namespace SylaRa
 					catch(Exception ex)
 					{
 						Error(this,new ErrorArgs(124,"Data transfer","Error inserting data.\nNative errors: " + ex.Message + "\n" + GetError(cnn)));
+						if(destRec != null)
+							destRec.Close();
+						if(cnn != null)
+							cnn.Close();
 						return;
 					}
 					ProgressEvent(this,new ProgressEventArgs(1));
