@@ -2864,9 +2864,9 @@ namespace SylaRa
 						DateTime dtInput;
 						try
 						{
-							// Parsed with the thread culture, which the import sets to en-US, so
-							// 03/04/2020 is read month first.
-							dtInput = DateTime.Parse(Value);
+							// Parsed with the source's date delimiter, month first, so 03/04/2020
+							// is read as March 4.
+							dtInput = DateTime.Parse(Value,dtinfo);
 						}
 						catch(FormatException ex)
 						{
