@@ -3260,7 +3260,7 @@ namespace SylaRa
 							else if(tmpTest)
 								record +=FormatDateTime(dateResult,destTxtFormat.DateDelimiter) + tmpDestSeparator;
 							else if(destTxtFormat.HaveTextQualifier && !sourceTxtFormat.HaveTextQualifier)
-								record+='"' + raw[i] + '"' +  tmpDestSeparator;
+								record+=destTxtFormat.TextQualifier + raw[i] + destTxtFormat.TextQualifier +  tmpDestSeparator;
 							else if(sourceTxtFormat.HaveTextQualifier && destTxtFormat.HaveTextQualifier ||
 								!sourceTxtFormat.HaveTextQualifier && !destTxtFormat.HaveTextQualifier)
 								record +=raw[i] + tmpDestSeparator;
@@ -3367,7 +3367,7 @@ namespace SylaRa
 								else if(tmpTest)
 									record +=FormatDateTime(dateResult,destTxtFormat.DateDelimiter) + tmpDestSeparator;
 								else if(destTxtFormat.HaveTextQualifier && !sourceTxtFormat.HaveTextQualifier)
-									record+='"' + raw[i] + '"' +  tmpDestSeparator;
+									record+=destTxtFormat.TextQualifier + raw[i] + destTxtFormat.TextQualifier +  tmpDestSeparator;
 								else if(sourceTxtFormat.HaveTextQualifier && destTxtFormat.HaveTextQualifier ||
 									!sourceTxtFormat.HaveTextQualifier && !destTxtFormat.HaveTextQualifier)
 									record +=raw[i] + tmpDestSeparator;
