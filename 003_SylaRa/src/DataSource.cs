@@ -294,6 +294,7 @@ namespace SylaRa
 				schema.MoveNext();
 			}
 			string[] res = (string[])list.ToArray(typeof (string));
+			schema.Close();
 			if (con != null)
 				con.Close();
 			return res;
