@@ -214,6 +214,14 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TextConvertReportsBlankLineBeforeMoreRows()
+		{
+			DataConverter converter = new DataConverter(new DataSource(Write("in.txt", "a;b\n\nc;d\n"), Format(';', true)), new DataSource(Path.Combine(dir, "out.txt"), Format(',', true)));
+			Assert.StartsWith("124 ", Run(converter, converter.TextConvert));
+			converter.CancelConvertion();   // waits for the worker's end
+		}
+
+		[Fact]
 		public void RefusesEmptyTableName()
 		{
 			DataSource destination = new DataSource(FormatType.Access, MakeDb());

@@ -2993,7 +2993,9 @@ namespace SylaRa
 		public void TextConvert()
 		{
 			Cancel = false;
-			ThreadStart ts = new ThreadStart(_TextConvert);
+			// _TextConvert raises Error before it throws ConvException, as _Convert expects, so the
+			// exception ends the worker here instead of the process.
+			ThreadStart ts = new ThreadStart(delegate { try { _TextConvert(); } catch(ConvException) {} });
 			if(thread != null && thread.IsAlive)
 			{
 				//there is other process
