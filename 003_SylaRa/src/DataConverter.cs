@@ -210,7 +210,10 @@ namespace SylaRa
 				Thread.CurrentThread.CurrentCulture = culture;
 				// Fixed width means Width spaces between fields, not padded columns. With Width 3,
 				// a and b are joined as "a   b".
-				if(txtFormat.FixedWidth == true)
+				// A missing format is reported below as error 105.
+				if(txtFormat == null)
+					Separator = "";
+				else if(txtFormat.FixedWidth == true)
 				{
 					Separator="";
 					for(int i=0;i<txtFormat.Width;i++)
@@ -268,6 +271,7 @@ namespace SylaRa
 					// completion follows, after any header line has already been written.
 					if(recSource.BOF&&recSource.EOF)
 					{
+						OutputFile.Close();
 						Error(this,new ErrorArgs(104,"ExportToText","The datasource is empty."));
 					}
 					else
@@ -409,7 +413,10 @@ namespace SylaRa
 				string Separator;
 				CultureInfo culture = new CultureInfo("en-US");
 				Thread.CurrentThread.CurrentCulture = culture;
-				if(txtFormat.FixedWidth == true)
+				// A missing format is reported below as error 105.
+				if(txtFormat == null)
+					Separator = "";
+				else if(txtFormat.FixedWidth == true)
 				{
 					Separator="";
 					for(int i=0;i<txtFormat.Width;i++)
@@ -465,6 +472,7 @@ namespace SylaRa
 					}
 					if(Table.Rows.Count == 0)
 					{
+						OutputFile.Close();
 						Error(this,new ErrorArgs(104,"ExportTableToText","The datasource is empty."));
 					}
 					else
@@ -579,7 +587,10 @@ namespace SylaRa
 				string Separator;
 				CultureInfo culture = new CultureInfo("en-US");
 				Thread.CurrentThread.CurrentCulture = culture;
-				if(txtFormat.FixedWidth == true)
+				// A missing format is reported below as error 105.
+				if(txtFormat == null)
+					Separator = "";
+				else if(txtFormat.FixedWidth == true)
 				{
 					Separator="";
 					for(int i=0;i<txtFormat.Width;i++)
@@ -635,6 +646,7 @@ namespace SylaRa
 					}
 					if(RowArray.Length == 0)
 					{
+						OutputFile.Close();
 						Error(this,new ErrorArgs(104,"ExportRowsToText","The datasource is empty."));
 					}
 					else
@@ -912,7 +924,16 @@ namespace SylaRa
 				{
 					/// Converting any database to any database
 					//Import the  Recordset
-					Results = ImportRecordset(_Source);
+					try
+					{
+						Results = ImportRecordset(_Source);
+					}
+					catch(ConvException ex)
+					{
+						// ImportRecordset throws without raising Error, so it is reported here.
+						Error(this,new ErrorArgs(ex.Number,ex.source,ex.Message));
+						return;
+					}
 					if(Cancel)
 					{
 						if(Results != null)
@@ -1030,13 +1051,12 @@ namespace SylaRa
 	
 		/// <summary>
 		/// The delimiter is spliced into a custom format string, so a delimiter that is itself a
-		/// format character is read as one. '/' prints as the en-US date separator. hh is the
-		/// 12-hour clock and no AM/PM marker is added, so 3 Jan 2020 14:05:09 with '-' gives
-		/// 01-03-2020 02:05:09.
+		/// format character is read as one. '/' prints as the en-US date separator. HH is the
+		/// 24-hour clock, so 3 Jan 2020 14:05:09 with '-' gives 01-03-2020 14:05:09.
 		/// </summary>
 		private string FormatDateTime(DateTime dateTime, char separator)
 		{
-			string frmt = "MM" + separator + "dd" + separator + "yyyy hh:mm:ss";
+			string frmt = "MM" + separator + "dd" + separator + "yyyy HH:mm:ss";
 			return dateTime.ToString(frmt);
 		}
 		/// <summary>
@@ -1258,6 +1278,13 @@ namespace SylaRa
 		
 		private void  _ExportToExcel()
 		{
+			// MoveFirst fails on a recordset with no rows, so such a source is refused as in the
+			// text export, before Excel starts.
+			if(Results.BOF && Results.EOF)
+			{
+				Error(this,new ErrorArgs(104,"ExportToExcel","The datasource is empty."));
+				return;
+			}
 			// SourceName is the workbook path. FileInfo caches Exists, so it keeps describing the
 			// file as it was before the export, and that decides between SaveAs and Save on every
 			// exit.
@@ -1860,6 +1887,8 @@ namespace SylaRa
 			}
 			if(Cancel)
 			{
+				if(cnn != null)
+					cnn.Close();
 				return;
 			}
 			// Checked after the connection opens, so the connection can be closed on this error.
@@ -1953,6 +1982,10 @@ namespace SylaRa
 						// The first failing row stops the job, and rows already updated stay in
 						// the destination.
 						Error(this,new ErrorArgs(124,"Data transfer","Error inserting data.\nNative errors: " + ex.Message + "\n" + GetError(cnn)));
+						if(destRec != null)
+							destRec.Close();
+						if(cnn != null)
+							cnn.Close();
 						return;
 					}
 					// acessing the next record
@@ -2018,6 +2051,8 @@ namespace SylaRa
 			}
 			if(Cancel)
 			{
+				if(cnn != null)
+					cnn.Close();
 				return;
 			}
 			if(_Destination.TableName == "")
@@ -2085,6 +2120,10 @@ namespace SylaRa
 					catch(Exception ex)
 					{
 						Error(this,new ErrorArgs(124,"Data transfer","Error inserting data.\nNative errors: " + ex.Message + "\n" + GetError(cnn)));
+						if(destRec != null)
+							destRec.Close();
+						if(cnn != null)
+							cnn.Close();
 						return;
 					}
 					ProgressEvent(this,new ProgressEventArgs(1));
@@ -2148,6 +2187,8 @@ namespace SylaRa
 			}
 			if(Cancel)
 			{
+				if(cnn != null)
+					cnn.Close();
 				return;
 			}
 			if(_Destination.TableName == "")
@@ -2216,6 +2257,10 @@ namespace SylaRa
 					catch(Exception ex)
 					{
 						Error(this,new ErrorArgs(124,"Data transfer","Error inserting data.\nNative errors: " + ex.Message + "\n" + GetError(cnn)));
+						if(destRec != null)
+							destRec.Close();
+						if(cnn != null)
+							cnn.Close();
 						return;
 					}
 					ProgressEvent(this,new ProgressEventArgs(1));
@@ -2794,7 +2839,7 @@ namespace SylaRa
 		/// <summary>
 		/// Turns one text field into a value for an ADO field of the given type. A parse failure
 		/// becomes ConvException 142 carrying the offending text, which the import loop reports as
-		/// an insert error. Types not listed here return null.
+		/// an insert error. Types not listed here get the text as it is, for the provider to convert.
 		/// </summary>
 		private object ConvertTo(ADODB.DataTypeEnum typeValue, string Value)
 		{
@@ -2819,9 +2864,9 @@ namespace SylaRa
 						DateTime dtInput;
 						try
 						{
-							// Parsed with the thread culture, which the import sets to en-US, so
-							// 03/04/2020 is read month first.
-							dtInput = DateTime.Parse(Value);
+							// Parsed with the source's date delimiter, month first, so 03/04/2020
+							// is read as March 4.
+							dtInput = DateTime.Parse(Value,dtinfo);
 						}
 						catch(FormatException ex)
 						{
@@ -2919,7 +2964,7 @@ namespace SylaRa
 						return (object) uintInput;
 					}
 				}
-			return null;
+			return (object) Value;
 		}
 		/// <summary>
 		/// Lists every provider error on the connection, numbered from 0, for appending to error
@@ -2948,7 +2993,9 @@ namespace SylaRa
 		public void TextConvert()
 		{
 			Cancel = false;
-			ThreadStart ts = new ThreadStart(_TextConvert);
+			// _TextConvert raises Error before it throws ConvException, as _Convert expects, so the
+			// exception ends the worker here instead of the process.
+			ThreadStart ts = new ThreadStart(delegate { try { _TextConvert(); } catch(ConvException) {} });
 			if(thread != null && thread.IsAlive)
 			{
 				//there is other process
@@ -3215,7 +3262,7 @@ namespace SylaRa
 							else if(tmpTest)
 								record +=FormatDateTime(dateResult,destTxtFormat.DateDelimiter) + tmpDestSeparator;
 							else if(destTxtFormat.HaveTextQualifier && !sourceTxtFormat.HaveTextQualifier)
-								record+='"' + raw[i] + '"' +  tmpDestSeparator;
+								record+=destTxtFormat.TextQualifier + raw[i] + destTxtFormat.TextQualifier +  tmpDestSeparator;
 							else if(sourceTxtFormat.HaveTextQualifier && destTxtFormat.HaveTextQualifier ||
 								!sourceTxtFormat.HaveTextQualifier && !destTxtFormat.HaveTextQualifier)
 								record +=raw[i] + tmpDestSeparator;
@@ -3322,7 +3369,7 @@ namespace SylaRa
 								else if(tmpTest)
 									record +=FormatDateTime(dateResult,destTxtFormat.DateDelimiter) + tmpDestSeparator;
 								else if(destTxtFormat.HaveTextQualifier && !sourceTxtFormat.HaveTextQualifier)
-									record+='"' + raw[i] + '"' +  tmpDestSeparator;
+									record+=destTxtFormat.TextQualifier + raw[i] + destTxtFormat.TextQualifier +  tmpDestSeparator;
 								else if(sourceTxtFormat.HaveTextQualifier && destTxtFormat.HaveTextQualifier ||
 									!sourceTxtFormat.HaveTextQualifier && !destTxtFormat.HaveTextQualifier)
 									record +=raw[i] + tmpDestSeparator;
