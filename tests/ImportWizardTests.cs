@@ -199,8 +199,22 @@ namespace Tests
 			{
 				Assert.Equal(new[] { "root@good.test", "y@good.test", "no address" },
 					new[] { form.MainList.Items[0].Text, form.MainList.Items[1].Text, form.MainList.Items[2].Text });
-				Assert.Equal(new[] { "Total:3", "Corrected:1" }, new[] { form.stBarCountPanel.Text, form.stCorrBarPanel.Text });
+				Assert.Equal(new[] { "Total:3", "Corrected:1", "Bad:1" }, new[] { form.stBarCountPanel.Text, form.stCorrBarPanel.Text, form.stBadBarPanel.Text });
+				Assert.Equal(ResultsEnum.BadSyntax, ((ItemData)form.MainList.Items[2].Tag).Result);
 			}
+		}
+
+		[Fact]
+		public void NextStaysOffWhenTheSourceListsNoTables()
+		{
+			string file = Temp("notes.mdb");
+			File.WriteAllText(file, "not a database");
+			bool next = true;
+			Func<Form, bool> cancel = Press("SelectDB", "Cancel", f => next &= ((SelectDB)f).NextBtn.Enabled);
+			RunImport(ChooseType(0), Press("SelectDB", "Select"), PickFile(file), Press("MessageBox", "OK"), cancel).Dispose();
+			RunImport(ChooseType(5), Press("SelectDB", "Select"), Press("Form", "OK", f => f.Controls["ConnectionText"].Text = "Data Source=" + file + ".none"),
+				Press("MessageBox", "OK"), cancel).Dispose();
+			Assert.False(next);
 		}
 
 		[Fact]

@@ -159,9 +159,9 @@ namespace FastMailVerifier
 				return;
 			}
 
-			SelDbForm.ShowDialog(hWnd);
 			MessageBox.Show(SelDbForm, "Error getting Table list!", "Error", MessageBoxButtons.OK,
 				MessageBoxIcon.Error);
+			SelDbForm.ShowDialog(hWnd);
 		}
 		//вибір об=єкта
 		public void SelectDb(object sender, EventArgs args)
@@ -202,6 +202,7 @@ namespace FastMailVerifier
 						SelDbForm.NextBtn.Enabled = false;
 						MessageBox.Show(SelDbForm, e.Message, "Error", MessageBoxButtons.OK,
 							MessageBoxIcon.Error);
+						return;
 					}
 					SelDbForm.NextBtn.Text = "Next";
 				}
@@ -212,7 +213,17 @@ namespace FastMailVerifier
 				if (source.ConnectionString != null)
 				{
 					SelDbForm.DBName.Text = source.ConnectionString;
-					SelTbForm.Tables = source.GetTables();
+					try
+					{
+						SelTbForm.Tables = source.GetTables();
+					}
+					catch (ConvException e)
+					{
+						SelDbForm.NextBtn.Enabled = false;
+						MessageBox.Show(SelDbForm, e.Message, "Error", MessageBoxButtons.OK,
+							MessageBoxIcon.Error);
+						return;
+					}
 				}
 				SelDbForm.NextBtn.Text = "Next";
 			}
@@ -435,10 +446,14 @@ namespace FastMailVerifier
 			Prgs.ImpBtn.Enabled = false;
 			Cancel = false;
 			resultList.Items.Clear();
+			Corrected = 0;
+			Bad = 0;
 
 			if (6 != SelDbTypeForm.TypeIndex && 4 != SelDbTypeForm.TypeIndex)
 			{
 				DataConverter conv = new DataConverter();
+				if (null != rec)
+					rec.Close();
 				try
 				{
 					rec = (RecordsetClass) conv.ImportRecordset(source);
@@ -455,6 +470,8 @@ namespace FastMailVerifier
 				{
 					MessageBox.Show(SelDbForm, "Data source is empty!", "Error",
 						MessageBoxButtons.OK, MessageBoxIcon.Error);
+					Prgs.BackBtn.Enabled = true;
+					Prgs.ImpBtn.Enabled = true;
 					return;
 				}
 
@@ -563,128 +580,140 @@ namespace FastMailVerifier
 				// end of the normal path; the cancel returns leave it switched.
 				Thread.CurrentThread.CurrentCulture = CultureInfo.CreateSpecificCulture("en-US");
 				_Application excel = new ApplicationClass();
-				Workbooks workbooks = excel.Workbooks;
-				// The workbook is opened read-only, the third argument of Workbooks.Open.
-				_Workbook workbook = workbooks.Open(file,
-					Missing.Value, true, Missing.Value, Missing.Value, Missing.Value, Missing.Value,
-					Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value);
-				// The first worksheet is the fallback when no sheet name matches the selected one.
-				Worksheet sheet = (Worksheet) workbook.Worksheets[1];
-
-				if (Cancel)
+				_Workbook workbook = null;
+				// A failing Excel call closes the workbook and quits Excel before the error goes on.
+				try
 				{
-					Prgs.StatusLab.Text = "Canceled";
-					workbook.Close(false, file, Missing.Value);
-					excel.Quit();
-					return;
-				}
+					Workbooks workbooks = excel.Workbooks;
+					// The workbook is opened read-only, the third argument of Workbooks.Open.
+					workbook = workbooks.Open(file,
+						Missing.Value, true, Missing.Value, Missing.Value, Missing.Value, Missing.Value,
+						Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value);
+					// The first worksheet is the fallback when no sheet name matches the selected one.
+					Worksheet sheet = (Worksheet) workbook.Worksheets[1];
 
-				foreach (Worksheet curWs in workbook.Worksheets)
-				{
-					if (curWs.Name.Equals(SelTbForm.TableListBox.SelectedItem.ToString()))
+					if (Cancel)
 					{
-						sheet = curWs;
-						break;
+						Prgs.StatusLab.Text = "Canceled";
+						workbook.Close(false, file, Missing.Value);
+						excel.Quit();
+						return;
 					}
-				}
-				if (Cancel)
-				{
-					Prgs.StatusLab.Text = "Canceled";
-					workbook.Close(false, file, Missing.Value);
-					excel.Quit();
-					return;
-				}
-				int total = 0;
-				if (LastRow != 0)
-				{
-					total = LastRow;
-					Prgs.PrgsBar.Maximum = LastRow;
-				}
-				else
-				{
-					// Without a last row, the progress maximum counts cells down from row 1 until
-					// the first empty one, while the read loop itself is bounded by all the
-					// sheet's rows and stops at an empty cell.
-					total = sheet.Cells.Rows.Count;
-					Prgs.PrgsBar.Maximum = 0;
-					for (int i = 1; i <= total; i++)
+
+					foreach (Worksheet curWs in workbook.Worksheets)
 					{
-						if (null == ((Range) sheet.Cells[i, Col]).Value)
+						if (curWs.Name.Equals(SelTbForm.TableListBox.SelectedItem.ToString()))
+						{
+							sheet = curWs;
 							break;
-						Prgs.PrgsBar.Maximum += 1;
-					}
-				}
-				Prgs.PrgsBar.Value = 0;
-
-				for (int i = FirstRow; i <= total; i++)
-				{
-					System.Windows.Forms.Application.DoEvents();
-					Range cell = (Range) sheet.Cells[i, Col];
-					if (null != cell.Value)
-					{
-						string addr = cell.Value.ToString();
-						ListViewItem item = new ListViewItem();
-
-						string Corrected = corrector.Correct(addr);
-						bool wasCorrected = false;
-						if (!Corrected.Equals(addr) && !Corrected.Equals(""))
-						{
-							item.Text = Corrected;
-							this.Corrected++;
-							wasCorrected = true;
-						}
-						else
-						{
-							item.Text = addr;
-						}
-
-						resultList.Items.Add(item);
-						ItemData data = new ItemData(item);
-
-						if (Corrected.Equals(""))
-						{
-							data.Result = ResultsEnum.BadSyntax;
-							data.ResultString = "Bad syntax";
-							Bad++;
-						}
-						else
-						{
-							data.Result = ResultsEnum.Unverified;
-						}
-						data.TaskIndex = -1;
-
-						item.Tag = data;
-						if (wasCorrected)
-							((ItemData)item.Tag).Comment = "Corrected";
-
-						if (Cancel)
-						{
-							Prgs.StatusLab.Text = "Canceled";
-							workbook.Close(false, file, Missing.Value);
-							excel.Quit();
-							return;
 						}
 					}
-					else if (LastRow == 0)
+					if (Cancel)
 					{
-						if (0 != Prgs.PrgsBar.Value || 0 != Prgs.PrgsBar.Maximum)
-							break;
-						Prgs.PrgsBar.Maximum += 1;
-						Prgs.PrgsBar.Value += 1;
-						break;
+						Prgs.StatusLab.Text = "Canceled";
+						workbook.Close(false, file, Missing.Value);
+						excel.Quit();
+						return;
+					}
+					int total = 0;
+					if (LastRow != 0)
+					{
+						total = LastRow;
+						Prgs.PrgsBar.Maximum = LastRow;
 					}
 					else
 					{
+						// Without a last row, the progress maximum counts cells down from row 1 until
+						// the first empty one, while the read loop itself is bounded by all the
+						// sheet's rows and stops at an empty cell.
+						total = sheet.Cells.Rows.Count;
+						Prgs.PrgsBar.Maximum = 0;
+						for (int i = 1; i <= total; i++)
+						{
+							if (null == ((Range) sheet.Cells[i, Col]).Value)
+								break;
+							Prgs.PrgsBar.Maximum += 1;
+						}
+					}
+					Prgs.PrgsBar.Value = 0;
+
+					for (int i = FirstRow; i <= total; i++)
+					{
+						System.Windows.Forms.Application.DoEvents();
+						Range cell = (Range) sheet.Cells[i, Col];
+						if (null != cell.Value)
+						{
+							string addr = cell.Value.ToString();
+							ListViewItem item = new ListViewItem();
+
+							string Corrected = corrector.Correct(addr);
+							bool wasCorrected = false;
+							if (!Corrected.Equals(addr) && !Corrected.Equals(""))
+							{
+								item.Text = Corrected;
+								this.Corrected++;
+								wasCorrected = true;
+							}
+							else
+							{
+								item.Text = addr;
+							}
+
+							resultList.Items.Add(item);
+							ItemData data = new ItemData(item);
+
+							if (Corrected.Equals(""))
+							{
+								data.Result = ResultsEnum.BadSyntax;
+								data.ResultString = "Bad syntax";
+								Bad++;
+							}
+							else
+							{
+								data.Result = ResultsEnum.Unverified;
+							}
+							data.TaskIndex = -1;
+
+							item.Tag = data;
+							if (wasCorrected)
+								((ItemData)item.Tag).Comment = "Corrected";
+
+							if (Cancel)
+							{
+								Prgs.StatusLab.Text = "Canceled";
+								workbook.Close(false, file, Missing.Value);
+								excel.Quit();
+								return;
+							}
+						}
+						else if (LastRow == 0)
+						{
+							if (0 != Prgs.PrgsBar.Value || 0 != Prgs.PrgsBar.Maximum)
+								break;
+							Prgs.PrgsBar.Maximum += 1;
+							Prgs.PrgsBar.Value += 1;
+							break;
+						}
+						else
+						{
+							if (i != FirstRow)
+								Prgs.PrgsBar.Value += 1;
+							else
+								Prgs.PrgsBar.Value = FirstRow;
+							continue;
+						}
 						if (i != FirstRow)
 							Prgs.PrgsBar.Value += 1;
 						else
 							Prgs.PrgsBar.Value = FirstRow;
-						continue;
 					}
-					if (i != FirstRow)
-						Prgs.PrgsBar.Value += 1;
-					else
-						Prgs.PrgsBar.Value = FirstRow;
+				}
+				catch (Exception)
+				{
+					if (null != workbook)
+						workbook.Close(false, file, Missing.Value);
+					excel.Quit();
+					throw;
 				}
 				workbook.Close(false, file, Missing.Value);
 				excel.Quit();
@@ -730,7 +759,16 @@ namespace FastMailVerifier
 
 					resultList.Items.Add(item);
 					ItemData data = new ItemData(item);
-					data.Result = ResultsEnum.Unverified;
+					if (Corrected.Equals(""))
+					{
+						data.Result = ResultsEnum.BadSyntax;
+						data.ResultString = "Bad syntax";
+						Bad++;
+					}
+					else
+					{
+						data.Result = ResultsEnum.Unverified;
+					}
 					data.TaskIndex = -1;
 					item.Tag = data;
 
@@ -743,7 +781,7 @@ namespace FastMailVerifier
 
 					line = filereader.ReadLine();
 				}
-
+				filereader.Close();
 			}
 
 			Prgs.CancelBtn.Text = "Close";
