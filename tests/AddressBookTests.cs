@@ -114,11 +114,38 @@ namespace Tests
 			Drive(() => form.ImportEudMenu.PerformClick(), new[] { Page<ImpEud>(p => { p.FileName.Text = eud; p.NextBtn.PerformClick(); }) }
 				.Concat(Run<ImpEudPrgs>()).ToArray());
 
-			Assert.Equal(new[] { "root@good.test", "fix@good.test", "broken@", "joe@good.test", "ann@good.test", "first.last@good.test", "x@y.z", "deep@a.b.good.test" },
+			// A contact's other addresses follow its main one.
+			Assert.Equal(new[] { "root@good.test", "second@good.test", "fix@good.test", "broken@", "joe@good.test", "ann@good.test", "first.last@good.test", "x@y.z", "deep@a.b.good.test" },
 				form.MainList.Items.Cast<ListViewItem>().Select(i => i.Text));
-			Assert.Equal(ResultsEnum.BadSyntax, ((ItemData)form.MainList.Items[2].Tag).Result);
-			Assert.Equal("Corrected", ((ItemData)form.MainList.Items[1].Tag).Comment);
-			Assert.Equal(new[] { "Total:8", "Corrected:1", "Bad:2" }, new[] { form.stBarCountPanel.Text, form.stCorrBarPanel.Text, form.stBadBarPanel.Text });
+			Assert.Equal(ResultsEnum.BadSyntax, ((ItemData)form.MainList.Items[3].Tag).Result);
+			Assert.Equal("Corrected", ((ItemData)form.MainList.Items[2].Tag).Comment);
+			Assert.Equal(new[] { "Total:9", "Corrected:1", "Bad:2" }, new[] { form.stBarCountPanel.Text, form.stCorrBarPanel.Text, form.stBadBarPanel.Text });
+		}
+
+		/// <summary>The progress page: start and cancel at once, then Back once Back works again, then Cancel.</summary>
+		private static Func<bool>[] Cancelled<T, TFile>() where T : ExpWABPrgs where TFile : Form
+		{
+			return new[] { Page<T>(p => { p.ImpBtn.PerformClick(); p.BeginInvoke((MethodInvoker)(() => p.CancelBtn.PerformClick())); }),
+				() => { T p = Showing<T>(); if (p == null || !p.BackBtn.Enabled) return false; p.BeginInvoke((MethodInvoker)(() => p.BackBtn.PerformClick())); return true; },
+				Page<TFile>(p => ((Button)p.Controls["CancelBtn"]).PerformClick()) };
+		}
+
+		[Fact]
+		public void ACancelledImportTakesBackOnlyItsOwnAddresses()
+		{
+			// The main address is no part of the other one.
+			string wab = Write("family.wab", "ann@good.test joann@good.test");
+			Drive(() => form.ImportWABMenu.PerformClick(), new[] { Page<ImpWAB>(p => { p.FileName.Text = wab; p.NextBtn.PerformClick(); }) }
+				.Concat(Run<ImpWABPrgs>()).ToArray());
+			string more = Write("more.wab", "<fix@good.test>", "x@good.test");
+			string eud = Write("NNdbase.txt", "alias a <a@good.test>", "alias b b@good.test");
+			Drive(() => form.ImportWABMenu.PerformClick(), new[] { Page<ImpWAB>(p => { p.FileName.Text = more; p.NextBtn.PerformClick(); }) }
+				.Concat(Cancelled<ImpWABPrgs, ImpWAB>()).ToArray());
+			Drive(() => form.ImportEudMenu.PerformClick(), new[] { Page<ImpEud>(p => { p.FileName.Text = eud; p.NextBtn.PerformClick(); }) }
+				.Concat(Cancelled<ImpEudPrgs, ImpEud>()).ToArray());
+
+			Assert.Equal(new[] { "ann@good.test", "joann@good.test" }, form.MainList.Items.Cast<ListViewItem>().Select(i => i.Text));
+			Assert.Equal(new[] { "Total:2", "Corrected:0" }, new[] { form.stBarCountPanel.Text, form.stCorrBarPanel.Text });
 		}
 
 		[Fact]

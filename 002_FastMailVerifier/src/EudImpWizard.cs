@@ -92,6 +92,9 @@ namespace FastMailVerifier
 		private void Import()
 		{
 			Cancel = false;
+			// What this run adds, so a cancel takes back only that (a sorted list puts it anywhere).
+			ArrayList added = new ArrayList();
+			int corrected0 = Corrected, bad0 = Bad;
 			TextReader importfile = new StreamReader(SelFlForm.FileName.Text);
 			// The first line is read before the loop and the loop counts it, so count equals the
 			// number of lines; an empty file still gives 1.
@@ -136,6 +139,7 @@ namespace FastMailVerifier
 							wasCorrected = true;
 						}
 						resultList.Items.Add(item);
+						added.Add(item);
 						ItemData data = new ItemData(item);
 						if(corrected.Equals(""))
 						{
@@ -164,9 +168,12 @@ namespace FastMailVerifier
 					Prgs.PrgsBar.Value = 0;
 					Prgs.BackBtn.Enabled = true;
 					Prgs.ImpBtn.Enabled = true;
-					// A cancelled import removes every entry from the list, including those
-					// present before this run.
-					resultList.Items.Clear();
+					// A cancelled import takes back this run's entries and counts; those present
+					// before it stay.
+					foreach (ListViewItem item in added)
+						resultList.Items.Remove(item);
+					Corrected = corrected0;
+					Bad = bad0;
 					return;
 				}
 				line = importfile.ReadLine();

@@ -11,8 +11,8 @@ using LNWABHlp;
 namespace FastMailVerifier
 {
 	/// <summary>
-	/// Drives a two-dialog wizard: file selection, then a progress dialog whose import runs on a
-	/// worker thread; Corrected and Bad accumulate across imports.
+	/// Drives a two-dialog wizard: file selection, then a progress dialog whose import runs on
+	/// the window's thread; Corrected and Bad accumulate across imports.
 	/// </summary>
 	public class WABImpWizard
 	{
@@ -111,6 +111,9 @@ namespace FastMailVerifier
 		{
 			// Reset on every run so a cancel from an earlier import does not stop this one.
 			Cancel = false;
+			// What this run adds, so a cancel takes back only that (a sorted list puts it anywhere).
+			ArrayList added = new ArrayList();
+			int corrected0 = Corrected, bad0 = Bad;
 			LNWABAccess wab=new LNWABAccess();
 			wab.Open(SelFlForm.FileName.Text);
 			Prgs.PrgsBar.Minimum=0;
@@ -126,21 +129,24 @@ namespace FastMailVerifier
 				ArrayList allEmailAddrs = new ArrayList(); 
 				if (emails!=null && email!=null)
 				{
-					// Removing the main address keeps it from being matched again among the
-					// secondary addresses.
-					emails=emails.Replace(email,"");
+					// Removing the main address (whole, not inside a longer one) keeps it from
+					// being matched again among the secondary addresses.
+					emails=Regex.Replace(emails, @"(?<![\w.-])"+Regex.Escape(email)+@"(?![\w.-])", "");
 					allEmailAddrs = FindEmails(emails);
 				}
-				bool bCorrected = false;
+				// The main address first, then the secondary ones, each an item of its own.
 				if (email!=null)
+					allEmailAddrs.Insert(0, email);
+				foreach (string address in allEmailAddrs)
 				{
+					bool bCorrected = false;
 					ListViewItem item;
 					item=new ListViewItem();
-					string corrected = corrector.Correct(email);
+					string corrected = corrector.Correct(address);
 					// An empty result from Correct means the address could not be repaired; the
 					// original text is kept and the item is marked as bad syntax below.
-					if (corrected.Equals(email) || corrected.Equals(""))
-						item.Text=email;
+					if (corrected.Equals(address) || corrected.Equals(""))
+						item.Text=address;
 					else
 					{
 						Corrected++;
@@ -148,6 +154,7 @@ namespace FastMailVerifier
 						bCorrected = true;
 					}
 					resultList.Items.Add(item);
+					added.Add(item);
 					ItemData data = new ItemData(item);
 					if (corrected.Equals(""))
 					{
@@ -168,12 +175,17 @@ namespace FastMailVerifier
 					}
 				}				
 				// Checked once per contact, so the current contact is still added before canceling
-				// clears the whole list.
+				// takes back this run's addresses and counts; Back and Import work again.
 				if(Cancel)
 				{
 					Prgs.PrgsBar.Value=0;
 					Prgs.StatusLab.Text = "Canceled";
-					resultList.Items.Clear();
+					foreach (ListViewItem item in added)
+						resultList.Items.Remove(item);
+					Corrected = corrected0;
+					Bad = bad0;
+					Prgs.BackBtn.Enabled = true;
+					Prgs.ImpBtn.Enabled = true;
 					wab.Close();
 					return;
 				}
