@@ -582,133 +582,131 @@ namespace FastMailVerifier
 				_Application excel = new ApplicationClass();
 				_Workbook workbook = null;
 				// A failing Excel call closes the workbook and quits Excel before the error goes on.
-				try
+				try{
+				Workbooks workbooks = excel.Workbooks;
+				// The workbook is opened read-only, the third argument of Workbooks.Open.
+				workbook = workbooks.Open(file,
+					Missing.Value, true, Missing.Value, Missing.Value, Missing.Value, Missing.Value,
+					Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value);
+				// The first worksheet is the fallback when no sheet name matches the selected one.
+				Worksheet sheet = (Worksheet) workbook.Worksheets[1];
+
+				if (Cancel)
 				{
-					Workbooks workbooks = excel.Workbooks;
-					// The workbook is opened read-only, the third argument of Workbooks.Open.
-					workbook = workbooks.Open(file,
-						Missing.Value, true, Missing.Value, Missing.Value, Missing.Value, Missing.Value,
-						Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value);
-					// The first worksheet is the fallback when no sheet name matches the selected one.
-					Worksheet sheet = (Worksheet) workbook.Worksheets[1];
+					Prgs.StatusLab.Text = "Canceled";
+					workbook.Close(false, file, Missing.Value);
+					excel.Quit();
+					return;
+				}
 
-					if (Cancel)
+				foreach (Worksheet curWs in workbook.Worksheets)
+				{
+					if (curWs.Name.Equals(SelTbForm.TableListBox.SelectedItem.ToString()))
 					{
-						Prgs.StatusLab.Text = "Canceled";
-						workbook.Close(false, file, Missing.Value);
-						excel.Quit();
-						return;
+						sheet = curWs;
+						break;
 					}
-
-					foreach (Worksheet curWs in workbook.Worksheets)
+				}
+				if (Cancel)
+				{
+					Prgs.StatusLab.Text = "Canceled";
+					workbook.Close(false, file, Missing.Value);
+					excel.Quit();
+					return;
+				}
+				int total = 0;
+				if (LastRow != 0)
+				{
+					total = LastRow;
+					Prgs.PrgsBar.Maximum = LastRow;
+				}
+				else
+				{
+					// Without a last row, the progress maximum counts cells down from row 1 until
+					// the first empty one, while the read loop itself is bounded by all the
+					// sheet's rows and stops at an empty cell.
+					total = sheet.Cells.Rows.Count;
+					Prgs.PrgsBar.Maximum = 0;
+					for (int i = 1; i <= total; i++)
 					{
-						if (curWs.Name.Equals(SelTbForm.TableListBox.SelectedItem.ToString()))
-						{
-							sheet = curWs;
+						if (null == ((Range) sheet.Cells[i, Col]).Value)
 							break;
-						}
+						Prgs.PrgsBar.Maximum += 1;
 					}
-					if (Cancel)
+				}
+				Prgs.PrgsBar.Value = 0;
+
+				for (int i = FirstRow; i <= total; i++)
+				{
+					System.Windows.Forms.Application.DoEvents();
+					Range cell = (Range) sheet.Cells[i, Col];
+					if (null != cell.Value)
 					{
-						Prgs.StatusLab.Text = "Canceled";
-						workbook.Close(false, file, Missing.Value);
-						excel.Quit();
-						return;
-					}
-					int total = 0;
-					if (LastRow != 0)
-					{
-						total = LastRow;
-						Prgs.PrgsBar.Maximum = LastRow;
-					}
-					else
-					{
-						// Without a last row, the progress maximum counts cells down from row 1 until
-						// the first empty one, while the read loop itself is bounded by all the
-						// sheet's rows and stops at an empty cell.
-						total = sheet.Cells.Rows.Count;
-						Prgs.PrgsBar.Maximum = 0;
-						for (int i = 1; i <= total; i++)
+						string addr = cell.Value.ToString();
+						ListViewItem item = new ListViewItem();
+
+						string Corrected = corrector.Correct(addr);
+						bool wasCorrected = false;
+						if (!Corrected.Equals(addr) && !Corrected.Equals(""))
 						{
-							if (null == ((Range) sheet.Cells[i, Col]).Value)
-								break;
-							Prgs.PrgsBar.Maximum += 1;
-						}
-					}
-					Prgs.PrgsBar.Value = 0;
-
-					for (int i = FirstRow; i <= total; i++)
-					{
-						System.Windows.Forms.Application.DoEvents();
-						Range cell = (Range) sheet.Cells[i, Col];
-						if (null != cell.Value)
-						{
-							string addr = cell.Value.ToString();
-							ListViewItem item = new ListViewItem();
-
-							string Corrected = corrector.Correct(addr);
-							bool wasCorrected = false;
-							if (!Corrected.Equals(addr) && !Corrected.Equals(""))
-							{
-								item.Text = Corrected;
-								this.Corrected++;
-								wasCorrected = true;
-							}
-							else
-							{
-								item.Text = addr;
-							}
-
-							resultList.Items.Add(item);
-							ItemData data = new ItemData(item);
-
-							if (Corrected.Equals(""))
-							{
-								data.Result = ResultsEnum.BadSyntax;
-								data.ResultString = "Bad syntax";
-								Bad++;
-							}
-							else
-							{
-								data.Result = ResultsEnum.Unverified;
-							}
-							data.TaskIndex = -1;
-
-							item.Tag = data;
-							if (wasCorrected)
-								((ItemData)item.Tag).Comment = "Corrected";
-
-							if (Cancel)
-							{
-								Prgs.StatusLab.Text = "Canceled";
-								workbook.Close(false, file, Missing.Value);
-								excel.Quit();
-								return;
-							}
-						}
-						else if (LastRow == 0)
-						{
-							if (0 != Prgs.PrgsBar.Value || 0 != Prgs.PrgsBar.Maximum)
-								break;
-							Prgs.PrgsBar.Maximum += 1;
-							Prgs.PrgsBar.Value += 1;
-							break;
+							item.Text = Corrected;
+							this.Corrected++;
+							wasCorrected = true;
 						}
 						else
 						{
-							if (i != FirstRow)
-								Prgs.PrgsBar.Value += 1;
-							else
-								Prgs.PrgsBar.Value = FirstRow;
-							continue;
+							item.Text = addr;
 						}
+
+						resultList.Items.Add(item);
+						ItemData data = new ItemData(item);
+
+						if (Corrected.Equals(""))
+						{
+							data.Result = ResultsEnum.BadSyntax;
+							data.ResultString = "Bad syntax";
+							Bad++;
+						}
+						else
+						{
+							data.Result = ResultsEnum.Unverified;
+						}
+						data.TaskIndex = -1;
+
+						item.Tag = data;
+						if (wasCorrected)
+							((ItemData)item.Tag).Comment = "Corrected";
+
+						if (Cancel)
+						{
+							Prgs.StatusLab.Text = "Canceled";
+							workbook.Close(false, file, Missing.Value);
+							excel.Quit();
+							return;
+						}
+					}
+					else if (LastRow == 0)
+					{
+						if (0 != Prgs.PrgsBar.Value || 0 != Prgs.PrgsBar.Maximum)
+							break;
+						Prgs.PrgsBar.Maximum += 1;
+						Prgs.PrgsBar.Value += 1;
+						break;
+					}
+					else
+					{
 						if (i != FirstRow)
 							Prgs.PrgsBar.Value += 1;
 						else
 							Prgs.PrgsBar.Value = FirstRow;
+						continue;
 					}
+					if (i != FirstRow)
+						Prgs.PrgsBar.Value += 1;
+					else
+						Prgs.PrgsBar.Value = FirstRow;
 				}
-				catch (Exception)
+				}catch (Exception)
 				{
 					if (null != workbook)
 						workbook.Close(false, file, Missing.Value);
