@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Text;
 using System.Windows.Forms;
 using FastMailVerifier;
 using Mono.Data.Sqlite;
@@ -157,13 +159,38 @@ namespace Tests
 			Assert.False(done);
 		}
 
+		[Fact]
+		public void UpdWizardClosesItsConnectionAndReportsADatabaseGoneWhenItStarts()
+		{
+			string mdb = Path.Combine(dir, "people.mdb");
+			Query(mdb, "CREATE TABLE People (Email TEXT, Code INTEGER)");
+			int before = -1;
+			bool done = false;
+			ListView list = main.MainList;
+			// The run leaves the file as many handles as it found (the recordset's).
+			Drive(() => done = new UpdWizard(main).Update(ref list), Join(UpdSteps(mdb, "Email", 0, () => before = Handles(mdb), "Code", 1), Progress<ExportPrgs>()));
+			Assert.True(done && before > 0);
+			Assert.Equal(before, Handles(mdb));
+			Drive(() => done = new UpdWizard(main).Update(ref list), Join(UpdSteps(mdb, "Email", 0, () => File.Delete(mdb), "Code", 1),
+				Button<ExportPrgs>("Export"), Box("Error")));
+			Assert.False(done);
+		}
+
 		/// <summary>Runs the update wizard on the table People: the key field and its value (0
 		/// address, 1 numeric id, 2 string id), then each field to set and what it receives.</summary>
 		void Update(string mdb, string key, int value, params object[] sets)
 		{
 			bool done = false;
 			ListView list = main.MainList;
-			Drive(() => done = new UpdWizard(main).Update(ref list), Join(
+			Drive(() => done = new UpdWizard(main).Update(ref list), Join(UpdSteps(mdb, key, value, () => { }, sets), Progress<ExportPrgs>()));
+			Assert.True(done);
+		}
+
+		/// <summary>The update wizard's pages up to the progress page on the table People; then
+		/// is done as the last page is left.</summary>
+		static Func<Form, Action>[] UpdSteps(string mdb, string key, int value, Action then, params object[] sets)
+		{
+			return Join(
 				Page<UpdSelectExpDbType>(p => p.TypeListBox.SelectedIndex = 0),
 				Select<UpdSelectExpDB>(), FileDialog(mdb), Page<UpdSelectExpDB>(p => { }),
 				Page<UpdSelectExpTb>(p => p.TableListBox.SelectedItem = "People"),
@@ -176,9 +203,23 @@ namespace Tests
 						Press(p, "Add >>");
 					}
 				}),
-				Page<UpdCondForm>(p => { p.FieldsCombo.SelectedItem = key; p.ValuesCombo.SelectedIndex = value; }),
-				Progress<ExportPrgs>()));
-			Assert.True(done);
+				Page<UpdCondForm>(p => { p.FieldsCombo.SelectedItem = key; p.ValuesCombo.SelectedIndex = value; then(); }));
+		}
+
+		/// <summary>A step for a message box with that caption: press OK.</summary>
+		static Func<Form, Action> Box(string caption)
+		{
+			return f => f.GetType().Name == "MessageBoxForm" && f.Text == caption ? () => Press(f, "OK") : (Action)null;
+		}
+
+		[DllImport("libc")]
+		static extern int readlink(string path, byte[] buf, int size);
+
+		/// <summary>How many of this process's open files are that file.</summary>
+		static int Handles(string file)
+		{
+			byte[] buf = new byte[4096];
+			return Directory.GetFileSystemEntries("/proc/self/fd").Count(fd => { int n = readlink(fd, buf, buf.Length); return n > 0 && Encoding.UTF8.GetString(buf, 0, n) == file; });
 		}
 
 		/// <summary>

@@ -353,7 +353,18 @@ namespace FastMailVerifier
 			ADODB.ConnectionClass conn = new ConnectionClass();
 			
 			conn.ConnectionString = destination.ConnectionString;
-			conn.Open(destination.ConnectionString,"","",-1);
+			try
+			{
+				conn.Open(destination.ConnectionString,"","",-1);
+			}
+			catch (Exception e)
+			{
+				// A database gone or locked since it was chosen ends the wizard, as answering No
+				// below does.
+				MessageBox.Show(hWnd, e.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				OnCancel(this, new EventArgs());
+				return;
+			}
 				
 			string q = "UPDATE " + destination.TableName + " SET ";
 			string where = " WHERE ";
@@ -459,8 +470,9 @@ namespace FastMailVerifier
 
 					if (res1 == DialogResult.No)
 					{
-						// Answering No closes every wizard form and the recordset, and returns
-						// Succeed as false.
+						// Answering No closes the connection, every wizard form and the
+						// recordset, and returns Succeed as false.
+						conn.Close();
 						OnCancel(this, new EventArgs());
 						return;
 					}
@@ -469,13 +481,17 @@ namespace FastMailVerifier
 				// Cancel is checked only after a statement has run, so the current record is
 				// always written before the stop takes effect.
 				if(Cancel)
+				{
+					conn.Close();
 					return;
+				}
 
 				// increment the counter
 				Prgs.PrgsBar.Value += 1;	
 				Application.DoEvents();
 			}
 
+			conn.Close();
 			OnPrgsCompleted(this, new EventArgs());
 		}
 
