@@ -73,7 +73,7 @@ namespace FastMailVerifier
 			if(SelTbForm.Tables!=null) SelTbForm.ShowDialog(hWnd);
 			else
 			{
-				SelDbForm.ShowDialog(hWnd);
+				SelDbForm.Show();
 				MessageBox.Show(SelDbForm,"Error getting Table list!", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 
 			}

@@ -112,7 +112,7 @@ namespace FastMailVerifier
 			else
 			{
 				//something wrong has happened probably the database lacks of tables
-				this.SelDbForm.ShowDialog(this.hWnd);
+				this.SelDbForm.Show();
 				MessageBox.Show(this.SelDbForm, "Error getting Table list!",
 					"Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
