@@ -160,6 +160,31 @@ namespace Tests
 		}
 
 		[Fact]
+		public void WizardsDropTheTablesOfADatabaseWhenTheTargetTurnsToText()
+		{
+			string mdb = Path.Combine(dir, "results.mdb"), txt = Path.Combine(dir, "results.txt");
+			Query(mdb, "CREATE TABLE Results (Email TEXT)");
+			bool done = false;
+			ListView list = main.MainList;
+			// The table list read for the database is not taken for the text file: its format page comes.
+			Drive(() => done = new ExportWizard(main).Export(ref list), Join(
+				Page<SelectExpDbType>(p => p.TypeListBox.SelectedIndex = 0), Select<SelectExpDB>(), FileDialog(mdb), Page<SelectExpDB>(p => { }),
+				Button<SelectExpTb>("Back"), Button<SelectExpDB>("Back"),
+				Page<SelectExpDbType>(p => p.TypeListBox.SelectedIndex = 6), Select<SelectExpDB>(), FileDialog(txt), Page<SelectExpDB>(p => { }),
+				Page<TxtFormat>(p => { }), Page<ExpFilter>(p => { }), Progress<ExportPrgs>()));
+			Assert.True(done);
+			Assert.Equal(new[] { "r1@good.test", "r4@good.test" }, File.ReadAllLines(txt));
+			Assert.Empty(Query(mdb, "SELECT * FROM Results"));
+			// A text file has no table to update: the update wizard says so on its file page.
+			Drive(() => done = new UpdWizard(main).Update(ref list), Join(
+				Page<UpdSelectExpDbType>(p => p.TypeListBox.SelectedIndex = 0), Select<UpdSelectExpDB>(), FileDialog(mdb), Page<UpdSelectExpDB>(p => { }),
+				Button<UpdSelectExpTb>("Back"), Button<UpdSelectExpDB>("Back"),
+				Page<UpdSelectExpDbType>(p => p.TypeListBox.SelectedIndex = 6), Select<UpdSelectExpDB>(), FileDialog(txt), Page<UpdSelectExpDB>(p => { }),
+				Box("Error"), Button<UpdSelectExpDB>("Cancel")));
+			Assert.False(done);
+		}
+
+		[Fact]
 		public void UpdWizardClosesItsConnectionAndReportsADatabaseGoneWhenItStarts()
 		{
 			string mdb = Path.Combine(dir, "people.mdb");

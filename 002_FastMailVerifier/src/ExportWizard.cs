@@ -252,7 +252,7 @@ namespace FastMailVerifier
 			SelDbTypeForm.NextBtn.Enabled = true;
 			SelDbForm.DBName.Text = "";
 			SelDbForm.NextBtn.Enabled = false;
-			SelTbForm.TableListBox.Items.Clear();
+			SelTbForm.Tables = null;
 			SelTbForm.NextBtn.Enabled = false;
 		}
 		private void SelDbChanged(object sender, EventArgs args)

@@ -218,7 +218,7 @@ namespace FastMailVerifier
 			this.SelDbTypeForm.NextBtn.Enabled = true;
 			this.SelDbForm.DBName.Text = "";
 			this.SelDbForm.NextBtn.Enabled = false;
-			this.SelTbForm.TableListBox.Items.Clear();
+			this.SelTbForm.Tables = null;
 			this.SelTbForm.NextBtn.Enabled = false;
 		}
 
