@@ -185,6 +185,21 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ExportAndUpdateWizardsReportADataLinkWhoseTablesCannotBeRead()
+		{
+			string missing = Path.Combine(dir, "missing.mdb");
+			bool done = true;
+			ListView list = main.MainList;
+			Func<Form, Action> link = f => f.Text == "Data Link Properties" ? () => { f.Controls["ConnectionText"].Text = "Data Source=" + missing; Press(f, "OK"); } : (Action)null;
+			Drive(() => done = new ExportWizard(main).Export(ref list), Join(
+				Page<SelectExpDbType>(p => p.TypeListBox.SelectedIndex = 5), Select<SelectExpDB>(), link, Box("Error"), Button<SelectExpDB>("Cancel")));
+			Assert.False(done);
+			Drive(() => done = new UpdWizard(main).Update(ref list), Join(
+				Page<UpdSelectExpDbType>(p => p.TypeListBox.SelectedIndex = 5), Select<UpdSelectExpDB>(), link, Box("Error"), Button<UpdSelectExpDB>("Cancel")));
+			Assert.False(done);
+		}
+
+		[Fact]
 		public void UpdWizardClosesItsConnectionAndReportsADatabaseGoneWhenItStarts()
 		{
 			string mdb = Path.Combine(dir, "people.mdb");

@@ -98,6 +98,7 @@ namespace FastMailVerifier
 				catch(ConvException ce)
 				{
 					SelDbForm.NextBtn.Enabled = false;
+					SelTbForm.Tables = null;
 					MessageBox.Show(SelDbForm,ce.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
 			}
@@ -105,9 +106,9 @@ namespace FastMailVerifier
 			// destination chosen, if there was one.
 			converter.Destination=destination;
 
-			// Next is enabled whenever a name is shown, even if reading the worksheets failed just
+			// Next is enabled whenever a name is shown, unless reading the worksheets failed just
 			// above and disabled it.
-			if(SelDbForm.DBName.Text!="")
+			if(SelDbForm.DBName.Text!="" && SelTbForm.Tables!=null)
 				SelDbForm.NextBtn.Enabled = true;
 
 

@@ -175,6 +175,7 @@ namespace FastMailVerifier
 							// A source whose tables cannot be listed cannot be exported to, so
 							// Next stays disabled until another source is chosen.
 							SelDbForm.NextBtn.Enabled = false;	
+							SelTbForm.Tables = null;
 							MessageBox.Show(SelDbForm, ex.Message, "Error", 
 								MessageBoxButtons.OK, MessageBoxIcon.Error);
 									
@@ -192,15 +193,25 @@ namespace FastMailVerifier
 				if (destination.ConnectionString != null)
 				{
 					SelDbForm.DBName.Text = destination.ConnectionString;
-					SelTbForm.Tables = destination.GetTables();
+					try
+					{
+						SelTbForm.Tables = destination.GetTables();
+					}
+					catch (ConvException ex)
+					{
+						SelDbForm.NextBtn.Enabled = false;
+						SelTbForm.Tables = null;
+						MessageBox.Show(SelDbForm, ex.Message, "Error",
+							MessageBoxButtons.OK, MessageBoxIcon.Error);
+					}
 				}
 				SelDbForm.NextBtn.Text = "Next";
 			}
 			
 			// Assigned even when no file was picked, in which case destination keeps its earlier
-			// value.
+			// value. A database whose tables could not be listed leaves Next disabled.
 			converter.Source = destination;
-			if (SelDbForm.DBName.Text != "")
+			if (SelDbForm.DBName.Text != "" && (SelTbForm.Tables != null || SelDbTypeForm.TypeIndex == (int)FormatType.Text))
 			{
 				SelDbForm.NextBtn.Enabled = true;
 			}

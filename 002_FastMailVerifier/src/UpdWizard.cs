@@ -153,6 +153,7 @@ namespace FastMailVerifier
 						catch (ConvException e)
 						{
 							this.SelDbForm.NextBtn.Enabled = false;
+							this.SelTbForm.Tables = null;
 							MessageBox.Show(this.SelDbForm, e.Message,
 								"Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 						}
@@ -171,7 +172,17 @@ namespace FastMailVerifier
 				if (this.destination.ConnectionString != null)
 				{
 					this.SelDbForm.DBName.Text = (string)this.destination.ConnectionString;
-					this.SelTbForm.Tables = this.destination.GetTables();
+					try
+					{
+						this.SelTbForm.Tables = this.destination.GetTables();
+					}
+					catch (ConvException e)
+					{
+						this.SelDbForm.NextBtn.Enabled = false;
+						this.SelTbForm.Tables = null;
+						MessageBox.Show(this.SelDbForm, e.Message,
+							"Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+					}
 				}
 				
 				this.SelDbForm.NextBtn.Text = "Next";
@@ -180,8 +191,9 @@ namespace FastMailVerifier
 			//set converter Source
 			converter.Source = this.destination;
 			
-			// enable Next button in SelDbForm when necessary
-			if (this.SelDbForm.DBName.Text != "")
+			// enable Next button in SelDbForm when necessary, not for a database whose tables
+			// could not be listed
+			if (this.SelDbForm.DBName.Text != "" && (this.SelTbForm.Tables != null || this.SelDbTypeForm.TypeIndex == (int)FormatType.MNA))
 				this.SelDbForm.NextBtn.Enabled = true;
 		}
 
