@@ -102,6 +102,7 @@ namespace FastMailVerifier
 					MessageBox.Show(SelDbForm,ce.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
 			}
+			fDialog.Dispose();
 			// This runs even when the dialog was dismissed, so the converter keeps the last
 			// destination chosen, if there was one.
 			converter.Destination=destination;

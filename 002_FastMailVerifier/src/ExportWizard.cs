@@ -183,6 +183,7 @@ namespace FastMailVerifier
 						SelDbForm.NextBtn.Text = "Next";
 					}
 				}
+				OpenFileDialog1.Dispose();
 			}
 			else
 			{

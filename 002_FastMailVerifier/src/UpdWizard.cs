@@ -161,6 +161,7 @@ namespace FastMailVerifier
 						this.SelDbForm.NextBtn.Text = "Next";
 					}
 				}
+				ofd.Dispose();
 			}
 			else
 			{
@@ -256,7 +257,9 @@ namespace FastMailVerifier
 			// that.
 			this.destination.TableName = this.SelTbForm.TableListBox.SelectedItem.ToString();
 			// The recordset is kept open so that later steps can list its fields; OnCancel and
-			// PrgsClose close it.
+			// PrgsClose close it, and so does coming here again.
+			if (rec != null)
+				rec.Close();
 			rec = (RecordsetClass)converter.ImportRecordset(destination);
 			// Field names are appended each time; BackSelCol clears them so that going forward
 			// again does not list them twice.
