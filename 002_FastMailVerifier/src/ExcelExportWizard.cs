@@ -73,7 +73,7 @@ namespace FastMailVerifier
 			if(SelTbForm.Tables!=null) SelTbForm.ShowDialog(hWnd);
 			else
 			{
-				SelDbForm.ShowDialog(hWnd);
+				SelDbForm.Show();
 				MessageBox.Show(SelDbForm,"Error getting Table list!", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 
 			}
@@ -98,16 +98,18 @@ namespace FastMailVerifier
 				catch(ConvException ce)
 				{
 					SelDbForm.NextBtn.Enabled = false;
+					SelTbForm.Tables = null;
 					MessageBox.Show(SelDbForm,ce.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
 			}
+			fDialog.Dispose();
 			// This runs even when the dialog was dismissed, so the converter keeps the last
 			// destination chosen, if there was one.
 			converter.Destination=destination;
 
-			// Next is enabled whenever a name is shown, even if reading the worksheets failed just
+			// Next is enabled whenever a name is shown, unless reading the worksheets failed just
 			// above and disabled it.
-			if(SelDbForm.DBName.Text!="")
+			if(SelDbForm.DBName.Text!="" && SelTbForm.Tables!=null)
 				SelDbForm.NextBtn.Enabled = true;
 
 

@@ -112,7 +112,7 @@ namespace FastMailVerifier
 			else
 			{
 				//something wrong has happened probably the database lacks of tables
-				this.SelDbForm.ShowDialog(this.hWnd);
+				this.SelDbForm.Show();
 				MessageBox.Show(this.SelDbForm, "Error getting Table list!",
 					"Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
@@ -153,6 +153,7 @@ namespace FastMailVerifier
 						catch (ConvException e)
 						{
 							this.SelDbForm.NextBtn.Enabled = false;
+							this.SelTbForm.Tables = null;
 							MessageBox.Show(this.SelDbForm, e.Message,
 								"Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 						}
@@ -160,6 +161,7 @@ namespace FastMailVerifier
 						this.SelDbForm.NextBtn.Text = "Next";
 					}
 				}
+				ofd.Dispose();
 			}
 			else
 			{
@@ -171,7 +173,17 @@ namespace FastMailVerifier
 				if (this.destination.ConnectionString != null)
 				{
 					this.SelDbForm.DBName.Text = (string)this.destination.ConnectionString;
-					this.SelTbForm.Tables = this.destination.GetTables();
+					try
+					{
+						this.SelTbForm.Tables = this.destination.GetTables();
+					}
+					catch (ConvException e)
+					{
+						this.SelDbForm.NextBtn.Enabled = false;
+						this.SelTbForm.Tables = null;
+						MessageBox.Show(this.SelDbForm, e.Message,
+							"Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+					}
 				}
 				
 				this.SelDbForm.NextBtn.Text = "Next";
@@ -180,8 +192,9 @@ namespace FastMailVerifier
 			//set converter Source
 			converter.Source = this.destination;
 			
-			// enable Next button in SelDbForm when necessary
-			if (this.SelDbForm.DBName.Text != "")
+			// enable Next button in SelDbForm when necessary, not for a database whose tables
+			// could not be listed
+			if (this.SelDbForm.DBName.Text != "" && (this.SelTbForm.Tables != null || this.SelDbTypeForm.TypeIndex == (int)FormatType.MNA))
 				this.SelDbForm.NextBtn.Enabled = true;
 		}
 
@@ -218,7 +231,7 @@ namespace FastMailVerifier
 			this.SelDbTypeForm.NextBtn.Enabled = true;
 			this.SelDbForm.DBName.Text = "";
 			this.SelDbForm.NextBtn.Enabled = false;
-			this.SelTbForm.TableListBox.Items.Clear();
+			this.SelTbForm.Tables = null;
 			this.SelTbForm.NextBtn.Enabled = false;
 		}
 
@@ -244,7 +257,9 @@ namespace FastMailVerifier
 			// that.
 			this.destination.TableName = this.SelTbForm.TableListBox.SelectedItem.ToString();
 			// The recordset is kept open so that later steps can list its fields; OnCancel and
-			// PrgsClose close it.
+			// PrgsClose close it, and so does coming here again.
+			if (rec != null)
+				rec.Close();
 			rec = (RecordsetClass)converter.ImportRecordset(destination);
 			// Field names are appended each time; BackSelCol clears them so that going forward
 			// again does not list them twice.
@@ -353,7 +368,18 @@ namespace FastMailVerifier
 			ADODB.ConnectionClass conn = new ConnectionClass();
 			
 			conn.ConnectionString = destination.ConnectionString;
-			conn.Open(destination.ConnectionString,"","",-1);
+			try
+			{
+				conn.Open(destination.ConnectionString,"","",-1);
+			}
+			catch (Exception e)
+			{
+				// A database gone or locked since it was chosen ends the wizard, as answering No
+				// below does.
+				MessageBox.Show(hWnd, e.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				OnCancel(this, new EventArgs());
+				return;
+			}
 				
 			string q = "UPDATE " + destination.TableName + " SET ";
 			string where = " WHERE ";
@@ -459,8 +485,9 @@ namespace FastMailVerifier
 
 					if (res1 == DialogResult.No)
 					{
-						// Answering No closes every wizard form and the recordset, and returns
-						// Succeed as false.
+						// Answering No closes the connection, every wizard form and the
+						// recordset, and returns Succeed as false.
+						conn.Close();
 						OnCancel(this, new EventArgs());
 						return;
 					}
@@ -469,13 +496,17 @@ namespace FastMailVerifier
 				// Cancel is checked only after a statement has run, so the current record is
 				// always written before the stop takes effect.
 				if(Cancel)
+				{
+					conn.Close();
 					return;
+				}
 
 				// increment the counter
 				Prgs.PrgsBar.Value += 1;	
 				Application.DoEvents();
 			}
 
+			conn.Close();
 			OnPrgsCompleted(this, new EventArgs());
 		}
 
