@@ -178,19 +178,7 @@ namespace Tests
 				f.FileName = file;
 				f.Show();
 				File.Delete(file);
-				string said = null;
-				Timer t = new Timer();
-				t.Interval = 50;
-				t.Tick += delegate
-				{
-					Form message = Application.OpenForms.Cast<Form>().FirstOrDefault(m => m.GetType().Name == "MessageBoxForm");
-					if (message == null) return;
-					said = (string)message.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(message);
-					message.Close();
-				};
-				t.Start();
-				Click(f, "LoadBtn");
-				t.Dispose();
+				string said = OptionsTests.Said(() => Click(f, "LoadBtn"));
 				Assert.StartsWith("Error opening source file", said);
 				Assert.Equal(Cursors.Default, f.Cursor);
 				Assert.True(f.Visible);

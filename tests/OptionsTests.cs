@@ -66,7 +66,7 @@ namespace Tests
 		}
 
 		/// <summary>Runs act and closes the message box it shows; gives the box's text.</summary>
-		static string Said(Action act)
+		internal static string Said(Action act)
 		{
 			string said = null;
 			Timer t = new Timer();

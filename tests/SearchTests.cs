@@ -85,20 +85,8 @@ namespace Tests
 				Control box = search.Controls["ShearchInFolder"];
 				box.Text = "";
 				search.ActiveControl = box;
-				string said = null;
-				Timer t = new Timer();
-				t.Interval = 50;
-				t.Tick += delegate
-				{
-					Form message = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
-					if (message == null) return;
-					said = (string)message.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(message);
-					message.Close();
-				};
-				t.Start();
 				// As a click on Start takes the focus from the box.
-				search.ActiveControl = search.StartBtn;
-				t.Dispose();
+				string said = OptionsTests.Said(() => search.ActiveControl = search.StartBtn);
 				Assert.Equal("Invalid folder specification", said);
 				Assert.Same(box, search.ActiveControl);
 			}
