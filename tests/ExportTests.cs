@@ -185,7 +185,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void ExportAndUpdateWizardsReportADataLinkWhoseTablesCannotBeRead()
+		public void ExportAndUpdateWizardsReportASourceWhoseTablesCannotBeRead()
 		{
 			string missing = Path.Combine(dir, "missing.mdb");
 			bool done = true;
@@ -197,6 +197,16 @@ namespace Tests
 			Drive(() => done = new UpdWizard(main).Update(ref list), Join(
 				Page<UpdSelectExpDbType>(p => p.TypeListBox.SelectedIndex = 5), Select<UpdSelectExpDB>(), link, Box("Error"), Button<UpdSelectExpDB>("Cancel")));
 			Assert.False(done);
+			// A file that fails after one that listed its tables leaves Next off.
+			string mdb = Path.Combine(dir, "people.mdb"), bad = Path.Combine(dir, "notes.mdb");
+			Query(mdb, "CREATE TABLE People (Email TEXT)");
+			File.WriteAllText(bad, "not a database");
+			bool next = true;
+			Drive(() => done = new UpdWizard(main).Update(ref list), Join(
+				Page<UpdSelectExpDbType>(p => p.TypeListBox.SelectedIndex = 0), Select<UpdSelectExpDB>(), FileDialog(mdb),
+				(Func<Form, Action>)(f => f is UpdSelectExpDB && ((SelectDB)f).NextBtn.Enabled ? () => Press(f, "Select") : (Action)null), FileDialog(bad), Box("Error"),
+				(Func<Form, Action>)(f => f is UpdSelectExpDB ? () => { next = ((UpdSelectExpDB)f).NextBtn.Enabled; Press(f, "Cancel"); } : (Action)null)));
+			Assert.False(done || next);
 		}
 
 		[Fact]
