@@ -3,8 +3,8 @@ using System.Runtime.InteropServices;
 using System.Security;
 
 /// <summary>
-/// Native entry points called directly; parameter names carry no meaning, so the native signatures
-/// govern the argument order and widths.
+/// Native entry points called directly; the parameter names of those that nothing calls carry no
+/// meaning, so the native signatures govern the argument order and widths.
 /// </summary>
 internal static class Module
 {
@@ -14,7 +14,7 @@ internal static class Module
 	/// </summary>
 	[DllImport("wininet.dll")]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern int InternetGetConnectedState(uint* p0, uint p1);
+	public unsafe static extern int InternetGetConnectedState(uint* flags, uint reserved);
 
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
