@@ -10,12 +10,12 @@ namespace SMTPHelper
         /// Cdecl matches the C runtime exports; strlen counts bytes up to the terminating zero.
         /// </summary>
         [DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl)]
-        public static extern unsafe uint strlen(sbyte* p0);
+        public static extern unsafe uint strlen(sbyte* str);
 
         [DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl)]
-        public static extern int isalpha(int p0);
+        public static extern int isalpha(int c);
 
         [DllImport("wininet.dll")]
-        public static extern unsafe int InternetGetConnectedState(uint* p0, uint p1);
+        public static extern unsafe int InternetGetConnectedState(uint* flags, uint reserved);
     }
 }
