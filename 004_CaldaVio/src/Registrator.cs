@@ -3,7 +3,7 @@ using System.IO;
 using System.Net.Sockets;
 using Microsoft.Win32;
 using System.Windows.Forms;
-using IxdaFen;
+using LNXMLHelper;
 
 namespace CaldaVio 
 {
@@ -32,7 +32,7 @@ namespace CaldaVio
         private string m_key = "";
         private string dir = "";
         public  string Explanation = "";
-        private IxdaFen.IxdaFen sl = new IxdaFen.IxdaFen();
+        private LNXMLHelper.LNXMLHelper sl = new LNXMLHelper.LNXMLHelper();
         public  string bkURL = "http://www.veldaren.example/ftp/keys/";
         public  string SeniorProducts = "4572-1";
         public  License  license = null;
