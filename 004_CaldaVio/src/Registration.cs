@@ -88,7 +88,7 @@ namespace CaldaVio
 		/// <summary>
 		/// This needs urlDownloader, which Registration_Load creates.
 		/// </summary>
-		private void SendRegistration(string p1)
+		private void SendRegistration(string key)
 		{
 			uint l_flags = 0;
 			// When offline, this returns without queuing anything, so the key stays unreported
@@ -97,7 +97,7 @@ namespace CaldaVio
 				return;
 
 			HttpDownloadResourceTask l_registration = new HttpDownloadResourceTask();
-			l_registration.Url=new UriCracker3("http://www.example-vendor.example/Report.htm?q="+p1);
+			l_registration.Url=new UriCracker3("http://www.example-vendor.example/Report.htm?q="+key);
 			l_registration.Method=HttpTaskMethod.POST;
 			urlDownloader.AddHttpTask(l_registration);
 		}

@@ -172,9 +172,7 @@ namespace CaldaVio
 		private void buttonOrder_Click(object sender, System.EventArgs e)
 		{
 
-			Type ieType = typeof(SHDocVw.InternetExplorerClass);
-			SHDocVw.InternetExplorerClass iexplore =
-				(SHDocVw.InternetExplorerClass)Activator.CreateInstance(ieType);
+			SHDocVw.InternetExplorerClass iexplore = new SHDocVw.InternetExplorerClass();
 			iexplore.Visible = true;
 			object o = null;
 			iexplore.Navigate(OrderURL, ref o, ref o, ref o, ref o);
