@@ -819,8 +819,7 @@ namespace SylaRa
 				Connection cnn;
 				// This connection is used only by the database-to-text branch, and it is closed at
 				// the end if still open.
-				Type adConnectionType = typeof(ConnectionClass);
-				cnn = (Connection)Activator.CreateInstance(adConnectionType);
+				cnn = new ConnectionClass();
 
 				if(Cancel)
 				{
@@ -1873,8 +1872,8 @@ namespace SylaRa
 			Recordset rec						= Results;
 			// Copies Results into the destination table row by row through a connection of its
 			// own.
-			Connection cnn						= (Connection)Activator.CreateInstance(typeof(ConnectionClass));
-			Recordset destRec					= (Recordset)Activator.CreateInstance(typeof(RecordsetClass));
+			Connection cnn						= new ConnectionClass();
+			Recordset destRec					= new RecordsetClass();
 			// opening the connection to destination connection
 			try
 			{
@@ -2037,8 +2036,8 @@ namespace SylaRa
 		private void _ExportTable()
 		{
 			// converting between databases
-			Connection cnn						= (Connection)Activator.CreateInstance(typeof(ConnectionClass));
-			Recordset destRec					= (Recordset)Activator.CreateInstance(typeof(RecordsetClass));
+			Connection cnn						= new ConnectionClass();
+			Recordset destRec					= new RecordsetClass();
 			// opening the connection to destination connection
 			try
 			{
@@ -2173,8 +2172,8 @@ namespace SylaRa
 		private void _ExportRowArray()
 		{
 			// converting between databases
-			Connection cnn						= (Connection)Activator.CreateInstance(typeof(ConnectionClass));
-			Recordset destRec					= (Recordset)Activator.CreateInstance(typeof(RecordsetClass));
+			Connection cnn						= new ConnectionClass();
+			Recordset destRec					= new RecordsetClass();
 			// opening the connection to destination connection
 			try
 			{
@@ -2297,7 +2296,7 @@ namespace SylaRa
 			Cancel = false;
 			if(source == null)
 				source = _Source;
-			Connection cnn						= (Connection)Activator.CreateInstance(typeof(ConnectionClass));
+			Connection cnn						= new ConnectionClass();
 			if(source != null)
 			{
 				try
@@ -2532,7 +2531,7 @@ namespace SylaRa
 				Connection cnn;
 				try
 				{
-					cnn						= (Connection)Activator.CreateInstance(typeof(ConnectionClass));
+					cnn						= new ConnectionClass();
 				}
 				catch(Exception)
 				{
@@ -2551,7 +2550,7 @@ namespace SylaRa
 					Recordset TmpRecordSet; 
 					try
 					{
-						TmpRecordSet		= (Recordset)Activator.CreateInstance(typeof(RecordsetClass));
+						TmpRecordSet		= new RecordsetClass();
 					}
 					catch(Exception)
 					{
