@@ -2721,7 +2721,7 @@ namespace SylaRa
 									if(i<raw.Length)
 									{
 										if(!indestedb)
-											dataRec.Fields[i].Value = (object)LeaveCommas(raw[i],txtFormat.HaveTextQualifier,txtFormat.TextQualifier);
+											dataRec.Fields[i].Value = LeaveCommas(raw[i],txtFormat.HaveTextQualifier,txtFormat.TextQualifier);
 										else
 										{
 											string ConvVar=LeaveCommas(raw[i],txtFormat.HaveTextQualifier,txtFormat.TextQualifier);
@@ -2775,7 +2775,7 @@ namespace SylaRa
 										if(i<raw.Length)
 										{
 											if(!indestedb)
-												dataRec.Fields[i].Value = (object)LeaveCommas(raw[i],txtFormat.HaveTextQualifier,txtFormat.TextQualifier);
+												dataRec.Fields[i].Value = LeaveCommas(raw[i],txtFormat.HaveTextQualifier,txtFormat.TextQualifier);
 											else
 											{
 												string ConvVar=LeaveCommas(raw[i],txtFormat.HaveTextQualifier,txtFormat.TextQualifier);
@@ -2852,7 +2852,7 @@ namespace SylaRa
 					case DataTypeEnum.adVarWChar:
 					case DataTypeEnum.adWChar:
 					{
-						return (object) Value;
+						return Value;
 					}
 					case DataTypeEnum.adDate:
 					case DataTypeEnum.adDBDate:
@@ -2871,7 +2871,7 @@ namespace SylaRa
 						{
 							throw new ConvException(142,ex.Source,ex.Message + "\nThe String is " + Value + ".\n");
 						}
-						return (object) dtInput;
+						return dtInput;
 					}
 					case DataTypeEnum.adTinyInt:
 					case DataTypeEnum.adSmallInt:
@@ -2888,7 +2888,7 @@ namespace SylaRa
 						{
 							throw new ConvException(142,ex.Source,ex.Message + "\nThe String is " + Value + ".\n");
 						}
-						return (object) intInput;
+						return intInput;
 					}
 					case DataTypeEnum.adDecimal:
 					case DataTypeEnum.adNumeric:
@@ -2908,7 +2908,7 @@ namespace SylaRa
 						{
 							throw new ConvException(142,ex.Source,ex.Message + "\nThe String is " + Value + ".\n");
 						}
-						return (object) decInput;
+						return decInput;
 					}
 					case DataTypeEnum.adSingle:
 					case DataTypeEnum.adDouble:
@@ -2927,7 +2927,7 @@ namespace SylaRa
 						{
 							throw new ConvException(142,ex.Source,ex.Message + "\nThe String is " + Value + ".\n");
 						}
-						return (object)decInput;
+						return decInput;
 					}
 					case DataTypeEnum.adBoolean:
 					{
@@ -2942,7 +2942,7 @@ namespace SylaRa
 						{
 							throw new ConvException(142,ex.Source,ex.Message + "\nThe String is " + Value + ".\n");
 						}
-						return (object) boolInput;
+						return boolInput;
 					}
 					case DataTypeEnum.adUnsignedInt:
 					case DataTypeEnum.adUnsignedSmallInt:
@@ -2960,10 +2960,10 @@ namespace SylaRa
 						{
 							throw new ConvException(142,ex.Source,ex.Message + "\nThe String is " + Value + ".\n");
 						}
-						return (object) uintInput;
+						return uintInput;
 					}
 				}
-			return (object) Value;
+			return Value;
 		}
 		/// <summary>
 		/// Lists every provider error on the connection, numbered from 0, for appending to error

@@ -70,7 +70,7 @@ namespace SylaRa
 					throw new ConvException (141, "Text Format", "TextQualifier can not be the same as DecimalSymbol");
 				textQualifier = value;
 				// A space means no qualifier, and it clears HaveTextQualifier.
-				if (value != (char)' ')
+				if (value != ' ')
 					haveTextQualifier = true;
 				else 
 					haveTextQualifier = false;
