@@ -123,8 +123,7 @@ namespace SylaRa
 			}		
 			if (con != null)
 			{
-				string res = con.ConnectionString;
-				return res;
+				return con.ConnectionString;
 			}
 			else 
 				return null;
