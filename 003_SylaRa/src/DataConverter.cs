@@ -1375,18 +1375,18 @@ namespace SylaRa
 			Results.MoveFirst();
 
 			int row       = 1;
-			int fieldsCount=0;
+			int recordsCount=0;
             // RecordCount is -1 when the cursor cannot report it. The records are then counted by
-            // walking and the cursor is rewound; fieldsCount counts records.
+            // walking and the cursor is rewound.
             if (Results.RecordCount != -1) InitProgressEvent(this,new InitProgressEventArgs(0,Results.RecordCount));
             else
             {
                 while(!Results.EOF)
                 {
-                    fieldsCount++;
+                    recordsCount++;
                     Results.MoveNext();
                 }
-                InitProgressEvent(this,new InitProgressEventArgs(0,fieldsCount));
+                InitProgressEvent(this,new InitProgressEventArgs(0,recordsCount));
                 Results.MoveFirst();
             }
 			if(Cancel)
@@ -1947,13 +1947,13 @@ namespace SylaRa
 					InitProgressEvent(this,new InitProgressEventArgs(0,rec.RecordCount));
 				else
 				{
-					int fieldsCount=0;
+					int recordsCount=0;
 					while(!rec.EOF)
 					{
-						fieldsCount++;
+						recordsCount++;
 						rec.MoveNext();
 					}
-					InitProgressEvent(this,new InitProgressEventArgs(0,fieldsCount));
+					InitProgressEvent(this,new InitProgressEventArgs(0,recordsCount));
 					rec.MoveFirst();
 				}
 				if(Cancel)
