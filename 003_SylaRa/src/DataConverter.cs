@@ -2471,7 +2471,7 @@ namespace SylaRa
 				}
 				// Opening source file
 				StreamReader InputFile;
-				string Separator;
+				string joinedFields;
 				char[] splitter = new char[1];
 				splitter[0] = txtFormat.FieldSeparator;
 				string[] raw;
@@ -2664,10 +2664,10 @@ namespace SylaRa
 							// a header.
 							if(raw != null)
 							{
-								Separator = "";
-								foreach(string str1 in raw)
-									Separator+=str1;
-								count = Separator.Length;
+								joinedFields = "";
+								foreach(string str in raw)
+									joinedFields+=str;
+								count = joinedFields.Length;
 								// The cast applies to file.Length before the division. A first
 								// data row whose fields are all empty makes count zero, and the
 								// division then throws.
@@ -3161,11 +3161,11 @@ namespace SylaRa
 						// Same estimate as the import, without the header adjustment. A 6,000-byte
 						// file whose first row's fields total 40 characters gives 150. The cast
 						// binds to file.Length before the division.
-						string tmpSeparator="";
+						string joinedFields="";
 						foreach(string str in raw)
-							tmpSeparator+=str;
+							joinedFields+=str;
 						// calculating the rows count
-						EstimatedMaxRows = (int)file.Length/tmpSeparator.Length;
+						EstimatedMaxRows = (int)file.Length/joinedFields.Length;
 						InitProgressEvent(this,new InitProgressEventArgs(0,EstimatedMaxRows));
 					}
 					else
