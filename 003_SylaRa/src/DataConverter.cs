@@ -3232,17 +3232,17 @@ namespace SylaRa
 							// parses decides the output form. Text that happens to parse is
 							// reformatted too: 007 becomes 7, and 3.5 with a dot source symbol and
 							// a comma destination symbol becomes 3,5.
-							decimal decResult1 = default(decimal);
+							decimal decResult = default(decimal);
 							DateTime dateResult = default(DateTime);
 							bool DecCanConv=false;
-							bool tmpTest=false;
+							bool DateCanConv=false;
 							// The try catch block is here because input should be resolved
 							// automaticly but an  exception can be possible
 							try
 							{
 								NumberFormatInfo info = new NumberFormatInfo();
 								info.NumberDecimalSeparator = sourceTxtFormat.DecimalSymbol.ToString();
-								decResult1 = System.Convert.ToDecimal(raw[i],info);
+								decResult = System.Convert.ToDecimal(raw[i],info);
 								DecCanConv=true;
 							}
 							catch(Exception)
@@ -3250,15 +3250,15 @@ namespace SylaRa
 								try
 								{
 									dateResult = System.Convert.ToDateTime(raw[i]);
-									tmpTest=true;
+									DateCanConv=true;
 								}
 								catch(Exception)
 								{
 								}
 							}
 							if(DecCanConv)
-								record +=FormatDecimal(decResult1,destTxtFormat.DecimalSymbol) + tmpDestSeparator;
-							else if(tmpTest)
+								record +=FormatDecimal(decResult,destTxtFormat.DecimalSymbol) + tmpDestSeparator;
+							else if(DateCanConv)
 								record +=FormatDateTime(dateResult,destTxtFormat.DateDelimiter) + tmpDestSeparator;
 							else if(destTxtFormat.HaveTextQualifier && !sourceTxtFormat.HaveTextQualifier)
 								record+=destTxtFormat.TextQualifier + raw[i] + destTxtFormat.TextQualifier +  tmpDestSeparator;
@@ -3339,17 +3339,17 @@ namespace SylaRa
 							}
 							else
 							{
-								decimal decResult1 = default(decimal);
+								decimal decResult = default(decimal);
 								DateTime dateResult = default(DateTime);
 								bool DecCanConv=false;
-								bool tmpTest=false;
+								bool DateCanConv=false;
 								// The try catch block is here because input should be resolved
 								// automaticly but an  exception can be possible
 								try
 								{
 									NumberFormatInfo info = new NumberFormatInfo();
 									info.NumberDecimalSeparator = sourceTxtFormat.DecimalSymbol.ToString();
-									decResult1 = System.Convert.ToDecimal(raw[i],info);
+									decResult = System.Convert.ToDecimal(raw[i],info);
 									DecCanConv=true;
 								}
 								catch(Exception)
@@ -3357,15 +3357,15 @@ namespace SylaRa
 									try
 									{
 										dateResult = System.Convert.ToDateTime(raw[i]);
-										tmpTest=true;
+										DateCanConv=true;
 									}
 									catch(Exception)
 									{
 									}
 								}
 								if(DecCanConv)
-									record +=FormatDecimal(decResult1,destTxtFormat.DecimalSymbol) + tmpDestSeparator;
-								else if(tmpTest)
+									record +=FormatDecimal(decResult,destTxtFormat.DecimalSymbol) + tmpDestSeparator;
+								else if(DateCanConv)
 									record +=FormatDateTime(dateResult,destTxtFormat.DateDelimiter) + tmpDestSeparator;
 								else if(destTxtFormat.HaveTextQualifier && !sourceTxtFormat.HaveTextQualifier)
 									record+=destTxtFormat.TextQualifier + raw[i] + destTxtFormat.TextQualifier +  tmpDestSeparator;
