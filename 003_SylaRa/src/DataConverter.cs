@@ -819,8 +819,7 @@ namespace SylaRa
 				Connection cnn;
 				// This connection is used only by the database-to-text branch, and it is closed at
 				// the end if still open.
-				Type adConnectionType = typeof(ConnectionClass);
-				cnn = (Connection)Activator.CreateInstance(adConnectionType);
+				cnn = new ConnectionClass();
 
 				if(Cancel)
 				{
@@ -1376,18 +1375,18 @@ namespace SylaRa
 			Results.MoveFirst();
 
 			int row       = 1;
-			int fieldsCount=0;
+			int recordsCount=0;
             // RecordCount is -1 when the cursor cannot report it. The records are then counted by
-            // walking and the cursor is rewound; fieldsCount counts records.
+            // walking and the cursor is rewound.
             if (Results.RecordCount != -1) InitProgressEvent(this,new InitProgressEventArgs(0,Results.RecordCount));
             else
             {
                 while(!Results.EOF)
                 {
-                    fieldsCount++;
+                    recordsCount++;
                     Results.MoveNext();
                 }
-                InitProgressEvent(this,new InitProgressEventArgs(0,fieldsCount));
+                InitProgressEvent(this,new InitProgressEventArgs(0,recordsCount));
                 Results.MoveFirst();
             }
 			if(Cancel)
@@ -1873,8 +1872,8 @@ namespace SylaRa
 			Recordset rec						= Results;
 			// Copies Results into the destination table row by row through a connection of its
 			// own.
-			Connection cnn						= (Connection)Activator.CreateInstance(typeof(ConnectionClass));
-			Recordset destRec					= (Recordset)Activator.CreateInstance(typeof(RecordsetClass));
+			Connection cnn						= new ConnectionClass();
+			Recordset destRec					= new RecordsetClass();
 			// opening the connection to destination connection
 			try
 			{
@@ -1948,13 +1947,13 @@ namespace SylaRa
 					InitProgressEvent(this,new InitProgressEventArgs(0,rec.RecordCount));
 				else
 				{
-					int fieldsCount=0;
+					int recordsCount=0;
 					while(!rec.EOF)
 					{
-						fieldsCount++;
+						recordsCount++;
 						rec.MoveNext();
 					}
-					InitProgressEvent(this,new InitProgressEventArgs(0,fieldsCount));
+					InitProgressEvent(this,new InitProgressEventArgs(0,recordsCount));
 					rec.MoveFirst();
 				}
 				if(Cancel)
@@ -2037,8 +2036,8 @@ namespace SylaRa
 		private void _ExportTable()
 		{
 			// converting between databases
-			Connection cnn						= (Connection)Activator.CreateInstance(typeof(ConnectionClass));
-			Recordset destRec					= (Recordset)Activator.CreateInstance(typeof(RecordsetClass));
+			Connection cnn						= new ConnectionClass();
+			Recordset destRec					= new RecordsetClass();
 			// opening the connection to destination connection
 			try
 			{
@@ -2173,8 +2172,8 @@ namespace SylaRa
 		private void _ExportRowArray()
 		{
 			// converting between databases
-			Connection cnn						= (Connection)Activator.CreateInstance(typeof(ConnectionClass));
-			Recordset destRec					= (Recordset)Activator.CreateInstance(typeof(RecordsetClass));
+			Connection cnn						= new ConnectionClass();
+			Recordset destRec					= new RecordsetClass();
 			// opening the connection to destination connection
 			try
 			{
@@ -2297,7 +2296,7 @@ namespace SylaRa
 			Cancel = false;
 			if(source == null)
 				source = _Source;
-			Connection cnn						= (Connection)Activator.CreateInstance(typeof(ConnectionClass));
+			Connection cnn						= new ConnectionClass();
 			if(source != null)
 			{
 				try
@@ -2472,7 +2471,7 @@ namespace SylaRa
 				}
 				// Opening source file
 				StreamReader InputFile;
-				string Separator;
+				string joinedFields;
 				char[] splitter = new char[1];
 				splitter[0] = txtFormat.FieldSeparator;
 				string[] raw;
@@ -2532,7 +2531,7 @@ namespace SylaRa
 				Connection cnn;
 				try
 				{
-					cnn						= (Connection)Activator.CreateInstance(typeof(ConnectionClass));
+					cnn						= new ConnectionClass();
 				}
 				catch(Exception)
 				{
@@ -2551,7 +2550,7 @@ namespace SylaRa
 					Recordset TmpRecordSet; 
 					try
 					{
-						TmpRecordSet		= (Recordset)Activator.CreateInstance(typeof(RecordsetClass));
+						TmpRecordSet		= new RecordsetClass();
 					}
 					catch(Exception)
 					{
@@ -2665,10 +2664,10 @@ namespace SylaRa
 							// a header.
 							if(raw != null)
 							{
-								Separator = "";
-								foreach(string str1 in raw)
-									Separator+=str1;
-								count = Separator.Length;
+								joinedFields = "";
+								foreach(string str in raw)
+									joinedFields+=str;
+								count = joinedFields.Length;
 								// The cast applies to file.Length before the division. A first
 								// data row whose fields are all empty makes count zero, and the
 								// division then throws.
@@ -2722,7 +2721,7 @@ namespace SylaRa
 									if(i<raw.Length)
 									{
 										if(!indestedb)
-											dataRec.Fields[i].Value = (object)LeaveCommas(raw[i],txtFormat.HaveTextQualifier,txtFormat.TextQualifier);
+											dataRec.Fields[i].Value = LeaveCommas(raw[i],txtFormat.HaveTextQualifier,txtFormat.TextQualifier);
 										else
 										{
 											string ConvVar=LeaveCommas(raw[i],txtFormat.HaveTextQualifier,txtFormat.TextQualifier);
@@ -2776,7 +2775,7 @@ namespace SylaRa
 										if(i<raw.Length)
 										{
 											if(!indestedb)
-												dataRec.Fields[i].Value = (object)LeaveCommas(raw[i],txtFormat.HaveTextQualifier,txtFormat.TextQualifier);
+												dataRec.Fields[i].Value = LeaveCommas(raw[i],txtFormat.HaveTextQualifier,txtFormat.TextQualifier);
 											else
 											{
 												string ConvVar=LeaveCommas(raw[i],txtFormat.HaveTextQualifier,txtFormat.TextQualifier);
@@ -2853,7 +2852,7 @@ namespace SylaRa
 					case DataTypeEnum.adVarWChar:
 					case DataTypeEnum.adWChar:
 					{
-						return (object) Value;
+						return Value;
 					}
 					case DataTypeEnum.adDate:
 					case DataTypeEnum.adDBDate:
@@ -2872,7 +2871,7 @@ namespace SylaRa
 						{
 							throw new ConvException(142,ex.Source,ex.Message + "\nThe String is " + Value + ".\n");
 						}
-						return (object) dtInput;
+						return dtInput;
 					}
 					case DataTypeEnum.adTinyInt:
 					case DataTypeEnum.adSmallInt:
@@ -2889,7 +2888,7 @@ namespace SylaRa
 						{
 							throw new ConvException(142,ex.Source,ex.Message + "\nThe String is " + Value + ".\n");
 						}
-						return (object) intInput;
+						return intInput;
 					}
 					case DataTypeEnum.adDecimal:
 					case DataTypeEnum.adNumeric:
@@ -2909,7 +2908,7 @@ namespace SylaRa
 						{
 							throw new ConvException(142,ex.Source,ex.Message + "\nThe String is " + Value + ".\n");
 						}
-						return (object) decInput;
+						return decInput;
 					}
 					case DataTypeEnum.adSingle:
 					case DataTypeEnum.adDouble:
@@ -2928,7 +2927,7 @@ namespace SylaRa
 						{
 							throw new ConvException(142,ex.Source,ex.Message + "\nThe String is " + Value + ".\n");
 						}
-						return (object)decInput;
+						return decInput;
 					}
 					case DataTypeEnum.adBoolean:
 					{
@@ -2943,7 +2942,7 @@ namespace SylaRa
 						{
 							throw new ConvException(142,ex.Source,ex.Message + "\nThe String is " + Value + ".\n");
 						}
-						return (object) boolInput;
+						return boolInput;
 					}
 					case DataTypeEnum.adUnsignedInt:
 					case DataTypeEnum.adUnsignedSmallInt:
@@ -2961,10 +2960,10 @@ namespace SylaRa
 						{
 							throw new ConvException(142,ex.Source,ex.Message + "\nThe String is " + Value + ".\n");
 						}
-						return (object) uintInput;
+						return uintInput;
 					}
 				}
-			return (object) Value;
+			return Value;
 		}
 		/// <summary>
 		/// Lists every provider error on the connection, numbered from 0, for appending to error
@@ -3162,11 +3161,11 @@ namespace SylaRa
 						// Same estimate as the import, without the header adjustment. A 6,000-byte
 						// file whose first row's fields total 40 characters gives 150. The cast
 						// binds to file.Length before the division.
-						string tmpSeparator="";
+						string joinedFields="";
 						foreach(string str in raw)
-							tmpSeparator+=str;
+							joinedFields+=str;
 						// calculating the rows count
-						EstimatedMaxRows = (int)file.Length/tmpSeparator.Length;
+						EstimatedMaxRows = (int)file.Length/joinedFields.Length;
 						InitProgressEvent(this,new InitProgressEventArgs(0,EstimatedMaxRows));
 					}
 					else
@@ -3233,17 +3232,17 @@ namespace SylaRa
 							// parses decides the output form. Text that happens to parse is
 							// reformatted too: 007 becomes 7, and 3.5 with a dot source symbol and
 							// a comma destination symbol becomes 3,5.
-							decimal decResult1 = default(decimal);
+							decimal decResult = default(decimal);
 							DateTime dateResult = default(DateTime);
 							bool DecCanConv=false;
-							bool tmpTest=false;
+							bool DateCanConv=false;
 							// The try catch block is here because input should be resolved
 							// automaticly but an  exception can be possible
 							try
 							{
 								NumberFormatInfo info = new NumberFormatInfo();
 								info.NumberDecimalSeparator = sourceTxtFormat.DecimalSymbol.ToString();
-								decResult1 = System.Convert.ToDecimal(raw[i],info);
+								decResult = System.Convert.ToDecimal(raw[i],info);
 								DecCanConv=true;
 							}
 							catch(Exception)
@@ -3251,15 +3250,15 @@ namespace SylaRa
 								try
 								{
 									dateResult = System.Convert.ToDateTime(raw[i]);
-									tmpTest=true;
+									DateCanConv=true;
 								}
 								catch(Exception)
 								{
 								}
 							}
 							if(DecCanConv)
-								record +=FormatDecimal(decResult1,destTxtFormat.DecimalSymbol) + tmpDestSeparator;
-							else if(tmpTest)
+								record +=FormatDecimal(decResult,destTxtFormat.DecimalSymbol) + tmpDestSeparator;
+							else if(DateCanConv)
 								record +=FormatDateTime(dateResult,destTxtFormat.DateDelimiter) + tmpDestSeparator;
 							else if(destTxtFormat.HaveTextQualifier && !sourceTxtFormat.HaveTextQualifier)
 								record+=destTxtFormat.TextQualifier + raw[i] + destTxtFormat.TextQualifier +  tmpDestSeparator;
@@ -3340,17 +3339,17 @@ namespace SylaRa
 							}
 							else
 							{
-								decimal decResult1 = default(decimal);
+								decimal decResult = default(decimal);
 								DateTime dateResult = default(DateTime);
 								bool DecCanConv=false;
-								bool tmpTest=false;
+								bool DateCanConv=false;
 								// The try catch block is here because input should be resolved
 								// automaticly but an  exception can be possible
 								try
 								{
 									NumberFormatInfo info = new NumberFormatInfo();
 									info.NumberDecimalSeparator = sourceTxtFormat.DecimalSymbol.ToString();
-									decResult1 = System.Convert.ToDecimal(raw[i],info);
+									decResult = System.Convert.ToDecimal(raw[i],info);
 									DecCanConv=true;
 								}
 								catch(Exception)
@@ -3358,15 +3357,15 @@ namespace SylaRa
 									try
 									{
 										dateResult = System.Convert.ToDateTime(raw[i]);
-										tmpTest=true;
+										DateCanConv=true;
 									}
 									catch(Exception)
 									{
 									}
 								}
 								if(DecCanConv)
-									record +=FormatDecimal(decResult1,destTxtFormat.DecimalSymbol) + tmpDestSeparator;
-								else if(tmpTest)
+									record +=FormatDecimal(decResult,destTxtFormat.DecimalSymbol) + tmpDestSeparator;
+								else if(DateCanConv)
 									record +=FormatDateTime(dateResult,destTxtFormat.DateDelimiter) + tmpDestSeparator;
 								else if(destTxtFormat.HaveTextQualifier && !sourceTxtFormat.HaveTextQualifier)
 									record+=destTxtFormat.TextQualifier + raw[i] + destTxtFormat.TextQualifier +  tmpDestSeparator;
