@@ -130,7 +130,7 @@ namespace FastMailVerifier
 			{
 				// Type index 4 is the Excel source, which alone needs the column and row range
 				// fields.
-				if (4 == SelDbTypeForm.TypeIndex)
+				if ((int)FormatType.Excel == SelDbTypeForm.TypeIndex)
 				{
 					SelTbForm.ColLab.Visible = true;
 					SelTbForm.FirsRowLab.Visible = true;
@@ -153,7 +153,7 @@ namespace FastMailVerifier
 				return;
 			}
 
-			if (SelDbTypeForm.TypeIndex == 6) //txt-type!
+			if (SelDbTypeForm.TypeIndex == (int)FormatType.Text) //txt-type!
 			{
 				Prgs.ShowDialog(hWnd);
 				return;
@@ -168,7 +168,7 @@ namespace FastMailVerifier
 		{
 			// Type index 5 has no file: the source is built from the window handle and supplies
 			// its own connection string, which may be null when nothing is chosen.
-			if (5 != SelDbTypeForm.TypeIndex)
+			if ((int)FormatType.DataLink != SelDbTypeForm.TypeIndex)
 			{
 				OpenFileDialog file = new OpenFileDialog();
 				file.Title = "Select Database File...";
@@ -181,11 +181,11 @@ namespace FastMailVerifier
 					try
 					{
 						//заповняєм список таблиць
-						if (6 == SelDbTypeForm.TypeIndex) //txt-type: no tables
+						if ((int)FormatType.Text == SelDbTypeForm.TypeIndex) //txt-type: no tables
 						{
 							SelTbForm.Tables = null;
 						}
-						else if (4 != SelDbTypeForm.TypeIndex) //excel-type!
+						else if ((int)FormatType.Excel != SelDbTypeForm.TypeIndex) //excel-type!
 						{
 							// Excel sources list worksheet names instead of tables; a
 							// ConvException leaves Next disabled so the wizard cannot go on
@@ -373,7 +373,7 @@ namespace FastMailVerifier
 		{
 			// Non-Excel sources are opened here only to list field names for the column and ID
 			// steps; the import itself reopens the recordset.
-			if (4 != SelDbTypeForm.TypeIndex) //excel-type!
+			if ((int)FormatType.Excel != SelDbTypeForm.TypeIndex) //excel-type!
 			{
 				try
 				{
@@ -449,7 +449,7 @@ namespace FastMailVerifier
 			Corrected = 0;
 			Bad = 0;
 
-			if (6 != SelDbTypeForm.TypeIndex && 4 != SelDbTypeForm.TypeIndex)
+			if ((int)FormatType.Text != SelDbTypeForm.TypeIndex && (int)FormatType.Excel != SelDbTypeForm.TypeIndex)
 			{
 				DataConverter conv = new DataConverter();
 				if (null != rec)
@@ -571,7 +571,7 @@ namespace FastMailVerifier
 					rec.MoveNext();
 				}
 			}
-			else if (4 == SelDbTypeForm.TypeIndex)
+			else if ((int)FormatType.Excel == SelDbTypeForm.TypeIndex)
 			{
 				Prgs.PrgsBar.Minimum = 0;
 				string file = SelDbForm.DBName.Text;
@@ -804,12 +804,12 @@ namespace FastMailVerifier
 		/// </summary>
 		public void BackPrgs(object sender, EventArgs args)
 		{
-			if (6 == SelDbTypeForm.TypeIndex) //txt-type!
+			if ((int)FormatType.Text == SelDbTypeForm.TypeIndex) //txt-type!
 			{
 				SelDbForm.Show();
 				return;
 			}
-			else if (4 == SelDbTypeForm.TypeIndex) //excel-type!
+			else if ((int)FormatType.Excel == SelDbTypeForm.TypeIndex) //excel-type!
 			{
 				SelTbForm.Show();
 				return;
