@@ -189,7 +189,7 @@ namespace FastMailVerifier
                         for (int j = 0; j < resultList.Items.Count; j++)
                         {
                             // An address is removed only if it matches some list item whose result
-                            // falls into a checked group; a result of 0 counts as invalid
+                            // falls into a checked group; BadSyntax counts as invalid
                             // alongside noSMTPSrv and NoMailbox.
                             if (((SelFltForm.ExpValidCheck.Checked)
                                  && ((((ItemData)resultList.Items[j].Tag).Result == ResultsEnum.busyMailbox)
@@ -204,7 +204,7 @@ namespace FastMailVerifier
                                  &&
                                  ((((ItemData)resultList.Items[j].Tag).Result == ResultsEnum.noSMTPSrv)
                                   || (((ItemData)resultList.Items[j].Tag).Result == ResultsEnum.NoMailbox)
-                                  || (((ItemData)resultList.Items[j].Tag).Result == 0)
+                                  || (((ItemData)resultList.Items[j].Tag).Result == ResultsEnum.BadSyntax)
                                  )
                                 )
                                 ||

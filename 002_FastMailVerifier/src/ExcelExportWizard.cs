@@ -290,7 +290,7 @@ namespace FastMailVerifier
 				if(resultList.Items[i].Tag!=null)
 				{
 					// Valid covers EddressExists and busyMailbox. Invalid covers NoMailbox,
-					// noSMTPSrv and a Result of 0. An item matching no checked category is
+					// noSMTPSrv and BadSyntax. An item matching no checked category is
 					// skipped, so the sheet can end up with only the header.
 					if(	
 					(SelFltForm.ExpValidCheck.Checked && 
@@ -298,7 +298,7 @@ namespace FastMailVerifier
 					((ItemData)resultList.Items[i].Tag).Result==ResultsEnum.busyMailbox)) ||
 					(SelFltForm.ExpInvalidCheck.Checked &&
 					(((ItemData)resultList.Items[i].Tag).Result==ResultsEnum.NoMailbox || 					
-					((ItemData)resultList.Items[i].Tag).Result==0 || 
+					((ItemData)resultList.Items[i].Tag).Result==ResultsEnum.BadSyntax || 
 					((ItemData)resultList.Items[i].Tag).Result==ResultsEnum.noSMTPSrv)) ||
 					(SelFltForm.ExpUnknCheck.Checked && ((ItemData)resultList.Items[i].Tag).Result==ResultsEnum.Unknown)||
 					(SelFltForm.ExpBrokenCheck.Checked && ((ItemData)resultList.Items[i].Tag).Result==ResultsEnum.Broken)|| 
