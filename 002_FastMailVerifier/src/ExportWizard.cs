@@ -552,7 +552,7 @@ namespace FastMailVerifier
 								{
 									try
 									{
-										r[ResultIndex] = ((ResultsEnum)((ItemData)resultList.Items[i].Tag).Result).ToString();
+										r[ResultIndex] = ((ItemData)resultList.Items[i].Tag).Result.ToString();
 									}
 									catch (Exception excp)
 									{

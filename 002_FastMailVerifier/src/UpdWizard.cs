@@ -172,7 +172,7 @@ namespace FastMailVerifier
 				// table list are then left unchanged.
 				if (this.destination.ConnectionString != null)
 				{
-					this.SelDbForm.DBName.Text = (string)this.destination.ConnectionString;
+					this.SelDbForm.DBName.Text = this.destination.ConnectionString;
 					try
 					{
 						this.SelTbForm.Tables = this.destination.GetTables();
