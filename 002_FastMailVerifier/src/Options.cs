@@ -856,17 +856,14 @@ namespace FastMailVerifier
 		private ArrayList GetDNS()
 		{
 			SMTPHelper.Dns d = new SMTPHelper.Dns();
-			ArrayList DNS = d.GetDnsServers();
-			return DNS;
+			return d.GetDnsServers();
 		}
 
 		//for Windows 2000 and later
 		private ArrayList GetDNS5()
 		{
-			ArrayList DNS;
 			DNSHelper5.Dns d = new DNSHelper5.Dns();
-			DNS = d.GetDnsServers();
-			return DNS;
+			return d.GetDnsServers();
 		}
 
 		private void SetDNS(string Dns)
