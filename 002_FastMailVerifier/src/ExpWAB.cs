@@ -217,14 +217,14 @@ namespace FastMailVerifier
 		private void ImpWAB_Load(object sender, EventArgs e)
 		{
 			RegistryKey registryKey = Registry.CurrentUser;
-			RegistryKey registryKey2 = registryKey.OpenSubKey("Software\\Microsoft\\WAB\\WAB4\\Wab File Name");
+			RegistryKey wabFileKey = registryKey.OpenSubKey("Software\\Microsoft\\WAB\\WAB4\\Wab File Name");
 			// GetValue("") reads the key's default value. A missing key leaves DefaultFilename
 			// null rather than throwing.
-			DefaultFilename = registryKey2 != null ? (string)registryKey2.GetValue("") : null;
+			DefaultFilename = wabFileKey != null ? (string)wabFileKey.GetValue("") : null;
 			registryKey.Close();
-			if (registryKey2 != null)
+			if (wabFileKey != null)
 			{
-				registryKey2.Close();
+				wabFileKey.Close();
 			}
 			FileName.Text = DefaultFilename;
 			// Runs CurrentRadio_CheckedChanged, which disables manual entry and copies
