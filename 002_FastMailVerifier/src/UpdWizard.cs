@@ -128,7 +128,7 @@ namespace FastMailVerifier
 
 				// For this type the file need not exist yet, so the dialog lets a new name
 				// through; no DataSource is built for it here.
-				if (this.SelDbTypeForm.TypeIndex == (int)FormatType.MNA)
+				if (this.SelDbTypeForm.TypeIndex == (int)FormatType.Text)
 					ofd.CheckFileExists = false;
 				else
 					ofd.CheckFileExists = true;
@@ -139,7 +139,7 @@ namespace FastMailVerifier
 				if (ofd.ShowDialog()==DialogResult.OK)
 				{
 					this.SelDbForm.DBName.Text = ofd.FileName;
-					if (this.SelDbTypeForm.TypeIndex != (int)FormatType.MNA)
+					if (this.SelDbTypeForm.TypeIndex != (int)FormatType.Text)
 					{
 						//this is the destination
 						this.destination = new DataSource((FormatType)this.SelDbTypeForm.TypeIndex, ofd.FileName);
@@ -194,7 +194,7 @@ namespace FastMailVerifier
 			
 			// enable Next button in SelDbForm when necessary, not for a database whose tables
 			// could not be listed
-			if (this.SelDbForm.DBName.Text != "" && (this.SelTbForm.Tables != null || this.SelDbTypeForm.TypeIndex == (int)FormatType.MNA))
+			if (this.SelDbForm.DBName.Text != "" && (this.SelTbForm.Tables != null || this.SelDbTypeForm.TypeIndex == (int)FormatType.Text))
 				this.SelDbForm.NextBtn.Enabled = true;
 		}
 
