@@ -52,7 +52,6 @@ namespace SylaRa
 		// Names the wizards use for the rows of DataSource.TypeStrings they stand for.
 		Excel = Excel3,
 		MSSQl = DataLink,
-		OutlookContacts = DataLink,
-		MNA = Text
+		OutlookContacts = DataLink
 	}
 }
